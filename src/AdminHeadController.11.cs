@@ -1,0 +1,103 @@
+using System.Linq;
+using System.Web;
+using System.Web.Mvc;
+using CyveDex.Models;
+
+namespace CyveDex.Controllers
+{
+    public partial class AdminHeadController : Controller
+    {
+        // GET: AdminHead
+        public ActionResult ManageInventory(int? day, int? month, int? year)
+        {
+            // Only a session holding "UserName5" may see this screen. Everyone else gets a script
+            // that shows an alert and sends them to the admin login page.
+            if (Session["UserName5"] != null)
+            {
+
+              
+                // Rows are grouped by OrderNo and only the highest OrderPk of each is kept, so
+                // each delivered order appears once. ToList loads the lists, so the date filters
+                // below run in memory.
+                var or = db.View_OrderList.Where(x => x.DeliveryDate != null && x.DeliveryFk != null).GroupBy(x => x.OrderNo).Select(x => x.OrderByDescending(y => y.OrderPk).FirstOrDefault()).OrderByDescending(x => x.DeliveryDate).ToList();
+
+
+                var am = db.VWBulkInvoiceMasters.Where(x =>x.IsActive==true && x.DeliveryFk != null && x.DeliverDate != null).OrderByDescending(x=>x.DeliverDate).ToList();
+
+           
+              
+                var asd = db.VWProductComplainMasters.Where(x =>x.IsAsctive==true && x.DeliverDate!=null && x.DeliverDate!=null).OrderByDescending(x=>x.DeliverDate).ToList();
+
+                // A null parameter makes "> 0" false, so this branch needs all three values.
+                if (year > 0 && month > 0 && day > 0)
+                {
+                    var o = or.Where(x => x.CompleteOrderDate.Value.Day == day && x.CompleteOrderDate.Value.Month == month && x.CompleteOrderDate.Value.Year <= year).ToList();
+                    ViewBag.ord = o;
+
+
+                    var b = am.Where(x => x.recieveDate.Value.Day == day && x.recieveDate.Value.Month == month && x.recieveDate.Value.Year == year).ToList();
+                    ViewBag.bulk = b;
+
+
+                    var c = asd.Where(x => x.ClosingDate.Value.Day == day && x.ClosingDate.Value.Month == month && x.ClosingDate.Value.Year == year).ToList();
+                    ViewBag.comp = c;
+
+
+                }
+
+                else if (year > 0 && month > 0 && day == null)
+                {
+
+                    var o = or.Where(x => x.CompleteOrderDate.Value.Month == month && x.CompleteOrderDate.Value.Year <= year).ToList();
+                    ViewBag.ord = o;
+
+                   
+
+                    var b = am.Where(x => x.recieveDate.Value.Month == month && x.recieveDate.Value.Year == year).ToList();
+                    ViewBag.bulk = b;
+
+                    var c = asd.Where(x => x.ClosingDate.Value.Month == month && x.ClosingDate.Value.Year == year).ToList();
+                    ViewBag.comp = c;
+
+
+                }
+                else if (year == 0 && month == 0 && day == 0)
+                {
+                    // All three being zero shows the unfiltered lists, the same as when none are
+                    // given.
+                    ViewBag.ord = or;
+
+                    ViewBag.bulk = am;
+
+                    ViewBag.comp = asd;
+
+
+                }
+                else if (year == null && month == null && day == null)
+                {
+                  
+
+
+                    ViewBag.ord = or;
+
+                    ViewBag.bulk = am;
+
+                    ViewBag.comp = asd;
+
+
+                }
+
+
+
+                // Other combinations, such as a day without a month, match no branch and leave
+                // ViewBag.ord, bulk and comp unset.
+                return View();
+            }
+            else { return Content("<script>alert('Please Login...');window.location.href='/Home/AdminLogin'</script>"); }
+
+
+
+        }
+
+    }
+}

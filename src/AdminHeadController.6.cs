@@ -1,0 +1,67 @@
+using System.Linq;
+using System.Web;
+using System.Web.Mvc;
+using CyveDex.Models;
+
+namespace CyveDex.Controllers
+{
+    public partial class AdminHeadController : Controller
+    {
+        public JsonResult GetPurchasePaymentDetailsByYear(int? year)
+        {
+            var purchase = db.VWOrderProductMasters.Where(x => x.Recieve_date.Value.Year== year)
+                .GroupBy(x => x.Recieve_date.Value.Month)
+                .Select(y => new { Amount = y.Sum(p=>p.Amount), month = y.Key}).ToList();
+
+
+            return Json(purchase);
+        }
+        public JsonResult GetSalePaymentDetailsByYear(int? year)
+        {
+            var sale = db.Tbl_Order.Where(x => x.CompleteOrderDate.Value.Year == year)
+                .GroupBy(x => x.CompleteOrderDate.Value.Month)
+                .Select(y => new { Amount = y.Sum(x => x.ProductPrice * x.OrderQuantity), month = y.Key });
+
+            var sale2= db.Tbl_BulkInvoiceMaster.Where(x => x.IsActive==true && x.Status== "Delivered" && x.recieveDate.Value.Year == year)
+                .GroupBy(x => x.recieveDate.Value.Month)
+                .Select(y => new {Amount=y.Sum(x=>x.TotalPrice), month=y.Key});
+
+            var sales = sale.Select(y => new { Amount = (sale.Sum(x => x.Amount) + sale2.Sum(x => x.Amount)) * 0.18 + (sale.Sum(x => x.Amount) + sale2.Sum(x => x.Amount)), month = y.month });
+            
+
+            return Json(sales);
+        }
+        public ActionResult purchaseList(int? day, int? month, int? year)
+        {
+            if (Session["UserName5"] != null)
+            {
+                var data = db.VWOrderProductMasters.Where(x => x.IsActive == true && x.OrderBY== "Admin" && x.Status != "Pending").ToList();
+                if (year > 0 && month > 0 && day > 0)
+                {
+                    var data1 = data.Where(x => x.Recieve_date.Value.Day == day && x.Recieve_date.Value.Month == month && x.Recieve_date.Value.Year <= year && x.IsActive == true).ToList();
+                    ViewBag.data = data1;
+                }
+                if (year > 0 && month > 0 && day == null)
+                {
+                    var data2 = data.Where(x => x.Recieve_date.Value.Month == month && x.Recieve_date.Value.Year <= year && x.IsActive == true).ToList();
+                    ViewBag.data = data2;
+                }
+                if (year > 0 && month == 0 && day == 0)
+                {
+                    var data3 = data.Where(x => x.Recieve_date.Value.Year <= year && x.IsActive == true).ToList();
+                    ViewBag.data = data3;
+                }
+                if(year == null && month == null && day == null)
+                {
+                    ViewBag.data=data;
+                }
+                return View();
+                
+            }
+            else
+            {
+                return RedirectToAction("AdminLogin", "Home");
+            }
+        }
+    }
+}

@@ -1,0 +1,380 @@
+using System;
+using System.Collections.Generic;
+using System.Data.Entity;
+using System.Data.SqlClient;
+using System.Globalization;
+using System.Linq;
+using System.Web;
+using System.Web.Mvc;
+using System.Web.UI;
+using CyveDex.Models;
+
+namespace CyveDex.Controllers
+{
+    public class Dis_InventoryController : Controller
+    {
+        // GET: Dis_Inventory
+        private MisaroEntities2 db = new MisaroEntities2();
+        private CultureInfo cult = new CultureInfo("hi-IN");
+
+        public ActionResult Dashboard()
+        {
+            if (Session["dist"] != null)
+            {
+                return View();
+            }
+            else
+            {
+                return RedirectToAction("Distributor_Login", "Home");
+            }
+            
+        }
+
+
+        public ActionResult Stock_In(int? prd)
+        {
+            if (Session["dist"] != null)
+            {
+                int dist = Convert.ToInt32(Session["dpk"]);
+                ViewBag.req = db.VWAvialProducts.Where(x => x.IsActive == true && x.availQntt >= x.minQntt && x.orderMasterFk == dist && x.orderBy == "Distributor").ToList();
+                return View();
+            }
+            else
+            {
+                return Content("<script>alert('Please Login...');window.location.href='/Home/Distributor_Login'</script>");
+            }
+        }
+
+        public ActionResult Stock_Out(int? prd)
+        {
+            if (Session["dist"] != null)
+            {
+                int dist = Convert.ToInt32(Session["dpk"]);
+                ViewBag.req = db.VWAvialProducts.Where(x => x.IsActive == true && x.availQntt < x.minQntt && x.orderMasterFk == dist && x.orderBy == "Distributor" ).ToList();
+                return View();
+            }
+            else
+            {
+                return Content("<script>alert('Please Login...');window.location.href='/Home/Distributor_Login'</script>");
+            }
+        }
+
+        public JsonResult SaveBulkOrder(Tbl_BulkProductMaster pd)
+        {
+            if (Session["dist"] != null)
+            {
+                Tbl_BulkProductMaster pr;
+                string am = "";
+                int dist = Convert.ToInt32(Session["dpk"]);
+                int bulkFK = 0;
+                Tbl_BulkInvoiceMaster aw = db.Tbl_BulkInvoiceMaster.Where(x => x.IsActive == true && x.DistFk == dist && x.Status == "Process").FirstOrDefault();
+                if (aw == null)
+                {
+                    var maxOrderNo = db.Tbl_BulkInvoiceMaster.Where(x => x.IsActive == true).Max(x => x.OrderNo);
+                    Tbl_BulkInvoiceMaster obj = new Tbl_BulkInvoiceMaster();
+                        obj.DistFk = dist;
+                        obj.Status = "Process";
+                        obj.OrderFrom = "Distributor";
+                        obj.IsActive = true;
+                        if(maxOrderNo!= null)
+                        {
+                            obj.OrderNo = maxOrderNo + 1;
+                        }
+                        else
+                        {
+                            obj.OrderNo = 1;
+                        }
+                        db.Tbl_BulkInvoiceMaster.Add(obj);
+                        db.SaveChanges();
+                        bulkFK = obj.BulkPk;
+                    
+                }
+                else
+                {
+                    bulkFK = aw.BulkPk;
+                }
+                Tbl_BulkProductMaster sd = db.Tbl_BulkProductMaster.Where(x => x.bulkFk == bulkFK && x.isaCative == true && x.prodFk == pd.prodFk).FirstOrDefault();
+                if (sd != null)
+                {
+                    am = "Record Already Exist !!!";
+                    return Json(am, JsonRequestBehavior.AllowGet);
+                }
+                else
+                {
+                    pr = new Tbl_BulkProductMaster();
+                    pr.distFk = dist;
+                    pr.prodFk = pd.prodFk;
+                    pr.bulkFk = bulkFK;
+                    pr.orderQntt = pd.orderQntt;
+                    pr.cdate = Convert.ToDateTime(DateTime.Now, cult);
+                    pr.isaCative = true;
+                    db.Tbl_BulkProductMaster.Add(pr);
+                    db.SaveChanges();
+
+                    List<Tbl_AvailableProdQntt> scj = db.Tbl_AvailableProdQntt.Where(x => x.IsActive == true && x.productFk == pr.prodFk && x.orderMasterFk == dist && x.orderBy == "Distributor").ToList();
+                    if (scj.Count == 0)
+                    {
+                        Tbl_AvailableProdQntt scjs = new Tbl_AvailableProdQntt();
+                        scjs.productFk = pr.prodFk;
+                        scjs.orderBy = "Distributor";
+                        scjs.orderMasterFk = dist;
+                        scjs.minQntt = 100;
+                        scjs.IsActive = true;
+                        scjs.cdate = Convert.ToDateTime(DateTime.Now, cult);
+                        db.Tbl_AvailableProdQntt.Add(scjs);
+                        db.SaveChanges();
+                    }
+
+
+                    am = "Record Added";
+                    return Json(am, JsonRequestBehavior.AllowGet);
+                }
+
+            }
+            else
+            {
+                var mn = "PLease Login First !!!";
+                return Json(mn, JsonRequestBehavior.AllowGet);
+            }
+        }
+
+        public JsonResult All_BulkRecord( int? delPk, int? UserId)
+        {
+            if (Session["dist"] != null)
+            {
+                int dist = Convert.ToInt32(Session["dpk"]);
+                var dy = db.VWBulkProdMasters.Where(x => x.isaCative == true).ToList();
+                var maxn = db.Tbl_BulkInvoiceMaster.Where(x => x.IsActive == true && x.DistFk == dist && x.Invoice == null && x.Status=="Process").FirstOrDefault();
+                if (maxn != null)
+                {
+                    List<VWBulkProdMaster> der = dy.Where(x => x.distFk == dist && x.bulkFk == maxn.BulkPk).OrderByDescending(c => c.cdate).ToList();
+                    return Json(der, JsonRequestBehavior.AllowGet);
+                }
+                else
+                {
+                    return Json(true, JsonRequestBehavior.AllowGet);
+                }
+            }
+            else
+            {
+                var mn = "PLease Login First !!!";
+                return Json(mn, JsonRequestBehavior.AllowGet);
+            }
+        }
+
+        public JsonResult DeleteBulk(int? delPk, int? UserId)
+        {
+            int dist = Convert.ToInt32(Session["dpk"]); 
+            var dy = db.Tbl_BulkProductMaster.Where(x => x.isaCative == true).ToList();
+            var der = dy.Where(x => x.distFk == dist && x.BukProd_Pk == delPk).FirstOrDefault();
+            der.isaCative = false;
+            db.SaveChanges();
+            return Json(der, JsonRequestBehavior.AllowGet);
+        }
+        public ActionResult FinalBulkRecord(string user)
+        {
+            if (Session["dist"] != null)
+            {
+                int dist = Convert.ToInt32(Session["dpk"]);
+                Tbl_BulkInvoiceMaster obj = db.Tbl_BulkInvoiceMaster.Where(x => x.IsActive == true && x.DistFk == dist && x.Invoice == null && x.Status == "Process").FirstOrDefault();
+                obj.Status = "Pending";
+                obj.isSeen = false;
+                obj.cDate = Convert.ToDateTime(DateTime.Now, cult);
+                db.SaveChanges();
+                return Content("<script>alert('Order Created ....');window.location.href='/Dis_Inventory/OrderProduct'</script>");
+            }
+            else
+            {
+                return RedirectToAction("Distributor_Login", "Home");
+            }
+
+        }
+        public ActionResult OrderProduct(int? orderPk)
+        {
+            if (Session["dist"] != null)
+            {
+                int dist = Convert.ToInt32(Session["dpk"]);
+                ViewBag.pr = db.Tbl_Product.Where(x => x.IsActive == true).ToList();
+                ViewBag.data = db.VWBulkInvoiceMasters.Where(c => c.DistFk == dist && c.IsActive == true).ToList();
+                return View();
+            }
+            else
+            {
+                return Content("<script>alert('Please Login...');window.location.href='/Home/Distributor_Login'</script>");
+            }
+        }
+
+
+        [HttpPost]
+        public JsonResult CheckMinQntt(int? prodFk)
+        {
+            int adpk = Convert.ToInt32(Session["dpk"]);
+            Tbl_AvailableProdQntt dx = db.Tbl_AvailableProdQntt.Where(x => x.IsActive == true && x.productFk == prodFk && x.orderMasterFk == adpk && x.orderBy == "Distributor").FirstOrDefault();
+            if (dx == null)
+            {
+                var ert = "";
+                return Json(ert, JsonRequestBehavior.AllowGet);
+            }
+            else
+            {
+                Tbl_AvailableProdQntt dr = dx;
+
+                return Json(dr, JsonRequestBehavior.AllowGet);
+            }
+        }
+        public ActionResult EditOrder(int? OrderPk)
+        {
+            VWOrderProductMaster pk = db.VWOrderProductMasters.Where(x => x.IsActive == true && x.Oerder_pk == OrderPk).FirstOrDefault();
+            ViewBag.uData = pk;
+            return View();
+        }
+        [HttpPost]
+        public ActionResult Delete(int? Prod, int? sup, int? orderPk,int? exp)
+        {
+            if (Prod != null)
+            {
+                var DataOfProd = db.Tbl_Product.Where(x => x.IsActive == true && x.ProductPk == Prod).FirstOrDefault();
+                DataOfProd.IsActive = false;
+                db.SaveChanges();
+                return Content("<script>alert('Product Deleted....');window.location.href='/Dis_Inventory/AddProduct'</script>");
+            }
+            else if (sup != null)
+            {
+                var DataOfSup = db.SupplierMasters.Where(x => x.isactive == true && x.supplierpk == sup).FirstOrDefault();
+                DataOfSup.isactive = false;
+                db.SaveChanges();
+                return Content("<script>alert('Supplier Deleted....');window.location.href='/Dis_Inventory/AddSupplier'</script>");
+            }
+            else if (orderPk != null)
+            {
+                var DataOforder = db.tbl_OrderProduct.Where(x => x.IsActive == true && x.Oerder_pk == orderPk).FirstOrDefault();
+                DataOforder.IsActive = false;
+                db.SaveChanges();
+                return Content("<script>alert('Order Deleted....');window.location.href='/Dis_Inventory/OrderProduct'</script>");
+            }
+            else
+            {
+                return Content("<script>alert('Somthing Error Deleted....');window.location.href='/Dis_Inventory/OrderProduct'</script>");
+
+            }
+            
+        }
+
+        public ActionResult UsingQuantity(int? OrderPk)
+        {
+            if (Session["dist"] != null)
+            {
+                ViewBag.pk = OrderPk;
+                return View();
+            }
+            else
+            {
+                return Content("<script>alert('Please Login...');window.location.href='/Home/Distributor_Login'</script>");
+            }
+        }
+
+        [HttpPost]
+        public ActionResult RecieveOrder()
+        {
+            if (Session["dist"] != null)
+            {
+                int dist = Convert.ToInt32(Session["dpk"]);
+                ViewBag.req = db.VWBulkInvoiceMasters.Where(x => x.IsActive == true && x.DistFk == dist && (x.Status == "Delivered" || x.Status == "Complete")).ToList();
+                return View();
+            }
+            else
+            {
+                return Content("<script>alert('Please Login...');window.location.href='/Home/Distributor_Login'</script>");
+            }
+        }
+
+        public ActionResult Return_product(int? ret)
+        {
+            if (Session["dist"] != null)
+            {
+                if (ret != null)
+                {
+                    var ty = db.VWOrderProductMasters.Where(x => x.IsActive == true && x.Oerder_pk == ret).FirstOrDefault();
+
+                    ViewBag.uData = ty;
+                    return View();
+                }
+                else
+                {
+                    return Content("<script>alert('Somthing Error...');window.location.href='/Inventory/OrderProduct'</script>");
+                }
+            }
+            else
+            {
+                return Content("<script>alert('Please Login...');window.location.href='/Home/Distributor_Login'</script>");
+            }
+        }
+
+
+        public ActionResult SendPDf(int? emppk)
+        {
+            return View();
+        }
+
+        public ActionResult DetailOfOrderOfDistributor(int? orderPk)
+        {
+            if (Session["dist"] != null)
+            {
+                int dist = Convert.ToInt32(Session["dpk"]);
+                ViewBag.data = db.VWBulkInvoiceMasters.Where(c => c.DistFk == dist && c.IsActive == true && c.BulkPk == orderPk).FirstOrDefault();
+                ViewBag.prd = db.VWBulkProdMasters.Where(x => x.isaCative == true && x.distFk == dist && x.bulkFk == orderPk).ToList();
+                return View();
+            }
+            else
+            {
+                return Content("<script>alert('Please Login...');window.location.href='/Home/Distributor_Login'</script>");
+            }
+        }
+
+        public ActionResult RecieveingQuantity(FormCollection cllt, int? orderPk)
+        {
+            if (Session["dist"] != null)
+            {
+                int dist = Convert.ToInt32(Session["dpk"]);
+                ViewBag.data = db.VWBulkInvoiceMasters.Where(c => c.DistFk == dist && c.IsActive == true).ToList();
+                ViewBag.prd = db.VWBulkProdMasters.Where(x => x.isaCative == true && x.distFk == dist && x.bulkFk == orderPk).ToList();
+
+                return View();
+            }
+            else
+            {
+                return Content("<script>alert('Please Login...');window.location.href='/Home/Distributor_Login'</script>");
+            }
+        }
+
+        public ActionResult BulkPrductUpdateForDis_Inventory(FormCollection cllt, int? bulkFk)
+        {
+            if (Session["dist"] != null)
+            {
+                int dist = Convert.ToInt32(Session["dpk"]);
+                var lst = db.Tbl_BulkProductMaster.Where(x => x.bulkFk == bulkFk && x.isaCative == true).ToList();
+                foreach (var item in lst)
+                {
+                    item.recieveQntt = item.orderQntt;
+                    db.SaveChanges();
+                    Tbl_AvailableProdQntt gt = db.Tbl_AvailableProdQntt.Where(x => x.IsActive == true && x.productFk == item.prodFk && x.orderBy == "Distributor" && x.orderMasterFk == dist).FirstOrDefault();
+                    if (gt.availQntt != null)
+                    {
+                        gt.availQntt = gt.availQntt + item.orderQntt;
+                        db.SaveChanges();
+                    }
+                    else
+                    {
+                        gt.availQntt = item.orderQntt;
+                        db.SaveChanges();
+                    }
+                }
+                return Content("<script>alert('Order Completed ...');window.location.href='/Dis_Inventory/OrderProduct'</script>");
+            }
+            else
+            {
+                return Content("<script>alert('Please Login...');window.location.href='/Home/Distributor_Login'</script>");
+            }
+        }
+    }
+}

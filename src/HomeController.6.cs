@@ -1,0 +1,180 @@
+using System;
+using System.Linq;
+using System.Web;
+using System.Web.Mvc;
+using System.Data.Entity;
+using CyveDex.Models;
+
+namespace CyveDex.Controllers
+{
+    public partial class HomeController : Controller
+    {
+        public JsonResult SaveBulkOrder(Tbl_BulkProductMaster pd)
+        {
+            int UserId = int.Parse(Session["UID"].ToString());
+            int bulkFK = 0;
+            string rt = "";
+            var tm = db.Tbl_BulkInvoiceMaster
+                .Where(x => x.IsActive == true && x.UserPk == UserId && x.Status == "Process")
+                .FirstOrDefault();
+                if (tm == null)
+                {
+                    var maxn = db.Tbl_BulkInvoiceMaster.Where(x => x.IsActive == true).Max(x => x.OrderNo);
+                    var yy = new Tbl_BulkInvoiceMaster()
+                    {
+                        UserPk = UserId,
+                        Status = "Process",
+                        OrderFrom = "Customer",
+                        IsActive = true
+                    };
+                    if (maxn != null)
+                    {
+                        yy.OrderNo = maxn + 1;
+                    }
+                    else
+                    {
+                        yy.OrderNo = 1;
+                    }
+                    db.Tbl_BulkInvoiceMaster.Add(yy);
+                    db.SaveChanges();
+                    bulkFK = yy.BulkPk;
+                    }
+                    else
+                {
+                    bulkFK = tm.BulkPk;
+                }
+                Tbl_BulkProductMaster qq;
+                var tt = db.Tbl_BulkProductMaster.Where(x => x.userFk == UserId && x.bulkFk == bulkFK && x.isaCative == true && x.prodFk == pd.prodFk).FirstOrDefault();
+                if (tt != null)
+                {
+                    rt = "Record Already Exist !!!";
+                    return Json(rt, JsonRequestBehavior.AllowGet);
+                }
+                else
+                {
+                    qq = new Tbl_BulkProductMaster();
+                    qq.userFk = UserId;
+                    qq.prodFk = pd.prodFk;
+                    qq.bulkFk = bulkFK;
+                    qq.orderQntt = pd.orderQntt;
+                    qq.cdate = Convert.ToDateTime(DateTime.Now, cult);
+                    qq.isaCative = true;
+                    db.Tbl_BulkProductMaster.Add(qq);
+                    db.SaveChanges();
+                    rt = "Record Added";
+                    return Json(rt, JsonRequestBehavior.AllowGet);
+                }
+        }
+        public JsonResult All_BulkRecord(int? delPk)
+        {
+            int UserId = int.Parse(Session["UID"].ToString());
+            var look = db.VWBulkProdMasters.Where(x => x.isaCative == true).ToList();
+            var maxn = db.Tbl_BulkInvoiceMaster
+                .Where(x => x.IsActive == true && x.UserPk == UserId && x.Invoice == null && x.Status == "Process").FirstOrDefault();
+            if (maxn != null)
+            {
+                var eq = look.Where(x => x.userFk == UserId && x.bulkFk == maxn.BulkPk)
+                    .OrderByDescending(c => c.cdate)
+                    .ToList();
+                return Json(eq, JsonRequestBehavior.AllowGet);
+            }
+            else
+            {
+                return Json(true, JsonRequestBehavior.AllowGet);
+            }
+        }
+        public JsonResult DeleteBulk(int? delPk)
+        {
+            int UserId = int.Parse(Session["UID"].ToString());
+            var det = db.Tbl_BulkProductMaster.Where(x => x.isaCative == true).ToList();
+            var qw = det.Where(x => x.userFk == UserId && x.BukProd_Pk == delPk).FirstOrDefault();
+            qw.isaCative = false;
+            db.SaveChanges();
+            return Json(qw, JsonRequestBehavior.AllowGet);
+        }
+        public ActionResult FinalBulkRecord()
+        {
+            if (Session["Email"] != null)
+            {
+                int UserId = int.Parse(Session["UID"].ToString());
+                var maxn = db.Tbl_BulkInvoiceMaster
+                .Where(x => x.IsActive == true && x.UserPk == UserId && x.Invoice == null && x.Status == "Process").FirstOrDefault();
+                maxn.Status = "Pending";
+                maxn.isSeen = false;
+                maxn.cDate = Convert.ToDateTime(DateTime.Now, cult);
+                db.SaveChanges();
+                return Content("<script>alert('Thanks For Your Bulk Order. We will connect You soon... ');window.location.href='/Home/BulkOrder'</script>");
+            }
+            else
+            {
+                return RedirectToAction("Login", "Home");
+            }
+            
+        }
+
+        public ActionResult MyBulkOrders()
+        {
+            if (Session["Email"] != null)
+            {
+                int UserId = int.Parse(Session["UID"].ToString());
+                var inv = db.VWBulkInvoiceMasters
+                        .Where(x => x.IsActive == true && x.UserPk == UserId && x.Status!="Process")
+                        .OrderByDescending(x => x.cDate)
+                        .ToList();
+                ViewBag.inv = inv;
+                return View();
+            }
+            else
+            {
+                return RedirectToAction("Login", "Home");
+            }
+        }
+        public ActionResult BulkOrder_Detail(int? bulk)
+        {
+            if (Session["Email"] != null)
+            {
+                int user = int.Parse(Session["UID"].ToString());
+                var lo = db.VWBulkInvoiceMasters
+                    .Where(x => x.IsActive == true)
+                    .ToList();
+                var go = db.VWBulkProdMasters.Where(x => x.isaCative == true).ToList();
+                var prod = go.Where(x => x.bulkFk == bulk && x.userFk == user).ToList();
+                ViewBag.prod = prod;
+                var data = go.Where(x => x.isaCative == true && x.bulkFk == bulk && x.userFk == user).FirstOrDefault();
+                ViewBag.data = data;
+                var flt = db.Tbl_Add_Fault
+                    .Where(x => x.IsActive == true)
+                    .ToList();
+                ViewBag.flt = flt;
+                return View();
+            }
+            else
+            {
+                return RedirectToAction("Login", "Home");
+            }
+        }
+        public ActionResult OrderComplain(int? OrderNo)
+        {
+            if (Session["Email"] != null)
+            {
+                int UserId = int.Parse(Session["UID"].ToString());
+                var sys = db.View_OrderList.Where(x=>x.OrderNo== OrderNo).ToList();
+                var data = sys.Where(x => x.OrderNo == OrderNo).FirstOrDefault();
+                ViewBag.data = data;
+                var prod = sys;
+                ViewBag.prod = prod;
+                var flt = db.Tbl_Add_Fault
+                    .Where(x => x.IsActive == true)
+                    .ToList();
+                ViewBag.flt = flt;
+                var comp = db.VWProductComplainMasters.Where(x => x.IsAsctive == true && x.ProOrderNO == OrderNo).ToList();
+                ViewBag.comp = comp;
+                return View();
+            }
+            else
+            {
+                return RedirectToAction("Login", "Home");
+            }
+        }
+    }
+}
