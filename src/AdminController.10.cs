@@ -2,7 +2,6 @@ using System.Linq;
 using System.Web;
 using System.Web.Mvc;
 using System.Web.Security;
-using CyveDex.Filters;
 using CyveDex.Models;
 
 namespace CyveDex.Controllers

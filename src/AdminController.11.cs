@@ -1,4 +1,3 @@
-using Microsoft.AspNet.Identity;
 using System;
 using System.Linq;
 using System.Web;

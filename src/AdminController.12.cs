@@ -11,7 +11,6 @@ using System.Net.Security;
 using Spire.Xls;
 using ZXing;
 using System.Drawing.Imaging;
-using Microsoft.AspNet.Identity.Owin;
 namespace CyveDex.Controllers
 {
     public partial class AdminController : Controller

@@ -6,7 +6,6 @@ using System.Web.Mvc;
 using CyveDex.Models;
 using System.Data.SqlClient;
 using System.Data;
-using CyveDex.Class;
 using Spire.Xls;
 using System.IO;
 

@@ -10,7 +10,6 @@ using System.Web.Hosting;
 using System.Web.Mvc;
 using System.Web.Security;
 using CyveDex.Models;
-using CyveDex.Models.ViewModels;
 using ZXing.Rendering;
 
 

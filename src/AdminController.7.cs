@@ -6,7 +6,6 @@ using System.Linq;
 using System.Web.Mvc;
 using System.Web.UI.WebControls;
 using CyveDex.Models;
-using CyveDex.ViewModel;
 
 namespace CyveDex.Controllers
 {

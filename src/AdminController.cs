@@ -9,6 +9,8 @@ namespace CyveDex.Controllers
 {
     public partial class AdminController : Controller
     {
+        MisaroEntities2 db = new MisaroEntities2();
+        System.Globalization.CultureInfo cult = new System.Globalization.CultureInfo("hi-IN");
         public ActionResult DashBoard()
         {
             // Staff count as logged in whenever Session["UserName"] is set. Without it every

@@ -1,5 +1,3 @@
-using Microsoft.AspNet.Identity;
-using Microsoft.Owin.Security;
 using System;
 using System.Linq;
 using System.Web;

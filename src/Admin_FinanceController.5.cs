@@ -3,12 +3,8 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Web;
 using System.Web.Mvc;
-using CyveDex.Common;
 using CyveDex.Models;
-using CyveDex.ViewModels;
 using System.Data.SqlClient;
-using CyveDex.Controllers.Super_Admin;
-using CyveDex.Common.Notification;
 using System.Data;
 using System.Web.Script.Serialization;
 

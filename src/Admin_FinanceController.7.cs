@@ -2,7 +2,6 @@ using System.Linq;
 using System.Web;
 using System.Web.Mvc;
 using CyveDex.Models;
-using CyveDex.ViewModel;
 using System.Globalization;
 namespace CyveDex.Controllers
 {
@@ -10,7 +9,6 @@ namespace CyveDex.Controllers
     {
         CultureInfo cult = new CultureInfo("hi-IN");
 
-        MisaroEntities2 db = new MisaroEntities2();
         #region TotalPurchaseRecord
         /// <summary>
         /// Filters by PayDate: all three parts set gives one day, year and month without a day give

@@ -6,7 +6,7 @@ using CyveDex.Models;
 
 namespace CyveDex.Controllers
 {
-    public class Admin_FinanceController : Controller
+    public partial class Admin_FinanceController : Controller
     {
         MisaroEntities2 db = new MisaroEntities2();
         // GET: Admin_Finance

@@ -7,11 +7,8 @@ using CyveDex.Models;
 
 namespace CyveDex.Controllers
 {
-    public class HomeController : Controller
+    public partial class HomeController : Controller
     {
-        System.Globalization.CultureInfo cult = new System.Globalization.CultureInfo("fr-FR");
-        MisaroEntities2 db = new MisaroEntities2();
-
         private int CurrentUserId()
         {
             int id;
