@@ -154,7 +154,7 @@ namespace CyveDex.Controllers
             if (prodFk != null)
             {
                 int adpk = Convert.ToInt32(Session["AdminId"]);
-                var comId = db.Tbl_Register_Complain_Master.Where(x => x.IsAsctive == true && x.MasterFk==adpk && x.MasterType == "Admin" && x.userFk == userFk && x.Status == "Process").FirstOrDefault();
+                var comId = db.Tbl_Register_Complain_Master.Where(x => x.IsAsctive == true && x.MasterFk==adpk && x.MasterType == "Admin" && x.userFk == userFk && x.Status == "Pending").FirstOrDefault();
                 var result = db.VwProductComFaults.Where(x => x.IsActive == true && x.Userfk == userFk && x.ComplainFk == comId.Complain_Pk).OrderByDescending(x => x.cdate).ToList();
                 return Json(result, JsonRequestBehavior.AllowGet);
             }
