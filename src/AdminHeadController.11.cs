@@ -19,7 +19,7 @@ namespace CyveDex.Controllers
                 // Rows are grouped by OrderNo and only the highest OrderPk of each is kept, so
                 // each delivered order appears once. ToList loads the lists, so the date filters
                 // below run in memory.
-                var or = db.View_OrderList.Where(x => x.DeliveryDate != null && x.DeliveryFk != null).GroupBy(x => x.OrderNo).Select(x => x.OrderByDescending(y => y.OrderPk).FirstOrDefault()).OrderByDescending(x => x.DeliveryDate).ToList();
+                var or = db.View_OrderList.Where(x => x.DeliveryDate != null && x.DeliveryFk != null).ToList().GroupBy(x => x.OrderNo).Select(x => x.OrderByDescending(y => y.OrderPk).FirstOrDefault()).OrderByDescending(x => x.DeliveryDate).ToList();
 
 
                 var am = db.VWBulkInvoiceMasters.Where(x =>x.IsActive==true && x.DeliveryFk != null && x.DeliverDate != null).OrderByDescending(x=>x.DeliverDate).ToList();

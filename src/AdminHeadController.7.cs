@@ -19,7 +19,7 @@ namespace CyveDex.Controllers
                 // ToList loads every admin fund row above order 1000 once, so the date filters
                 // below run in memory.
                 List<vw_Fund2_master> fund = db.vw_Fund2_master.Where(x => x.FundMaster == "Admin" && x.order_no > 1000).ToList();
-                List<VWBulkInvoiceMaster> bulk = db.VWBulkInvoiceMasters.Where(x=>x.IsActive==true).GroupBy(x => x.UserPk).Select(x => x.OrderByDescending(y => y.UserPk).FirstOrDefault()).ToList();
+                List<VWBulkInvoiceMaster> bulk = db.VWBulkInvoiceMasters.Where(x=>x.IsActive==true).ToList().GroupBy(x => x.UserPk).Select(x => x.OrderByDescending(y => y.UserPk).FirstOrDefault()).ToList();
                 ViewBag.bulk = bulk;
                 // Lifted int? comparisons are false when the value is null, so a null year never
                 // enters the first three branches.

@@ -64,7 +64,7 @@ namespace CyveDex.Controllers
             if (Session["UserName5"] != null)
             {
                 // One row per supplier: its newest active payment by PayDate.
-                var sup =db.VWSupplierPayMasters.Where(x=>x.IsActive==true).GroupBy(x=>x.SuppliearFk).Select(x=>x.OrderByDescending(y=>y.PayDate).FirstOrDefault()).ToList();
+                var sup =db.VWSupplierPayMasters.Where(x=>x.IsActive==true).ToList().GroupBy(x=>x.SuppliearFk).Select(x=>x.OrderByDescending(y=>y.PayDate).FirstOrDefault()).ToList();
 
                 ViewBag.sup = sup;
 
