@@ -236,14 +236,14 @@ namespace CyveDex.Controllers
                 var DataOfProd = db.Tbl_Product.Where(x => x.IsActive == true && x.ProductPk == Prod).FirstOrDefault();
                 DataOfProd.IsActive = false;
                 db.SaveChanges();
-                return Content("<script>alert('Product Deleted....');window.location.href='/Dis_Inventory/AddProduct'</script>");
+                return Content("<script>alert('Product Deleted....');window.location.href='/Dis_Inventory/OrderProduct'</script>");
             }
             else if (sup != null)
             {
                 var DataOfSup = db.SupplierMasters.Where(x => x.isactive == true && x.supplierpk == sup).FirstOrDefault();
                 DataOfSup.isactive = false;
                 db.SaveChanges();
-                return Content("<script>alert('Supplier Deleted....');window.location.href='/Dis_Inventory/AddSupplier'</script>");
+                return Content("<script>alert('Supplier Deleted....');window.location.href='/Dis_Inventory/OrderProduct'</script>");
             }
             else if (orderPk != null)
             {

@@ -436,6 +436,47 @@ namespace CyveDex.Controllers
         }
 
 
+        public ActionResult AddProduct()
+        {
+            if (Session["UserName3"] != null)
+            {
+                ViewBag.pr = db.Tbl_Product.Where(x => x.IsActive == true).ToList();
+                return View();
+            }
+            else
+            {
+                return Content("<script>alert('Please Login...');window.location.href='/Home/AdminLogin'</script>");
+            }
+        }
+
+        public ActionResult AddSupplier()
+        {
+            if (Session["UserName3"] != null)
+            {
+                ViewBag.spl = db.SupplierMasters.Where(x => x.isactive == true).ToList();
+                return View();
+            }
+            else
+            {
+                return Content("<script>alert('Please Login...');window.location.href='/Home/AdminLogin'</script>");
+            }
+        }
+
+        [HttpPost]
+        public ActionResult AddSupplier(string suppliername)
+        {
+            if (Session["UserName3"] != null)
+            {
+                db.SupplierMasters.Add(new SupplierMaster() { suppliername = suppliername, isactive = true });
+                db.SaveChanges();
+                return Content("<script>alert('Supplier Added....');window.location.href='/Inventory/AddSupplier'</script>");
+            }
+            else
+            {
+                return Content("<script>alert('Please Login...');window.location.href='/Home/AdminLogin'</script>");
+            }
+        }
+
         public JsonResult AllProdOrderData(int ?OrderNO)
         {
           var data=db.VwOrderProdFromSupplierMasters.Where(x=>x.IsActive==true && x.OrderNOs==OrderNO).ToList();
@@ -597,7 +638,7 @@ namespace CyveDex.Controllers
 
             if (Session["UserName3"] != null)
             {
-                var ord = db.View_OrderList.Where(x => x.DeliveryDate != null && x.DeliveryFk != null).GroupBy(x => x.OrderNo).Select(x => x.OrderByDescending(y => y.OrderPk).FirstOrDefault()).OrderByDescending(x => x.DeliveryDate).ToList();
+                var ord = db.View_OrderList.Where(x => x.DeliveryDate != null && x.DeliveryFk != null).ToList().GroupBy(x => x.OrderNo).Select(x => x.OrderByDescending(y => y.OrderPk).FirstOrDefault()).OrderByDescending(x => x.DeliveryDate).ToList();
                 ViewBag.ord = ord;
 
                 var bulk = db.VWBulkInvoiceMasters.Where(x => x.IsActive == true && x.DeliveryFk != null && x.DeliverDate != null).OrderByDescending(x => x.DeliverDate).ToList();
