@@ -147,7 +147,7 @@ namespace CyveDex.Controllers
                 Session["dist"] = bind.nameOfDist;
                 Session["dpk"] = bind.dist_pk;
                 return Content("<script>alert('Welcome to Distributor Zone');" +
-                "window.location.href='/Distributor/DashBoard'</script>");
+                "window.location.href='/Dis_Inventory/Dashboard'</script>");
             }
             else
             {
