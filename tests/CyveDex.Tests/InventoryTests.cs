@@ -1,0 +1,254 @@
+using System;
+using Xunit;
+
+namespace CyveDex.Tests
+{
+    public class InventoryTests
+    {
+        static int Int(string sql, params object[] args) { return Convert.ToInt32(Db.Scalar(sql, args)); }
+
+        static int Quantity(int prod) { return Int("SELECT Quantity FROM Tbl_Product WHERE ProductPk = @p0", prod); }
+
+        static int Available(int prod) { return Int("SELECT availQntt FROM Tbl_AvailableProdQntt WHERE productFk = @p0 AND orderBy = 'Admin'", prod); }
+
+        /// <summary>The inventory manager adds a supplier, orders the product from him and places the order; returns the order's pk.</summary>
+        static int SupplierOrder(Site s, int prod, int quantity)
+        {
+            string supplier = Db.Unique("Supplier");
+            s.Post("/Inventory/AddSupplier", "suppliername", supplier);
+            int sup = Int("SELECT supplierpk FROM SupplierMaster WHERE suppliername = @p0", supplier);
+            Assert.Equal("\"Record Added\"", s.Post("/Inventory/OrderProductFromSupplier", "sup", sup, "prod", prod, "orderQntt", quantity));
+            s.Get("/Inventory/FinalSuplierOrder");
+            return Int("SELECT OrderFk FROM Tbl_PRoductOrderFromSupplier WHERE prodfk = @p0", prod);
+        }
+
+        static int Item(int order) { return Int("SELECT OrderSuplierProPK FROM Tbl_PRoductOrderFromSupplier WHERE OrderFk = @p0", order); }
+
+        static int NewOrderNo() { return Int("SELECT IFNULL(MAX(OrderNo), 1000) + 1 FROM Tbl_Order"); }
+
+        static Site Distributor() { var s = new Site(); s.DistributorSignIn(); return s; }
+
+        static int DistPk() { return Int("SELECT dist_pk FROM Tbl_Distributor WHERE emailOfDist = 'distributor@cyvedex.local'"); }
+
+        /// <summary>The distributor orders the product from the company and places the order; returns the invoice's BulkPk.</summary>
+        static int DistributorOrder(Site s, int prod, int quantity)
+        {
+            Assert.Equal("\"Record Added\"", s.Post("/Dis_Inventory/SaveBulkOrder", "prodFk", prod, "orderQntt", quantity));
+            s.Get("/Dis_Inventory/FinalBulkRecord");
+            return Int("SELECT bulkFk FROM Tbl_BulkProductMaster WHERE prodFk = @p0 AND distFk = @p1", prod, DistPk());
+        }
+
+        [Fact]
+        public void J46_StockPagesSeparateLowFromSufficientStock()
+        {
+            string low = Db.Unique("Low stevia"), plenty = Db.Unique("Plenty stevia");
+            int lowPk = Db.Product(low, quantity: 3);
+            Db.Product(plenty, quantity: 50);
+            var s = Site.As("Inventory Manager");
+            string dashboard = s.Get("/Inventory/In_DashbOard");
+            Assert.Contains(low, dashboard);
+            Assert.DoesNotContain(plenty, dashboard);
+            Assert.Contains(plenty, s.Get("/Inventory/Stock_In"));
+            Assert.Contains(low + ": 3 available", s.Get("/Inventory/Stock_Out?prd=" + lowPk));
+            Assert.Contains("\"availQntt\":3", s.Post("/Inventory/CheckMinQntt", "prodFk", lowPk));
+        }
+
+        [Fact]
+        public void J47_TheInventoryManagerOrdersFromASupplier()
+        {
+            string name = Db.Unique("Ordered stevia");
+            int prod = Db.Product(name);
+            var s = Site.As("Inventory Manager");
+            string supplier = Db.Unique("Supplier");
+            s.Post("/Inventory/AddSupplier", "suppliername", supplier);
+            Assert.Contains(supplier, s.Get("/Inventory/OrderProduct"));
+            int sup = Int("SELECT supplierpk FROM SupplierMaster WHERE suppliername = @p0", supplier);
+            Assert.Equal("\"Record Added\"", s.Post("/Inventory/OrderProductFromSupplier", "sup", sup, "prod", prod, "orderQntt", 20));
+            Assert.Equal("\"Record Already Exist\"", s.Post("/Inventory/OrderProductFromSupplier", "sup", sup, "prod", prod, "orderQntt", 20));
+            Assert.Contains(name, s.Post("/Inventory/All_ProductSupRecord"));
+            Assert.Equal("/Inventory/OrderProduct", Site.Target(s.Get("/Inventory/FinalSuplierOrder")));
+            int order = Int("SELECT OrderFk FROM Tbl_PRoductOrderFromSupplier WHERE prodfk = @p0", prod);
+            Assert.Equal("Pending", Db.Scalar("SELECT Status FROM tbl_OrderProduct WHERE Oerder_pk = @p0", order));
+            Assert.Contains(name, s.Post("/Inventory/AllProdOrderData", "OrderNO", Db.Scalar("SELECT SupOrderNo FROM tbl_OrderProduct WHERE Oerder_pk = @p0", order)));
+            Assert.Contains("EditOrder?OrderPk=" + order + "\"", s.Get("/Inventory/OrderProduct"));
+            s.Post("/Inventory/DeletOrder", "pk", Item(order));
+            Assert.DoesNotContain(name, s.Get("/Inventory/EditOrder?OrderPk=" + order));
+            Assert.Equal("/Inventory/OrderProduct", Site.Target(s.Post("/Inventory/Delete", "orderPk", order)));
+            Assert.DoesNotContain("EditOrder?OrderPk=" + order + "\"", s.Get("/Inventory/OrderProduct"));
+        }
+
+        [Fact]
+        public void J48_ReceivingAndReturningMoveTheProductsQuantityAndItsAvailableQuantity()
+        {
+            string name = Db.Unique("Received stevia");
+            int prod = Db.Product(name, quantity: 50);
+            var s = Site.As("Inventory Manager");
+            int order = SupplierOrder(s, prod, 20);
+            Assert.Contains(name, s.Get("/Inventory/EditOrder?OrderPk=" + order));
+            s.Post("/Inventory/EditOrder", "ordprodPk", Item(order), "RecieveQuantity", 15, "RecieveDate", "2024-05-01", "Status", "Half Recieve");
+            Assert.Equal(65, Quantity(prod));
+            Assert.Equal(65, Available(prod));
+            Assert.Contains("Return_product?ret=" + order + "\"", s.Get("/Inventory/RecieveOrder"));
+            Assert.Contains(name, s.Get("/Inventory/Return_product?ret=" + order));
+            s.Post("/Inventory/Return_product", "ret", order, "ordprodPk", Item(order), "ReturnQuantity", 5, "Returndate", "2024-05-03");
+            Assert.Equal(60, Quantity(prod));
+            Assert.Equal(60, Available(prod));
+            Assert.Contains("Return_product?ret=" + order + "\"", s.Get("/Inventory/ReturnProductList"));
+        }
+
+        [Fact]
+        public void ReceivingMoreThanWasOrderedIsRefused()
+        {
+            int prod = Db.Product(Db.Unique("Over stevia"), quantity: 50);
+            var s = Site.As("Inventory Manager");
+            int order = SupplierOrder(s, prod, 20);
+            string answer = s.Post("/Inventory/EditOrder", "ordprodPk", Item(order), "RecieveQuantity", 25, "RecieveDate", "2024-05-01", "Status", " Recieved");
+            Assert.Equal("/Inventory/EditOrder?OrderPk=" + order, Site.Target(answer));
+            Assert.Equal(50, Quantity(prod));
+            Assert.Equal(50, Available(prod));
+        }
+
+        [Fact]
+        public void J49_TheInventoryManagerSendsACustomersBulkOrder()
+        {
+            string name = Db.Unique("Bulk stevia");
+            int prod = Db.Product(name, quantity: 50);
+            int bulk = Db.Insert("INSERT INTO Tbl_BulkInvoiceMaster (IsActive, UserPk, Status, OrderNo, OrderFrom, DeliverDate, DeliveryFk) SELECT 1, 1, 'Pending', IFNULL(MAX(OrderNo), 0) + 1, 'Customer', @p0, 1 FROM Tbl_BulkInvoiceMaster", DateTime.Now);
+            Db.Insert("INSERT INTO Tbl_BulkProductMaster (prodFk, bulkFk, isaCative, userFk, orderQntt) VALUES (@p0, @p1, 1, 1, 8)", prod, bulk);
+            var s = Site.As("Inventory Manager");
+            Assert.Contains("ViewBUlkOrderDetail?bulk=" + bulk + "&amp;", s.Get("/Inventory/ManageInventory"));
+            Assert.Contains("ViewBUlkOrderDetail?bulk=" + bulk + "&amp;", s.Get("/Inventory/BulkOrder_ByCutomer"));
+            Assert.Contains(name, s.Get("/Inventory/ViewBUlkOrderDetail?bulk=" + bulk + "&UserFk=1"));
+            Assert.Contains("\"orderQntt\":8", s.Post("/Inventory/ChckQuantiy", "blkPrd", prod, "userfk", 1, "bulk", bulk));
+            s.Post("/Inventory/BulkPrductUpdateForInventory", "userfk", 1, "bulkFk", bulk, "prodPks", prod, "sendQ", 6);
+            Assert.Equal(6, Int("SELECT sendQntt FROM Tbl_BulkProductMaster WHERE bulkFk = @p0", bulk));
+            Assert.Equal(44, Quantity(prod));
+            Assert.Equal(44, Available(prod));
+            Assert.Equal("Yes", Db.Scalar("SELECT isTransferFromInventory FROM Tbl_BulkInvoiceMaster WHERE BulkPk = @p0", bulk));
+        }
+
+        [Fact]
+        public void CompletingACustomerOrderFromInventoryTakesItsQuantitiesOffTheStock()
+        {
+            int prod = Db.Product(Db.Unique("Dispatched stevia"), quantity: 50);
+            int no = NewOrderNo();
+            Db.Insert("INSERT INTO Tbl_Order (OrderNo, OrderStatus, ProductFk, UserFk, OrderQuantity, ProductPrice, OrderDate, DeliveryFk, DeliveryDate) VALUES (@p0, 'Pending', @p1, 1, 4, 100, @p2, 1, @p2)", no, prod, DateTime.Now);
+            var s = Site.As("Inventory Manager");
+            Assert.Contains("name=\"orderNo\" value=\"" + no + "\"", s.Get("/Inventory/ManageInventory"));
+            Assert.Contains("Completed", s.Post("/Inventory/CompleteOrderFromInventory", "orderNo", no));
+            Assert.Equal(46, Quantity(prod));
+            Assert.Equal(46, Available(prod));
+            Assert.Equal("Yes", Db.Scalar("SELECT isTransferFromInventory FROM Tbl_Order WHERE OrderNo = @p0", no));
+        }
+
+        [Fact]
+        public void CompletingAComplaintFromInventoryTakesTheReplacementOffTheStock()
+        {
+            string name = Db.Unique("Replaced stevia");
+            int prod = Db.Product(name, quantity: 50);
+            int complaint = Db.Insert("INSERT INTO Tbl_Register_Complain_Master (IsAsctive, Status, prodfk, damageQntt, DeliverDate, DeliverUserFk) VALUES (1, 'Pending', @p0, 2, @p1, 1)", prod, DateTime.Now);
+            var s = Site.As("Inventory Manager");
+            Assert.Contains(name, s.Get("/Inventory/ReturnProductComplain"));
+            s.Post("/Inventory/CompleteComplainFromInventory", "orderNo", complaint);
+            Assert.Equal(48, Quantity(prod));
+            Assert.Equal(48, Available(prod));
+        }
+
+        [Fact]
+        public void J50_DeletingAProductOrASupplierReturnsToItsList()
+        {
+            string name = Db.Unique("Deleted stevia"), supplier = Db.Unique("Supplier");
+            int prod = Db.Product(name);
+            var s = Site.As("Inventory Manager");
+            Assert.Contains(name, s.Get("/Inventory/AddProduct"));
+            Assert.Equal("/Inventory/AddProduct", Site.Target(s.Post("/Inventory/Delete", "Prod", prod)));
+            Assert.DoesNotContain(name, s.Get("/Inventory/AddProduct"));
+            s.Post("/Inventory/AddSupplier", "suppliername", supplier);
+            Assert.Contains(supplier, s.Get("/Inventory/AddSupplier"));
+            int sup = Int("SELECT supplierpk FROM SupplierMaster WHERE suppliername = @p0", supplier);
+            Assert.Equal("/Inventory/AddSupplier", Site.Target(s.Post("/Inventory/Delete", "sup", sup)));
+            Assert.DoesNotContain(supplier, s.Get("/Inventory/AddSupplier"));
+            s.Get("/Inventory/SendPDf");
+        }
+
+        [Fact]
+        public void J16_TheDistributorSignsInAndReachesHisDashboard()
+        {
+            var s = new Site();
+            string target = Site.Target(s.DistributorSignIn());
+            Assert.Equal("/Dis_Inventory/Dashboard", target);
+            Assert.Contains("/Dis_Inventory/OrderProduct", s.Get(target));
+        }
+
+        [Fact]
+        public void J51_TheDistributorSeesHisStock()
+        {
+            string low = Db.Unique("Dist low"), plenty = Db.Unique("Dist plenty");
+            int lowPk = Db.Product(low), plentyPk = Db.Product(plenty);
+            string sql = "INSERT INTO Tbl_AvailableProdQntt (productFk, availQntt, minQntt, orderBy, orderMasterFk, IsActive) VALUES (@p0, @p1, 100, 'Distributor', @p2, 1)";
+            Db.Insert(sql, lowPk, 7, DistPk());
+            Db.Insert(sql, plentyPk, 300, DistPk());
+            var s = Distributor();
+            string stockOut = s.Get("/Dis_Inventory/Stock_Out");
+            Assert.Contains(low, stockOut);
+            Assert.DoesNotContain(plenty, stockOut);
+            Assert.Contains(plenty, s.Get("/Dis_Inventory/Stock_In"));
+            Assert.Contains("\"availQntt\":7", s.Post("/Dis_Inventory/CheckMinQntt", "prodFk", lowPk));
+        }
+
+        [Fact]
+        public void J52_TheDistributorPlacesABulkOrder()
+        {
+            string name = Db.Unique("Dist order"), dropped = Db.Unique("Dist dropped");
+            int prod = Db.Product(name), other = Db.Product(dropped);
+            var s = Distributor();
+            Assert.Contains(name, s.Get("/Dis_Inventory/OrderProduct"));
+            s.Post("/Dis_Inventory/SaveBulkOrder", "prodFk", other, "orderQntt", 3);
+            Assert.Contains(dropped, s.Post("/Dis_Inventory/All_BulkRecord"));
+            s.Post("/Dis_Inventory/DeleteBulk", "delPk", Int("SELECT BukProd_Pk FROM Tbl_BulkProductMaster WHERE prodFk = @p0", other));
+            Assert.DoesNotContain(dropped, s.Post("/Dis_Inventory/All_BulkRecord"));
+            int bulk = DistributorOrder(s, prod, 12);
+            Assert.Equal("Pending", Db.Scalar("SELECT Status FROM Tbl_BulkInvoiceMaster WHERE BulkPk = @p0", bulk));
+            Assert.Contains("DetailOfOrderOfDistributor?orderPk=" + bulk + "\"", s.Get("/Dis_Inventory/OrderProduct"));
+            Assert.Contains(name, s.Get("/Dis_Inventory/DetailOfOrderOfDistributor?orderPk=" + bulk));
+        }
+
+        [Fact]
+        public void ADistributorsBulkOrderGetsTheNextOrderNumber()
+        {
+            Db.Execute("UPDATE Tbl_BulkInvoiceMaster SET Status = 'Pending' WHERE DistFk = @p0 AND Status = 'Process'", DistPk());
+            int max = Int("SELECT IFNULL(MAX(OrderNo), 0) FROM Tbl_BulkInvoiceMaster WHERE IsActive = 1");
+            int bulk = DistributorOrder(Distributor(), Db.Product(Db.Unique("Numbered")), 2);
+            Assert.Equal(max + 1, Int("SELECT OrderNo FROM Tbl_BulkInvoiceMaster WHERE BulkPk = @p0", bulk));
+        }
+
+        [Fact]
+        public void J53_TheDistributorReceivesADeliveredOrder()
+        {
+            string name = Db.Unique("Dist received");
+            int prod = Db.Product(name);
+            var s = Distributor();
+            int bulk = DistributorOrder(s, prod, 9);
+            Db.Execute("UPDATE Tbl_BulkInvoiceMaster SET Status = 'Delivered' WHERE BulkPk = @p0", bulk);
+            Assert.Contains("RecieveingQuantity?orderPk=" + bulk + "\"", s.Post("/Dis_Inventory/RecieveOrder"));
+            Assert.Contains(name, s.Get("/Dis_Inventory/RecieveingQuantity?orderPk=" + bulk));
+            s.Post("/Dis_Inventory/BulkPrductUpdateForDis_Inventory", "bulkFk", bulk);
+            Assert.Equal(9, Int("SELECT availQntt FROM Tbl_AvailableProdQntt WHERE productFk = @p0 AND orderBy = 'Distributor'", prod));
+            s.Get("/Dis_Inventory/UsingQuantity?OrderPk=" + bulk);
+            s.Get("/Dis_Inventory/SendPDf");
+            Assert.Equal("/Dis_Inventory/OrderProduct", Site.Target(s.Post("/Dis_Inventory/Delete", "Prod", Db.Product(Db.Unique("Gone")))));
+        }
+
+        [Fact]
+        public void J57_ADeliveryManSeesAnOrderAssignedToHim()
+        {
+            int no = NewOrderNo();
+            Db.Insert("INSERT INTO Tbl_Order (OrderNo, OrderStatus, ProductFk, UserFk, OrderQuantity, OrderDate) VALUES (@p0, 'Pending', @p1, 1, 1, @p2)", no, Db.Product(Db.Unique("Delivered")), DateTime.Now);
+            int man = Int("SELECT DeliveryManPk FROM Tbl_DeliveryManMaster WHERE delEmail = 'delivery@cyvedex.local'");
+            Site.As("CRM Manager").Post("/Admin_CRM/AddDeliveryMan", "delPk", man, "Order", no, "delDate", "2024-06-01");
+            var s = new Site();
+            string target = Site.Target(s.StaffSignIn("Delivery"));
+            Assert.Contains("<td>" + no + "</td>", s.Get(target));
+        }
+    }
+}
