@@ -101,10 +101,10 @@ namespace CyveDex.Controllers
                 ViewBag.SaleRecord = SaleRecord;
                 int adminId = Convert.ToInt32(Session["AdminId"]);
 
-                List<View_OrderList> data = db.View_OrderList.Where(x => x.OrderStatus == "Complete" || x.OrderStatus == "Delivered").GroupBy(x => x.OrderNo).Select(x => x.OrderByDescending(y=>y.OrderPk).FirstOrDefault()).OrderByDescending(y => y.CompleteOrderDate).ToList();
+                List<View_OrderList> data = db.View_OrderList.Where(x => x.OrderStatus == "Complete" || x.OrderStatus == "Delivered").ToList().GroupBy(x => x.OrderNo).Select(x => x.OrderByDescending(y=>y.OrderPk).FirstOrDefault()).OrderByDescending(y => y.CompleteOrderDate).ToList();
                 ViewBag.data = data;
 
-                List<VWBulkInvoiceMaster> bulk = db.VWBulkInvoiceMasters.Where(x => x.IsActive == true).GroupBy(x => x.UserPk).Select(x => x.OrderByDescending(y => y.UserPk).FirstOrDefault()).ToList();
+                List<VWBulkInvoiceMaster> bulk = db.VWBulkInvoiceMasters.Where(x => x.IsActive == true).ToList().GroupBy(x => x.UserPk).Select(x => x.OrderByDescending(y => y.UserPk).FirstOrDefault()).ToList();
                 ViewBag.bulk = bulk;
 
 

@@ -114,7 +114,7 @@ namespace CyveDex.Controllers
                 var spl = db.SupplierMasters.Where(x => x.isactive == true).ToList();
                 ViewBag.spl = spl;
                 // Keeps one row per SuppliearFk, the one with the latest PayDate.
-                var sup = db.VWSupplierPayMasters.Where(x => x.IsActive == true).GroupBy(x => x.SuppliearFk).Select(x => x.OrderByDescending(y => y.PayDate).FirstOrDefault()).ToList();
+                var sup = db.VWSupplierPayMasters.Where(x => x.IsActive == true).ToList().GroupBy(x => x.SuppliearFk).Select(x => x.OrderByDescending(y => y.PayDate).FirstOrDefault()).ToList();
 
                 ViewBag.sup = sup;
 
