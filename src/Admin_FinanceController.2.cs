@@ -16,7 +16,7 @@ namespace CyveDex.Controllers
             {
                 ViewBag.totalPurchases = totalPurchases;
                 int adminId= Convert.ToInt32(Session["AdminId"]);
-                List<VWOrderProductMaster> data = db.VWOrderProductMasters.Where(x => x.IsActive == true && x.OrderBY=="Admin" && x.Status != "Pending" ).ToList();
+                List<VWOrderProductMaster> data = db.VWOrderProductMasters.Where(x => x.IsActive == true && x.OrderBY=="Admin" && x.Status != "Pending" && x.Status != "Process" ).ToList();
                 if (year > 0 && month > 0 && day > 0)
                 {
                     List<VWOrderProductMaster> dayVise = data.Where(x => x.Recieve_date.Value.Day == day && x.Recieve_date.Value.Month == month && x.Recieve_date.Value.Year == year && x.IsActive == true).ToList();

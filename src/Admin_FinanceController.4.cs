@@ -127,7 +127,7 @@ namespace CyveDex.Controllers
                 if (seams.Count == 0)
                 {
                     int adpk = Convert.ToInt32(Session["AdminId"]);
-                    var order = db.Tbl_Order.Where(x => x.OrderNo == pr.orderNo).SingleOrDefault();
+                    var order = db.Tbl_Order.Where(x => x.OrderNo == pr.orderNo).FirstOrDefault();
                     var orderbulk = db.Tbl_BulkInvoiceMaster.Where(x => x.OrderNo == pr.orderNo && x.IsActive == true && x.Status == "Complete").SingleOrDefault();
 
                     if (order != null || orderbulk != null)

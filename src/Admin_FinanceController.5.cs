@@ -50,7 +50,7 @@ namespace CyveDex.Controllers
                 if (list.Count == 0)
                 {
                     Int32 adpk = Convert.ToInt32(Session["AdminId"]);
-                    var val = db.Tbl_Order.Where(x => x.OrderNo == sp.OrderNos && x.UserFk == sp.customerFk).SingleOrDefault();
+                    var val = db.Tbl_Order.Where(x => x.OrderNo == sp.OrderNos && x.UserFk == sp.customerFk).FirstOrDefault();
                     var val2 = db.Tbl_BulkInvoiceMaster.Where(x => x.OrderNo == sp.OrderNos && x.IsActive == true && x.UserPk == sp.customerFk && x.Status == "Complete").SingleOrDefault();
                     if (val != null || val2 != null)
                     {

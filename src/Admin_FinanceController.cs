@@ -60,7 +60,7 @@ namespace CyveDex.Controllers
                 });
             var sale3 = sale.Select(y => new
             {
-                Amount =((Double?)(y.Amount+sale2.Sum(x=>x.Amount))*0.18)+(Double?)(y.Amount+sale2.Sum(x=>x.Amount)),
+                Amount =((Double?)(y.Amount+(sale2.Sum(x=>x.Amount) ?? 0))*0.18)+(Double?)(y.Amount+(sale2.Sum(x=>x.Amount) ?? 0)),
                 month=y.month
             });
             return Json(sale3);
