@@ -27,15 +27,15 @@ namespace CyveDex.Controllers
         // recievd payment
         public ActionResult Purchase_Payment(string filter,string month, string year, string date)
         {
-            // Without an "Admin" session value the user gets a script that alerts and sends the
-            // browser to /Home/Login.
-            if (Session["Admin"] != null)
+            // Without a "UserName2" session value the user gets a script that alerts and sends the
+            // browser to /Home/AdminLogin.
+            if (Session["UserName2"] != null)
             {
                 // The placeholder text is checked before conversion because Convert.ToInt32 would
                 // throw a FormatException on it.
                 if (year == "-- Select Here --" || month == "-- Select Here --")
                 {
-                    return Content("<script>alert('Please Select Month And Year...');window.location.href='/Finance/Recieved_payment'</script>");
+                    return Content("<script>alert('Please Select Month And Year...');window.location.href='/Finance/Purchase_Payment'</script>");
                 }
                 else
                 {
@@ -81,7 +81,7 @@ namespace CyveDex.Controllers
             }
             else
             {
-                 return Content("<script>alert('Please Login...');window.location.href='/Home/Login'</script>");
+                 return Content("<script>alert('Please Login...');window.location.href='/Home/AdminLogin'</script>");
             }
         }
         #endregion 
