@@ -16,7 +16,7 @@ namespace CyveDex.Controllers
             {
                 ViewBag.totalPurchases = totalPurchases;
                 int adminId= Convert.ToInt32(Session["AdminId"]);
-                List<VWOrderProductMaster> data = db.VWOrderProductMasters.Where(x => x.IsActive == true && x.OrderBY=="Admin" && x.Status != "Pending" ).ToList();
+                List<VWOrderProductMaster> data = db.VWOrderProductMasters.Where(x => x.IsActive == true && x.OrderBY=="Admin" && x.Status != "Pending" && x.Status != "Process" ).ToList();
                 if (year > 0 && month > 0 && day > 0)
                 {
                     List<VWOrderProductMaster> dayVise = data.Where(x => x.Recieve_date.Value.Day == day && x.Recieve_date.Value.Month == month && x.Recieve_date.Value.Year == year && x.IsActive == true).ToList();
@@ -101,10 +101,10 @@ namespace CyveDex.Controllers
                 ViewBag.SaleRecord = SaleRecord;
                 int adminId = Convert.ToInt32(Session["AdminId"]);
 
-                List<View_OrderList> data = db.View_OrderList.Where(x => x.OrderStatus == "Complete" || x.OrderStatus == "Delivered").GroupBy(x => x.OrderNo).Select(x => x.OrderByDescending(y=>y.OrderPk).FirstOrDefault()).OrderByDescending(y => y.CompleteOrderDate).ToList();
+                List<View_OrderList> data = db.View_OrderList.Where(x => x.OrderStatus == "Complete" || x.OrderStatus == "Delivered").ToList().GroupBy(x => x.OrderNo).Select(x => x.OrderByDescending(y=>y.OrderPk).FirstOrDefault()).OrderByDescending(y => y.CompleteOrderDate).ToList();
                 ViewBag.data = data;
 
-                List<VWBulkInvoiceMaster> bulk = db.VWBulkInvoiceMasters.Where(x => x.IsActive == true).GroupBy(x => x.UserPk).Select(x => x.OrderByDescending(y => y.UserPk).FirstOrDefault()).ToList();
+                List<VWBulkInvoiceMaster> bulk = db.VWBulkInvoiceMasters.Where(x => x.IsActive == true).ToList().GroupBy(x => x.UserPk).Select(x => x.OrderByDescending(y => y.UserPk).FirstOrDefault()).ToList();
                 ViewBag.bulk = bulk;
 
 
