@@ -19,7 +19,7 @@ namespace CyveDex.Controllers
         public ActionResult UserPayment(string paymentType, Tbl_Order order)
         {
             int UserId = int.Parse(Session["UID"].ToString());
-            string CouponName = TempData["Coupon"].ToString();
+            string CouponName = TempData["Coupon"]?.ToString();
 
             Tbl_Order btc = new Tbl_Order();
             var supplierList1 = db.View_CartAndWishList.Where(x => x.IsCart == true && x.UserFk == UserId && x.TotalNoOfProduct > 0 && x.Quantity <= x.TotalNoOfProduct).ToList().OrderByDescending(x => x.CartWishPk);
