@@ -83,7 +83,7 @@ namespace CyveDex.Controllers
 
                 if (PromoPk > 0)
                 {
-                    var UsePromo = UsePromoCodeList.Where(x => x.IsActive == true && x.IsUsePromo == false && x.PromoFk == PromoPk).FirstOrDefault();
+                    var UsePromo = UsePromoCodeList.Where(x => x.IsActive == true && x.IsUsePromo == false && x.PromoFk == PromoPk && x.UserFk == UserId).FirstOrDefault();
                     UsePromo.IsUsePromo = true;
                     db.SaveChanges();
                 }
