@@ -312,7 +312,7 @@ namespace CyveDex.Tests
         {
             var s = new Site();
             int uid = Uid(s.NewCustomer());
-            int pk = Db.Insert("INSERT INTO Tbl_Register_Complain_Master (userFk, Status, IsAsctive, OtpOfOrder) VALUES (@p0, 'Pending', 1, '123456')", uid);
+            int pk = Db.Insert("INSERT INTO Tbl_Register_Complain_Master (userFk, Status, IsAsctive, OtpOfOrder, ComplainDate) VALUES (@p0, 'Pending', 1, '123456', @p1)", uid, System.DateTime.Now);
             Assert.Contains("Error", s.Post("/Home/Close_Complain", "compk", pk, "OTP", "654321"));
             Assert.Equal("Pending", Value("SELECT Status FROM Tbl_Register_Complain_Master WHERE Complain_Pk = @p0", pk));
         }

@@ -146,7 +146,7 @@ namespace CyveDex.Tests
         {
             string name = Db.Unique("Replaced stevia");
             int prod = Db.Product(name, quantity: 50);
-            int complaint = Db.Insert("INSERT INTO Tbl_Register_Complain_Master (IsAsctive, Status, prodfk, damageQntt, DeliverDate, DeliverUserFk) VALUES (1, 'Pending', @p0, 2, @p1, 1)", prod, DateTime.Now);
+            int complaint = Db.Insert("INSERT INTO Tbl_Register_Complain_Master (IsAsctive, Status, prodfk, damageQntt, DeliverDate, DeliverUserFk, ComplainDate) VALUES (1, 'Pending', @p0, 2, @p1, 1, @p1)", prod, DateTime.Now);
             var s = Site.As("Inventory Manager");
             Assert.Contains(name, s.Get("/Inventory/ReturnProductComplain"));
             s.Post("/Inventory/CompleteComplainFromInventory", "orderNo", complaint);
