@@ -25,7 +25,7 @@ namespace CyveDex.Controllers
             }
             else
             {
-                return Content("<script>alert('Password Not Changed');window.location.href='/Home/ChangeAdminPassword'</script>");
+                return Content("<script>alert('Password Not Changed');window.location.href='/Admin/ChangeAdminPassword'</script>");
             }
         }
         [HttpGet]
