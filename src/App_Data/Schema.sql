@@ -251,7 +251,7 @@ CREATE TABLE Tbl_PRoductOrderFromSupplier (
 CREATE TABLE Tbl_PromoCode (
     PromoPk integer PRIMARY KEY AUTOINCREMENT,
     IsActive bit,
-    PromoName nvarchar,
+    PromoName nvarchar COLLATE NOCASE,
     PromoPrice float,
     PromoDescription nvarchar,
     CreatedDate datetime
