@@ -1,0 +1,344 @@
+using System;
+using Xunit;
+
+namespace CyveDex.Tests
+{
+    public class AdminTests
+    {
+        readonly Site admin = Site.As("Admin");
+        static readonly byte[] Png = { 0x89, 0x50, 0x4E, 0x47, 13, 10, 26, 10 };
+
+        static int Int(string sql, params object[] args) { return Convert.ToInt32(Db.Scalar(sql, args)); }
+        static string Status(int orderNo) { return (string)Db.Scalar("SELECT OrderStatus FROM Tbl_Order WHERE OrderNo = @p0", orderNo); }
+
+        static int Customer(string name = "Asha Rao")
+        {
+            return Db.Insert("INSERT INTO Tbl_Registration (Name, Email, PhoneNo, City, IsActive, CreatedDate) VALUES (@p0, @p1, '9876543210', 'Pune', 1, @p2)",
+                name, Guid.NewGuid().ToString("N") + "@mail.test", DateTime.Now);
+        }
+
+        /// <summary>A new order of the customer for a new product, lines given as price, quantity; returns its OrderNo.</summary>
+        static int Order(int user, string status, string payment, params double[] lines)
+        {
+            int no = Int("SELECT IFNULL(MAX(OrderNo), 999) + 1 FROM Tbl_Order");
+            int product = Db.Product(Db.Unique("Stevia"));
+            for (int i = 0; i < lines.Length; i += 2)
+                Db.Insert("INSERT INTO Tbl_Order (OrderNo, UserFk, ProductFk, OrderStatus, PaymentMethod, ProductPrice, OrderQuantity, OrderDate, IsSeen, Invoice) VALUES (@p0, @p1, @p2, @p3, @p4, @p5, @p6, @p7, 0, @p8)",
+                    no, user, product, status, payment, lines[i], (int)lines[i + 1], DateTime.Now, "INV" + no);
+            return no;
+        }
+
+        static string Message(DateTime date)
+        {
+            string subject = Db.Unique("Subject");
+            Db.Insert("INSERT INTO Tbl_ContactUs (Name, Email, Subject, Message, CreatedDate, IsActive) VALUES ('Ravi', 'ravi@mail.test', @p0, 'Hello', @p1, 1)", subject, date);
+            return subject;
+        }
+
+        // J17
+        [Fact]
+        public void DashboardShowsLowStockAndMarksNewOrdersSeen()
+        {
+            string low = Db.Unique("Low stevia");
+            Db.Product(low, quantity: 3);
+            int no = Order(Customer(), "Pending", "Cash", 100, 1);
+            string page = admin.Get("/Admin/DashBoard");
+            Assert.Contains(low, page);
+            Assert.Contains("action=\"/Admin/CloseRecentOrder\"", page);
+            Assert.Equal("\"close\"", admin.Post("/Admin/CloseRecentOrder"));
+            Assert.Equal(1, Int("SELECT IsSeen FROM Tbl_Order WHERE OrderNo = @p0", no));
+            Assert.Contains("/Admin/PendingOrderList?orderStatus=Pending", admin.Get("/Admin/OrderManagment"));
+            Assert.Contains("/Admin/Product_Manage", admin.Get("/Admin/Website"));
+            Assert.Contains("/Admin/GetAllProduct", admin.Get("/Admin/Product_Manage"));
+            Assert.Contains("/Admin/GetAllPromoCode", admin.Get("/Admin/Offer_Manage"));
+            Assert.Contains("/Admin/GetAllBestDealBanner", admin.Get("/Admin/Banner_Manage"));
+        }
+
+        // J18
+        [Fact]
+        public void CategoryIsCreatedEditedAndDeleted()
+        {
+            string name = Db.Unique("Category");
+            Assert.Equal("/Admin/ProductCategory", Site.Target(admin.Post("/Admin/ProductCategory", "CategoryName", name, "Description", "Leaves", "btn", "submit")));
+            int id = Int("SELECT CatePk FROM Tbl_ProductCategory WHERE CategoryName = @p0", name);
+            Assert.Contains("/Admin/EditProductCategory?CategoryId=" + id, admin.Get("/Admin/ProductCategory"));
+            Assert.Contains(name, admin.Get("/Admin/EditProductCategory?CategoryId=" + id));
+            admin.Post("/Admin/EditProductCategory", "CatePk", id, "CategoryName", name + " edited", "Description", "Leaves");
+            Assert.Contains(name + " edited", admin.Get("/Admin/ProductCategory"));
+            admin.Get("/Admin/DeleteCategory?CategoryId=" + id);
+            Assert.DoesNotContain(name, admin.Get("/Admin/ProductCategory"));
+        }
+
+        // J19
+        [Fact]
+        public void ProductIsAddedWithImagesEditedAndDeleted()
+        {
+            int cat = Db.Insert("INSERT INTO Tbl_ProductCategory (CategoryName, IsActive, CreatedDate) VALUES (@p0, 1, @p1)", Db.Unique("Category"), DateTime.Now);
+            string name = Db.Unique("Stevia");
+            Assert.Contains("<option value=\"" + cat + "\">", admin.Get("/Admin/Product"));
+            Assert.Equal("/Admin/GetAllProduct", Site.Target(admin.PostFiles("/Admin/Product", "ProductName", name, "CateFk", cat, "Price", "120", "Quantity", "40",
+                "Discount", "5", "Description", "Drops", "ProductImage", Png, "ProductImage1", Png)));
+            int id = Int("SELECT ProductPk FROM Tbl_Product WHERE ProductName = @p0", name);
+            Assert.Equal(40, Int("SELECT availQntt FROM Tbl_AvailableProdQntt WHERE productFk = @p0", id));
+            Assert.Contains("/Admin/EditProduct?ProductId=" + id, admin.Get("/Admin/GetAllProduct"));
+            Assert.Contains("/ProductImages/ProductImage1.png", admin.Get("/Admin/GetAllMultipleProductImage?ProductId=" + id));
+            admin.PostFiles("/Admin/EditProduct", "ProductPk", id, "ProductName", name, "CateFk", cat, "Price", "99", "Quantity", "40", "Discount", "5", "Description", "Drops", "IsHotProduct", "on");
+            Assert.Contains("name=\"IsHotProduct\" checked", admin.Get("/Admin/EditProduct?ProductId=" + id));
+            Assert.Equal(99.0, Convert.ToDouble(Db.Scalar("SELECT Price FROM Tbl_Product WHERE ProductPk = @p0", id)));
+            admin.Get("/Admin/DeleteProduct?ProductId=" + id);
+            Assert.DoesNotContain(name, admin.Get("/Admin/GetAllProduct"));
+        }
+
+        // J20
+        [Fact]
+        public void FeaturedProductsAreListedAndRemoved()
+        {
+            string name = Db.Unique("Featured");
+            int id = Db.Product(name);
+            Db.Execute("UPDATE Tbl_Product SET IsHotProduct = 1, IsTopProduct = 1, IsBestDealProduct = 1 WHERE ProductPk = @p0", id);
+            foreach (var (list, remove) in new[] { ("TopProducts", "DeleteTopProduct"), ("HotProducts", "DeleteHotProduct"), ("BestDealsProduct", "DeleteBestDealsProductProduct") })
+            {
+                Assert.Contains("/Admin/" + remove + "?ProductId=" + id, admin.Get("/Admin/" + list));
+                admin.Get("/Admin/" + remove + "?ProductId=" + id);
+                Assert.DoesNotContain(name, admin.Get("/Admin/" + list));
+            }
+        }
+
+        // J21
+        [Fact]
+        public void BannerIsAddedEditedAndDeleted()
+        {
+            string title = Db.Unique("Banner");
+            admin.PostFiles("/Admin/Banner", "Title", title, "Description", "Sale", "BannerImage", Png, "BannerActive", "on");
+            int id = Int("SELECT BannerPk FROM Tbl_Banner WHERE Title = @p0", title);
+            Assert.Contains("/Admin/EditBanner?BannerId=" + id, admin.Get("/Admin/GetAllBanner"));
+            Assert.Contains(title, admin.Get("/Admin/EditBanner?BannerId=" + id));
+            admin.PostFiles("/Admin/EditBanner", "BannerPk", id, "Title", title + " edited", "Description", "Sale");
+            Assert.Contains(title + " edited", admin.Get("/Admin/GetAllBanner"));
+            Assert.Equal(0, Int("SELECT BannerActive FROM Tbl_Banner WHERE BannerPk = @p0", id));
+            admin.Get("/Admin/DeleteBanner?BannerId=" + id);
+            Assert.DoesNotContain(title, admin.Get("/Admin/GetAllBanner"));
+        }
+
+        // J22
+        [Fact]
+        public void DiscountBannerIsAddedEditedAndDeleted()
+        {
+            string title = Db.Unique("Discount");
+            admin.PostFiles("/Admin/DiscountBanner", "Title", title, "Discount", "15", "Description", "Sale", "BannerImage", Png, "BannerActive", "on");
+            int id = Int("SELECT DBannerPk FROM Tbl_DiscountBanner WHERE Title = @p0", title);
+            Assert.Contains("/Admin/EditDiscountBanner?BannerId=" + id, admin.Get("/Admin/GetAllDiscountBanner"));
+            Assert.Contains(title, admin.Get("/Admin/EditDiscountBanner?BannerId=" + id));
+            admin.PostFiles("/Admin/EditDiscountBanner", "DBannerPk", id, "Title", title, "Discount", "25", "Description", "Sale", "BannerActive", "on");
+            Assert.Equal(25, Int("SELECT Discount FROM Tbl_DiscountBanner WHERE DBannerPk = @p0", id));
+            admin.Get("/Admin/DeleteDiscountBanner?BannerId=" + id);
+            Assert.DoesNotContain(title, admin.Get("/Admin/GetAllDiscountBanner"));
+        }
+
+        // J23
+        [Fact]
+        public void BestDealBannerIsAddedEditedAndDeleted()
+        {
+            string title = Db.Unique("Deal");
+            admin.PostFiles("/Admin/BestDealBanner", "Title", title, "BannerImage", Png, "ActiveBanner", "on");
+            int id = Int("SELECT BDBPk FROM Tbl_BestDealBanner WHERE Title = @p0", title);
+            Assert.Contains("/Admin/EditBestDealBanner?BannerId=" + id, admin.Get("/Admin/GetAllBestDealBanner"));
+            Assert.Contains(title, admin.Get("/Admin/EditBestDealBanner?BannerId=" + id));
+            admin.PostFiles("/Admin/EditBestDealBanner", "BDBPk", id, "Title", title + " edited");
+            Assert.Contains(title + " edited", admin.Get("/Admin/GetAllBestDealBanner"));
+            admin.Get("/Admin/DeleteBestDealBanner?BannerId=" + id);
+            Assert.DoesNotContain(title, admin.Get("/Admin/GetAllBestDealBanner"));
+        }
+
+        // J24
+        [Fact]
+        public void PromoCodeIsAddedAndDeleted()
+        {
+            string code = "P" + Guid.NewGuid().ToString("N").Substring(0, 8).ToUpper();
+            Assert.Equal("/Admin/GetAllPromoCode", Site.Target(admin.Post("/Admin/PromoCode", "PromoName", code.ToLower(), "PromoPrice", "50", "PromoDescription", "Festival")));
+            int id = Int("SELECT PromoPk FROM Tbl_PromoCode WHERE PromoName = @p0", code);
+            Assert.Contains("/Admin/DeletePromoCode?PromoId=" + id, admin.Get("/Admin/GetAllPromoCode"));
+            admin.Get("/Admin/DeletePromoCode?PromoId=" + id);
+            Assert.DoesNotContain(code, admin.Get("/Admin/GetAllPromoCode"));
+        }
+
+        // J25
+        [Fact]
+        public void CustomersReferralsAndMessagesAreListed()
+        {
+            string name = Db.Unique("Customer");
+            int user = Customer(name);
+            Assert.Contains("/Admin/BulkOrderByAdmin?UserId=" + user, admin.Get("/Admin/RegisterUserList"));
+            string friend = Db.Unique("Friend");
+            Db.Insert("INSERT INTO Tbl_Referral (Name, PhoneNo, UserFk, CreatedDate, IsActive) VALUES (@p0, '9999999999', @p1, @p2, 1)", friend, user, DateTime.Now);
+            string referrals = admin.Get("/Admin/Referrals");
+            Assert.Contains(friend, referrals);
+            Assert.Contains(name, referrals);
+            Assert.Contains(Message(DateTime.Now), admin.Get("/Admin/ContactUs"));
+        }
+
+        // J26
+        [Fact]
+        public void AnOrderIsAssignedDeliveredAndCompleted()
+        {
+            int no = Order(Customer(), "Pending", "Cash", 100, 1);
+            Assert.Contains("name=\"Order\" value=\"" + no + "\"", admin.Get("/Admin/PendingOrderList?orderStatus=Pending"));
+            int man = Int("SELECT DeliveryManPk FROM Tbl_DeliveryManMaster WHERE delEmail = 'delivery@cyvedex.local'");
+            Assert.Contains("Assigned", admin.Post("/Admin_CRM/AddDeliveryMan", "Order", no, "delPk", man, "delDate", "2024-06-01"));
+            Assert.Equal(man, Int("SELECT DeliveryFk FROM Tbl_Order WHERE OrderNo = @p0", no));
+            Db.Execute("UPDATE Tbl_Order SET OrderStatus = 'Delivered' WHERE OrderNo = @p0", no);
+            Assert.Contains("/Admin/CompleteOrder?CompleteOrderNo=" + no, admin.Get("/Admin/DeliverdList?orderStatus=Delivered"));
+            admin.Get("/Admin/CompleteOrder?CompleteOrderNo=" + no);
+            Assert.Contains("ViewOrderNo=" + no + "\"", admin.Get("/Admin/CompleteOrderList"));
+            Assert.Contains("ViewOrderNo=" + no + "\"", admin.Get("/Admin/OrderList?orderStatus=Complete"));
+            Assert.Contains("Status: Complete", admin.Get("/Admin/ViewOrder?ViewOrderNo=" + no));
+            int cancelled = Order(Customer(), "Cancel", "Cash", 100, 1);
+            Assert.Contains("ViewOrderNo=" + cancelled + "\"", admin.Get("/Admin/CancelOrderList?orderStatus=Cancel"));
+        }
+
+        // J27
+        [Fact]
+        public void BillsShowOrderOrBulkInvoiceCustomerAddressAndQrCode()
+        {
+            string name = Db.Unique("Customer");
+            int user = Customer(name);
+            Db.Insert("INSERT INTO Tbl_Address (UserFk, IsDefault, IsActive, HouseNo, Locality, City, District, Pincode) VALUES (@p0, 1, 1, '12', 'MG Road', 'Pune', 'Pune', '411001')", user);
+            int no = Order(user, "Delivered", "Cash", 100, 1);
+            string bill = admin.Get("/Admin/Bill?ViewOrderNo=" + no);
+            foreach (var part in new[] { "INV" + no, name, "MG Road", "data:image/png;base64,iVBOR" }) Assert.Contains(part, bill);
+            int bulk = Db.Insert("INSERT INTO Tbl_BulkInvoiceMaster (IsActive, UserPk, Status, OrderNo, Invoice, cDate, TotalPrice) VALUES (1, @p0, 'Pending', 7, @p1, @p2, 1000)", user, "BLK" + no, DateTime.Now);
+            bill = admin.Get("/Admin/Bill?bulk=" + bulk);
+            foreach (var part in new[] { "BLK" + no, name, "Total: 1180", "data:image/png;base64,iVBOR" }) Assert.Contains(part, bill);
+            int pk = Int("SELECT OrderPk FROM Tbl_Order WHERE OrderNo = @p0", no);
+            Db.Execute("UPDATE Tbl_Order SET OrderStatus = 'Change', ReturnStatus = 'Pending', ReturnDate = @p1 WHERE OrderNo = @p0", no, DateTime.Now);
+            bill = admin.Get("/Admin/ReturntAndChangeBill?OrderNo=" + no + "&OrderPk=" + pk);
+            foreach (var part in new[] { "Status: Change", name, "MG Road" }) Assert.Contains(part, bill);
+        }
+
+        // J28
+        [Fact]
+        public void AnExchangeIsListedViewedAndCompleted()
+        {
+            int user = Customer();
+            int no = Order(user, "Change", "Cash", 70, 1);
+            int pk = Int("SELECT OrderPk FROM Tbl_Order WHERE OrderNo = @p0", no);
+            int product = Int("SELECT ProductFk FROM Tbl_Order WHERE OrderNo = @p0", no);
+            Db.Execute("UPDATE Tbl_Order SET ReturnStatus = 'Pending', ReturnDate = @p1, ReturnAndChangeReasion = 'Broken seal' WHERE OrderNo = @p0", no, DateTime.Now);
+            Db.Insert("INSERT INTO Tbl_RetunProduct (ProductFk, UserFk, IsAvtive, OrderFk, ReturnStatus, ReturnDate) VALUES (@p0, @p1, 0, @p2, 'Change', @p3)", product, user, no, DateTime.Now);
+            string complete = "/Admin/CompleteReturnAndChangeProduct?OrderNo=" + no + "&ProductPk=" + product + "&UserId=" + user + "&OrderPk=" + pk;
+            Assert.Contains(complete, admin.Get("/Admin/ReturnProductOrderList"));
+            Assert.Contains("Broken seal", admin.Get("/Admin/ViewReturnAndChangeProduct?OrderPk=" + pk + "&OrderNo=" + no));
+            Assert.Equal("/Admin/ReturnProductOrderList", Site.Target(admin.Get(complete)));
+            Assert.Equal("Complete", Status(no));
+            Assert.Equal(1, Int("SELECT IsAvtive FROM Tbl_RetunProduct WHERE OrderFk = @p0", no));
+        }
+
+        // J29
+        [Fact]
+        public void BulkOrdersOfACustomerAndTheirDetailAreShown()
+        {
+            int user = Customer();
+            string product = Db.Unique("Bulk stevia");
+            int bulk = Db.Insert("INSERT INTO Tbl_BulkInvoiceMaster (IsActive, UserPk, Status, OrderNo, Invoice, cDate, TotalPrice) VALUES (1, @p0, 'Pending', 8, 'BLK8', @p1, 500)", user, DateTime.Now);
+            Db.Insert("INSERT INTO Tbl_BulkProductMaster (prodFk, bulkFk, isaCative, userFk, orderQntt, cdate) VALUES (@p0, @p1, 1, @p2, 25, @p3)", Db.Product(product), bulk, user, DateTime.Now);
+            string detail = "/Admin/BulkOrder_Detail?bulk=" + bulk + "&user=" + user;
+            Assert.Contains(detail, admin.Get("/Admin/BulkOrderByAdmin?UserId=" + user));
+            string page = admin.Get(detail);
+            Assert.Contains(product, page);
+            Assert.Contains("<td>25</td>", page);
+        }
+
+        // J30
+        [Fact]
+        public void AnAdminChangesThePasswordAndSignsOut()
+        {
+            string email = Guid.NewGuid().ToString("N") + "@cyvedex.local";
+            int id = Db.Insert("INSERT INTO Tbl_AdminLogin (Name, Email, Password, AdminType, IsActive) VALUES ('Second admin', @p0, 'old1', 'Admin', 1)", email);
+            var site = new Site();
+            site.Post("/Home/AdminLogin", "UserId", email, "Password", "old1", "user", "Admin");
+            Assert.Contains("name=\"AdminId\" value=\"" + id + "\"", site.Get("/Admin/ChangeAdminPassword"));
+            Assert.Equal("/Home/AdminLogin", Site.Target(site.Post("/Admin/ChangeAdminPassword", "AdminId", id, "Email", email, "Password2", "new2")));
+            Assert.Equal("/Admin/DashBoard", Site.Target(site.Post("/Home/AdminLogin", "UserId", email, "Password", "new2", "user", "Admin")));
+            Assert.Equal("/Home/AdminLogin", Site.Target(site.Get("/Admin/Logout")));
+            Assert.DoesNotContain("New orders", site.TryGet("/Admin/DashBoard"));
+        }
+
+        [Fact]
+        public void AFailedPasswordChangeReturnsToTheChangePage()
+        {
+            Assert.Equal("/Admin/ChangeAdminPassword", Site.Target(admin.Post("/Admin/ChangeAdminPassword", "AdminId", 0, "Email", "x@mail.test", "Password2", "new")));
+        }
+
+        [Fact]
+        public void AYearAndMonthShowOnlyThatMonth()
+        {
+            string old = Message(new DateTime(2021, 3, 5)), now = Message(DateTime.Now);
+            string page = admin.Get("/Admin/ContactUs?Year=2021&Month=3");
+            Assert.Contains(old, page);
+            Assert.DoesNotContain(now, page);
+        }
+
+        [Fact]
+        public void YearAndMonthZeroShowEveryMonth()
+        {
+            string old = Message(new DateTime(2021, 3, 5)), now = Message(DateTime.Now);
+            string page = admin.Get("/Admin/ContactUs?Year=0&Month=0");
+            Assert.Contains(old, page);
+            Assert.Contains(now, page);
+        }
+
+        [Fact]
+        public void AnEmptyFilterShowsEveryMonthOrForCategoriesThisMonth()
+        {
+            string old = Message(new DateTime(2021, 3, 5)), now = Message(DateTime.Now);
+            string page = admin.Get("/Admin/ContactUs?Year=&Month=");
+            Assert.Contains(old, page);
+            Assert.Contains(now, page);
+            string oldCategory = Db.Unique("Category"), newCategory = Db.Unique("Category");
+            Db.Insert("INSERT INTO Tbl_ProductCategory (CategoryName, IsActive, CreatedDate) VALUES (@p0, 1, @p1)", oldCategory, new DateTime(2021, 3, 5));
+            Db.Insert("INSERT INTO Tbl_ProductCategory (CategoryName, IsActive, CreatedDate) VALUES (@p0, 1, @p1)", newCategory, DateTime.Now);
+            page = admin.Post("/Admin/ProductCategory", "Year", "", "Month", "");
+            Assert.DoesNotContain(oldCategory, page);
+            Assert.Contains(newCategory, page);
+        }
+
+        [Fact]
+        public void ASecondPromoCodeOfTheSameNameIsRefused()
+        {
+            string code = "p" + Guid.NewGuid().ToString("N").Substring(0, 8);
+            admin.Post("/Admin/PromoCode", "PromoName", code, "PromoPrice", "50", "PromoDescription", "First");
+            Assert.Contains("not added", admin.Post("/Admin/PromoCode", "PromoName", code, "PromoPrice", "80", "PromoDescription", "Second"));
+            Assert.Equal(1, Int("SELECT COUNT(*) FROM Tbl_PromoCode WHERE PromoName = @p0 AND IsActive = 1", code.ToUpper()));
+        }
+
+        [Fact]
+        public void TheOnlyActiveBestDealBannerCannotBeDeleted()
+        {
+            string title = Db.Unique("Deal");
+            admin.PostFiles("/Admin/BestDealBanner", "Title", title, "BannerImage", Png, "ActiveBanner", "on");
+            int id = Int("SELECT BDBPk FROM Tbl_BestDealBanner WHERE Title = @p0", title);
+            Assert.Contains("active other banner", admin.Get("/Admin/DeleteBestDealBanner?BannerId=" + id));
+            Assert.Contains(title, admin.Get("/Admin/GetAllBestDealBanner"));
+        }
+
+        [Fact]
+        public void CompleteOrderCompletesOnlyDeliveredCashOrders()
+        {
+            int cash = Order(Customer(), "Delivered", "Cash", 100, 1), online = Order(Customer(), "Delivered", "Online", 100, 1), pending = Order(Customer(), "Pending", "Cash", 100, 1);
+            foreach (int no in new[] { cash, online, pending }) admin.Get("/Admin/CompleteOrder?CompleteOrderNo=" + no);
+            Assert.Equal("Complete", Status(cash));
+            Assert.Equal("Delivered", Status(online));
+            Assert.Equal("Pending", Status(pending));
+        }
+
+        [Fact]
+        public void BillTotalIsPriceTimesQuantityPlusEighteenPercent()
+        {
+            int no = Order(Customer(), "Pending", "Cash", 100, 2, 50, 1);
+            string bill = admin.Get("/Admin/Bill?ViewOrderNo=" + no);
+            Assert.Contains("Amount: 250<", bill);
+            Assert.Contains("Tax (18%): 45<", bill);
+            Assert.Contains("Total: 295<", bill);
+        }
+    }
+}
