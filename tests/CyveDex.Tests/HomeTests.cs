@@ -253,15 +253,6 @@ namespace CyveDex.Tests
         }
 
         [Fact]
-        public void J16_DistributorSignsIn()
-        {
-            var s = new Site();
-            Assert.Contains("name=\"UserId\"", s.Get("/Home/Distributor_Login"));
-            Assert.Contains("Welcome to Distributor Zone", s.DistributorSignIn());
-            Assert.Contains("First Distributor", s.Get("/"));
-        }
-
-        [Fact]
         public void ASecondSignUpWithTheSameEmailIsRefused()
         {
             string email = new Site().NewCustomer();

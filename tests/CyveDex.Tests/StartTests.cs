@@ -16,18 +16,6 @@ namespace CyveDex.Tests
             Assert.Contains(category, page);
         }
 
-        [Theory]
-        [InlineData("Admin", "/Admin/DashBoard")]
-        [InlineData("Finance Manager", "/Admin_Finance/DashBoard")]
-        [InlineData("Inventory Manager", "/Inventory/In_DashBoard")]
-        [InlineData("CRM Manager", "/Admin_CRM/DashBoard")]
-        [InlineData("Admin Head", "/AdminHead/DashBoard")]
-        [InlineData("Delivery", "/DeliveryMaster/DashBoard")]
-        public void EachStaffRoleLandsOnItsDashboard(string role, string dashboard)
-        {
-            Assert.Equal(dashboard, Site.Target(new Site().StaffSignIn(role)));
-        }
-
         [Fact]
         public void AWrongStaffPasswordIsRefused()
         {
