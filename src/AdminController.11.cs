@@ -24,7 +24,7 @@ namespace CyveDex.Controllers
                 double total = 0;
                 foreach (var i in bindOrder)
                 {
-                    total = Convert.ToDouble(total + i.ProductPrice);
+                    total = Convert.ToDouble(total + i.ProductPrice * i.OrderQuantity);
                 }
                 ViewBag.TotalAmount = total;
 
@@ -72,7 +72,7 @@ namespace CyveDex.Controllers
                 if(Year>0 && Month>0)
                 {
                     // ReturnDate.Value throws if a pending row has no return date.
-                    var ss = OrderList.Where(x => x.ReturnStatus == "Pending" && x.ReturnDate.Value.Year==Year && x.ReturnDate.Value.Month==Month).ToList();
+                    var ss = OrderList.Where(x => (x.ReturnStatus == "Pending" || x.ReturnStatus == "Delivered") && x.ReturnDate.Value.Year==Year && x.ReturnDate.Value.Month==Month).ToList();
                     ViewBag.ReturnProductList = ss;
 
                     var rb = ReBuk.Where(x => x.retrunDate.Value.Year == Year && x.retrunDate.Value.Month == Month && x.OrderBY=="Admin").ToList();
@@ -80,14 +80,14 @@ namespace CyveDex.Controllers
                 }
                 if(Year==0 && Month==0)
                 {
-                    var ww = OrderList.Where(x => x.ReturnStatus == "Pending").ToList();
+                    var ww = OrderList.Where(x => (x.ReturnStatus == "Pending" || x.ReturnStatus == "Delivered")).ToList();
                     ViewBag.ReturnProductList = ww;
 
                     ViewBag.rt = ReBuk;
                 }
                 if(Year==null && Month==null)
                 {
-                    var cc = OrderList.Where(x => x.ReturnStatus == "Pending").ToList();
+                    var cc = OrderList.Where(x => (x.ReturnStatus == "Pending" || x.ReturnStatus == "Delivered")).ToList();
                     ViewBag.ReturnProductList = cc;
 
                     ViewBag.rt = ReBuk;

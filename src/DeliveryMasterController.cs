@@ -24,5 +24,41 @@ namespace CyveDex.Controllers
                 return RedirectToAction("AdminLogin", "Home");
             }
         }
+
+        [HttpPost]
+        public ActionResult Delivered(int? Order, int? bulk, int? comPk)
+        {
+            if (Session["dlName"] != null)
+            {
+                int dl = Convert.ToInt32(Session["dlpk"]);
+                foreach (var o in db.Tbl_Order.Where(x => x.OrderNo == Order && x.DeliveryFk == dl).ToList())
+                {
+                    if (o.OrderStatus == "Pending")
+                    {
+                        o.OrderStatus = "Delivered";
+                        o.CompleteOrderDate = DateTime.Now;
+                    }
+                    if (o.ReturnStatus == "Pending")
+                    {
+                        o.ReturnStatus = "Delivered";
+                    }
+                }
+                foreach (var b in db.Tbl_BulkInvoiceMaster.Where(x => x.BulkPk == bulk && x.DeliveryFk == dl).ToList())
+                {
+                    b.Status = "Delivered";
+                    b.recieveDate = DateTime.Now;
+                }
+                foreach (var c in db.Tbl_Register_Complain_Master.Where(x => x.Complain_Pk == comPk && x.DeliverUserFk == dl).ToList())
+                {
+                    c.Status = "Delivered";
+                }
+                db.SaveChanges();
+                return Content("<script>alert('Marked Delivered');window.location.href='/DeliveryMaster/DashBoard'</script>");
+            }
+            else
+            {
+                return RedirectToAction("AdminLogin", "Home");
+            }
+        }
     }
 }

@@ -38,7 +38,7 @@ namespace CyveDex.Controllers
                 double TotalAmount = 0;
                 foreach (var item in orderList)
                 {
-                    TotalAmount = Convert.ToDouble(TotalAmount + item.ProductPrice);
+                    TotalAmount = Convert.ToDouble(TotalAmount + item.ProductPrice * item.OrderQuantity);
                 }
                 ViewBag.TotalAmount = TotalAmount;
                 var details = userOrders.Where(x => x.OrderNo == OrderNo).FirstOrDefault();
@@ -162,7 +162,7 @@ namespace CyveDex.Controllers
                 {
                     product.ReturnStatus = "Change";
                 }
-                product.IsAvtive = true;
+                product.IsAvtive = false;
                 db.Tbl_RetunProduct.Add(product);
                 db.SaveChanges();
 
