@@ -12,7 +12,6 @@ dotnet build src/CyveDex.csproj -nologo -v q
 mkdir -p "$RUN/tmp"
 [ "${FRESH_DB:-0}" = 1 ] && rm -f src/App_Data/CyveDex.db
 sed -e "s|@RUN@|$RUN|g" -e "s|@ROOT@|$ROOT/src|g" -e "s|@PORT@|$PORT|g" -e "s|@FCGI_PORT@|$FCGI_PORT|g" scripts/nginx.conf > "$RUN/nginx.conf"
-export MONO_IOMAP=all
 nohup fastcgi-mono-server4 /applications=/:"$ROOT/src/" /socket=tcp:127.0.0.1:$FCGI_PORT > "$RUN/fastcgi.log" 2>&1 &
 echo $! > "$RUN/fastcgi.pid"
 nginx -c "$RUN/nginx.conf"

@@ -136,17 +136,17 @@ namespace CyveDex.Controllers
                     }
                     else
                     {
-                        return Content("<script>alert('Item not remove from the wish list');window.location.href='/Home/cart';</script>");
+                        return Content("<script>alert('Item not remove from the wish list');window.location.href='/Home/Cart';</script>");
                     }
                 }
                 else
                 {
-                    return Content("<script>alert(' Product already exist in your Wishlist !!!');window.location.href='/Home/cart';</script>");
+                    return Content("<script>alert(' Product already exist in your Wishlist !!!');window.location.href='/Home/Cart';</script>");
                 }
             }
             else
             {
-                return Content("<script>alert('Item not found !!!');window.location.href='/Home/cart';</script>");
+                return Content("<script>alert('Item not found !!!');window.location.href='/Home/Cart';</script>");
             }
         }
 

@@ -287,7 +287,7 @@ namespace CyveDex.Controllers
                     Session["UserName3"] = bi.Name;
                     Session["AdminId"] = bi.AdminIdPk;
                     return Content("<script>alert('Welcome to Inventory Zone');" +
-                  "window.location.href='/Inventory/In_DashBoard'</script>");
+                  "window.location.href='/Inventory/In_DashbOard'</script>");
                 }
                 else
                 {
