@@ -49,7 +49,7 @@ namespace CyveDex.Controllers
         }
         public JsonResult CloseRecentOrder()
         {
-            var RecentOrders = db.Tbl_Order.Where(x => x.IsSeen != true).ToList().GroupBy(x => x.OrderNo).Select(x => x.OrderByDescending(y => y.OrderPk).FirstOrDefault()).ToList();
+            var RecentOrders = db.Tbl_Order.Where(x => x.IsSeen != true).ToList();
             foreach (var items in RecentOrders)
             {
                 items.IsSeen = true;

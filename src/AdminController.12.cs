@@ -35,11 +35,11 @@ namespace CyveDex.Controllers
                 ViewBag.OrderList = OrderList;
 
                 double TotalAmount = 0;
-                // An empty order leaves the total at 0. For example, prices 2.50 and 4.00 give
-                // 6.5.
+                // An empty order leaves the total at 0. For example, 2 at 2.50 and 1 at 4.00 give
+                // 9.
                 foreach (var item in OrderList)
                 {
-                    TotalAmount = Convert.ToDouble(TotalAmount + item.ProductPrice);
+                    TotalAmount = Convert.ToDouble(TotalAmount + item.ProductPrice * item.OrderQuantity);
                 }
 
                 ViewBag.TotalAmount = TotalAmount;

@@ -99,7 +99,7 @@ namespace CyveDex.Controllers
             {
                 Tbl_BestDealBanner banner = db.Tbl_BestDealBanner.Where(x => x.BDBPk == BannerId && x.IsActive == true).SingleOrDefault();
                 List<Tbl_BestDealBanner> lst = db.Tbl_BestDealBanner.Where(x => x.ActiveBanner == true && x.IsActive == true).ToList();
-                if (lst.Count == 1)
+                if (lst.Count == 1 && lst[0].BDBPk == BannerId)
                 {
                     return Content("<script>alert('Please active other banner before then after detete this banner.');window.location.href='/Admin/GetAllBestDealBanner'</script>");
                 }

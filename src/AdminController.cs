@@ -19,12 +19,11 @@ namespace CyveDex.Controllers
             {
                 int adminId = Convert.ToInt32(Session["AdminId"]);
 
-                // Every row left after the Where has IsSeen false, so the GroupBy makes a single
-                // group. The Count is therefore 1 when any unseen order exists and 0 otherwise,
-                // not the number of unseen orders.
+                // The unseen rows are grouped by OrderNo, so the Count is the number of unseen
+                // orders, each counted once whatever its number of lines.
                 var Pendingorder = db.Tbl_Order
                                     .Where(x => x.IsSeen == false)
-                                    .GroupBy(x => x.IsSeen == false)
+                                    .GroupBy(x => x.OrderNo)
                                     .Select(x => x.OrderByDescending(y => y.OrderPk).FirstOrDefault())
                                     .Count();
 
@@ -75,9 +74,8 @@ namespace CyveDex.Controllers
                     List<View_OrderList> CancelOrderCheck = orderList.Where(x => x.OrderStatus == "Cancel").GroupBy(x => x.OrderNo).Select(x => x.OrderByDescending(y => y.OrderPk).FirstOrDefault()).ToList();
                     ViewBag.CancelOrderList = CancelOrderCheck.Count();
 
-                    // && binds tighter than ||, so rows with ReturnStatus "Return" are counted
-                    // whatever IsAvtive holds. Only "Change" rows also need IsAvtive false.
-                    var returnProductMaster = db.Tbl_RetunProduct.Where(x => x.IsAvtive == false && x.ReturnStatus == "Change" || x.ReturnStatus == "Return").ToList().OrderByDescending(x => x.ReturnOrderPk);
+                    // Only open returns count: IsAvtive false, with ReturnStatus "Change" or "Return".
+                    var returnProductMaster = db.Tbl_RetunProduct.Where(x => x.IsAvtive == false && (x.ReturnStatus == "Change" || x.ReturnStatus == "Return")).ToList().OrderByDescending(x => x.ReturnOrderPk);
                     ViewBag.ReturnProductList = returnProductMaster.Count();
 
                     int pbdel = bulkinvmastersList.Where(x => x.IsActive == true && x.Status == "Pending").Count();
