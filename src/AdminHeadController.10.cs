@@ -26,7 +26,7 @@ namespace CyveDex.Controllers
                 if (Year > 0 && Month > 0)
                 {
                     var orders = order
-                .Where(x => x.Recieve_date.Value.Month == Month && x.Recieve_date.Value.Year == Year)
+                .Where(x => x.Recieve_date?.Month == Month && x.Recieve_date?.Year == Year)
                 .ToList();
                     ViewBag.req = orders;
                 }
@@ -58,7 +58,7 @@ namespace CyveDex.Controllers
                 if (Year > 0 && Month > 0)
                 {
                     var orders = order
-                .Where(x => x.Recieve_date.Value.Month == Month && x.Recieve_date.Value.Year == Year)
+                .Where(x => x.Recieve_date?.Month == Month && x.Recieve_date?.Year == Year)
                 .ToList();
                     ViewBag.req = orders;
                 }

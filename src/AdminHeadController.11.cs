@@ -31,15 +31,15 @@ namespace CyveDex.Controllers
                 // A null parameter makes "> 0" false, so this branch needs all three values.
                 if (year > 0 && month > 0 && day > 0)
                 {
-                    var o = or.Where(x => x.CompleteOrderDate.Value.Day == day && x.CompleteOrderDate.Value.Month == month && x.CompleteOrderDate.Value.Year <= year).ToList();
+                    var o = or.Where(x => x.CompleteOrderDate?.Day == day && x.CompleteOrderDate?.Month == month && x.CompleteOrderDate?.Year <= year).ToList();
                     ViewBag.ord = o;
 
 
-                    var b = am.Where(x => x.recieveDate.Value.Day == day && x.recieveDate.Value.Month == month && x.recieveDate.Value.Year == year).ToList();
+                    var b = am.Where(x => x.recieveDate?.Day == day && x.recieveDate?.Month == month && x.recieveDate?.Year == year).ToList();
                     ViewBag.bulk = b;
 
 
-                    var c = asd.Where(x => x.ClosingDate.Value.Day == day && x.ClosingDate.Value.Month == month && x.ClosingDate.Value.Year == year).ToList();
+                    var c = asd.Where(x => x.ClosingDate?.Day == day && x.ClosingDate?.Month == month && x.ClosingDate?.Year == year).ToList();
                     ViewBag.comp = c;
 
 
@@ -48,15 +48,15 @@ namespace CyveDex.Controllers
                 else if (year > 0 && month > 0 && day == null)
                 {
 
-                    var o = or.Where(x => x.CompleteOrderDate.Value.Month == month && x.CompleteOrderDate.Value.Year <= year).ToList();
+                    var o = or.Where(x => x.CompleteOrderDate?.Month == month && x.CompleteOrderDate?.Year <= year).ToList();
                     ViewBag.ord = o;
 
                    
 
-                    var b = am.Where(x => x.recieveDate.Value.Month == month && x.recieveDate.Value.Year == year).ToList();
+                    var b = am.Where(x => x.recieveDate?.Month == month && x.recieveDate?.Year == year).ToList();
                     ViewBag.bulk = b;
 
-                    var c = asd.Where(x => x.ClosingDate.Value.Month == month && x.ClosingDate.Value.Year == year).ToList();
+                    var c = asd.Where(x => x.ClosingDate?.Month == month && x.ClosingDate?.Year == year).ToList();
                     ViewBag.comp = c;
 
 

@@ -29,23 +29,23 @@ namespace CyveDex.Controllers
                 var data = db.VWProductComplainMasters.Where(x => x.IsAsctive == true && x.Status == "Pending").OrderByDescending(x => x.ComplainDate).ToList();
 
                 // A null argument fails "> 0", so all three values must be given and positive. For
-                // example, 5, 3, 2024 keeps complaints closed on 5 March 2024.
+                // example, 5, 3, 2024 keeps complaints made on 5 March 2024.
                 if (year > 0 && month > 0 && day > 0)
                 {
-                    var filter = data.Where(x => x.ClosingDate.Value.Day == day && x.ClosingDate.Value.Month == month && x.ClosingDate.Value.Year == year).ToList();
+                    var filter = data.Where(x => x.ComplainDate.Value.Day == day && x.ComplainDate.Value.Month == month && x.ComplainDate.Value.Year == year).ToList();
                     ViewBag.lst = filter.ToList();
                 }
                 // Month filter applies only when day is absent, not when it is 0.
                 if (year > 0 && month >0 && day == null)
                 {
-                    var filter = data.Where(x => x.ClosingDate.Value.Month == month && x.ClosingDate.Value.Year == year).ToList();
+                    var filter = data.Where(x => x.ComplainDate.Value.Month == month && x.ComplainDate.Value.Year == year).ToList();
                     ViewBag.lst = filter.ToList();
                 }
                 // Year filter requires month and day to be passed as 0. Leaving them out gives
                 // null, which does not match here.
                 if (year > 0 && month == 0 && day == 0)
                 {
-                    var filter = data.Where(x => x.ClosingDate.Value.Year == year).ToList();
+                    var filter = data.Where(x => x.ComplainDate.Value.Year == year).ToList();
                     ViewBag.lst = filter.ToList();
                 }
                 // With no arguments the whole list is shown. Combinations that match no branch
@@ -73,22 +73,22 @@ namespace CyveDex.Controllers
                 ViewBag.del = delivery;
 
                 // Delivered and closed complaints share one list. It uses the same date filter
-                // rules as the pending list.
+                // rules as the pending list, on ClosingDate.
                 var data = db.VWProductComplainMasters.Where(x => x.IsAsctive == true && (x.Status == "Delivered" || x.Status == "Close")).OrderByDescending(x => x.ComplainDate).ToList();
 
                 if (year > 0 && month > 0 && day > 0)
                 {
-                    var filter = data.Where(x => x.ClosingDate.Value.Day == day && x.ClosingDate.Value.Month == month && x.ClosingDate.Value.Year == year).ToList();
+                    var filter = data.Where(x => x.ClosingDate?.Day == day && x.ClosingDate?.Month == month && x.ClosingDate?.Year == year).ToList();
                     ViewBag.lst = filter.ToList();
                 }
                 if (year > 0 && month > 0 && day == null)
                 {
-                    var filter = data.Where(x => x.ClosingDate.Value.Month == month && x.ClosingDate.Value.Year == year).ToList();
+                    var filter = data.Where(x => x.ClosingDate?.Month == month && x.ClosingDate?.Year == year).ToList();
                     ViewBag.lst = filter.ToList();
                 }
                 if (year > 0 && month == 0 && day == 0)
                 {
-                    var filter = data.Where(x => x.ClosingDate.Value.Year == year).ToList();
+                    var filter = data.Where(x => x.ClosingDate?.Year == year).ToList();
                     ViewBag.lst = filter.ToList();
                 }
                 if (!year.HasValue && !month.HasValue && !day.HasValue)

@@ -73,7 +73,7 @@ namespace CyveDex.Controllers
                    
                     // Grouping by OrderNo keeps one row per order: the row with the highest
                     // OrderPk. For example, an order with rows OrderPk 7 and 9 shows only row 9.
-                    var GetData = getorders.Where(x => (x.OrderStatus == "Complete" || (x.OrderStatus == "Delivered" && x.OrderDate.Value.Year == Year && x.OrderDate.Value.Month == Month))).GroupBy(x => x.OrderNo).Select(x => x.OrderByDescending(y => y.OrderPk).FirstOrDefault()).ToList();
+                    var GetData = getorders.Where(x => (x.OrderStatus == "Complete" || x.OrderStatus == "Delivered") && x.OrderDate.Value.Year == Year && x.OrderDate.Value.Month == Month).GroupBy(x => x.OrderNo).Select(x => x.OrderByDescending(y => y.OrderPk).FirstOrDefault()).ToList();
                     ViewBag.PendingOrderList = GetData;
                     // Bulk invoices are filtered by cDate, not OrderDate.
                     var list = GetbulkOrder.Where(x => x.cDate.Value.Year == Year && x.cDate.Value.Month == Month).ToList();
@@ -81,7 +81,7 @@ namespace CyveDex.Controllers
                 }
                 if (Year > 0 && Month == 0)
                 {
-                    var GetData = getorders.Where(x => (x.OrderStatus == "Complete" || (x.OrderStatus == "Delivered" && x.OrderDate.Value.Year == Year))).GroupBy(x => x.OrderNo).Select(x => x.OrderByDescending(y => y.OrderPk).FirstOrDefault()).ToList();
+                    var GetData = getorders.Where(x => (x.OrderStatus == "Complete" || x.OrderStatus == "Delivered") && x.OrderDate.Value.Year == Year).GroupBy(x => x.OrderNo).Select(x => x.OrderByDescending(y => y.OrderPk).FirstOrDefault()).ToList();
                     ViewBag.PendingOrderList = GetData;
                     ViewBag.bulk = GetbulkOrder;
                 }

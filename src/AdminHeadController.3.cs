@@ -21,11 +21,10 @@ namespace CyveDex.Controllers
             {
                 if (Year > 0 && Month > 0)
                 {
-                    // The year/month test applies only to "Complete" rows; every "Delivered" order
-                    // is listed for any month. OrderDate must be non-null on Complete rows or
-                    // .Value throws. Grouping keeps one row per OrderNo, the one with the highest
-                    // OrderPk.
-                    var OrderList = H.Where(x => x.OrderStatus == "Delivered" || (x.OrderStatus == "Complete" && x.OrderDate.Value.Year == Year && x.OrderDate.Value.Month == Month)).GroupBy(x => x.OrderNo).Select(x => x.OrderByDescending(y => y.OrderPk)
+                    // The year/month test applies to "Delivered" and "Complete" rows alike.
+                    // OrderDate must be non-null on them or .Value throws. Grouping keeps one row
+                    // per OrderNo, the one with the highest OrderPk.
+                    var OrderList = H.Where(x => (x.OrderStatus == "Delivered" || x.OrderStatus == "Complete") && x.OrderDate.Value.Year == Year && x.OrderDate.Value.Month == Month).GroupBy(x => x.OrderNo).Select(x => x.OrderByDescending(y => y.OrderPk)
                   .FirstOrDefault()).ToList();
                     ViewBag.PendingOrderList = OrderList;
                     var bul = B.Where(x => x.cDate.Value.Year == Year && x.cDate.Value.Month == Month).ToList();

@@ -142,9 +142,9 @@ namespace CyveDex.Controllers
                 var pur = db.VWOrderProductMasters.Where(x => x.IsActive == true).Sum(x => x.Amount);
                 ViewBag.pur = pur;
                 // This covers every order row, with no IsActive or status filter.
-                var pending = db.Tbl_Order.Sum(x => x.ProductPrice * x.OrderQuantity);
+                var pending = db.Tbl_Order.Sum(x => x.ProductPrice * x.OrderQuantity) ?? 0;
                 // Only active bulk invoices marked "Delivered" count toward sales.
-                var pending1 = db.Tbl_BulkInvoiceMaster.Where(x => x.IsActive == true && x.Status == "Delivered").Sum(x => x.TotalPrice);
+                var pending1 = db.Tbl_BulkInvoiceMaster.Where(x => x.IsActive == true && x.Status == "Delivered").Sum(x => x.TotalPrice) ?? 0;
                 double totsales = 0;
                 // Adds 18% tax on the combined base. For example, 1000 + 500 gives 1500, and the
                 // tax is 1500 * 18 / 100 = 270.

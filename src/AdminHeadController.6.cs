@@ -26,7 +26,7 @@ namespace CyveDex.Controllers
                 .GroupBy(x => x.recieveDate.Value.Month)
                 .Select(y => new {Amount=y.Sum(x=>x.TotalPrice), month=y.Key});
 
-            var sales = sale.Select(y => new { Amount = (sale.Sum(x => x.Amount) + sale2.Sum(x => x.Amount)) * 0.18 + (sale.Sum(x => x.Amount) + sale2.Sum(x => x.Amount)), month = y.month });
+            var sales = sale.Select(y => new { Amount = (y.Amount + (sale2.Where(x => x.month == y.month).Sum(x => x.Amount) ?? 0)) * 0.18 + (y.Amount + (sale2.Where(x => x.month == y.month).Sum(x => x.Amount) ?? 0)), month = y.month });
             
 
             return Json(sales);

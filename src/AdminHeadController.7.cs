@@ -16,9 +16,9 @@ namespace CyveDex.Controllers
             if (Session["UserName5"] != null)
             {
                 int Pk = Convert.ToInt32(Session["AdminId"]);
-                // ToList loads every admin fund row above order 1000 once, so the date filters
+                // ToList loads every admin fund row from order 1000 on once, so the date filters
                 // below run in memory.
-                List<vw_Fund2_master> fund = db.vw_Fund2_master.Where(x => x.FundMaster == "Admin" && x.order_no > 1000).ToList();
+                List<vw_Fund2_master> fund = db.vw_Fund2_master.Where(x => x.FundMaster == "Admin" && x.order_no >= 1000).ToList();
                 List<VWBulkInvoiceMaster> bulk = db.VWBulkInvoiceMasters.Where(x=>x.IsActive==true).ToList().GroupBy(x => x.UserPk).Select(x => x.OrderByDescending(y => y.UserPk).FirstOrDefault()).ToList();
                 ViewBag.bulk = bulk;
                 // Lifted int? comparisons are false when the value is null, so a null year never

@@ -15,16 +15,12 @@ namespace CyveDex.Controllers
             // is sent to the admin login page.
             if (Session["UserName5"] != null)
             {
-                // Convert.ToInt32 turns a missing AdminId into 0, so no low-stock rows match that
-                // admin.
-                int adpk = Convert.ToInt32(Session["AdminId"]);
-                int pd = db.Tbl_Order.Where(x => x.IsSeen != true).GroupBy(x => x.IsSeen != true).Select(x => x.OrderByDescending(y => y.OrderPk).FirstOrDefault()).Count();
+                int pd = db.Tbl_Order.Where(x => x.IsSeen != true).GroupBy(x => x.OrderNo).Select(x => x.OrderByDescending(y => y.OrderPk).FirstOrDefault()).Count();
                 int am = db.Tbl_BulkInvoiceMaster.Where(x => x.isSeen != true && x.IsActive == true).Count();
                 // The badge counts unseen orders and active, unseen bulk invoices together.
                 ViewBag.NewOrder = am+pd;
-                // Lists only active products whose available quantity is below the minimum and
-                // that were ordered by this admin.
-                var req = db.VWAvialProducts.Where(x => x.IsActive == true && x.availQntt < x.minQntt && x.orderBy == "Admin" && x.orderMasterFk == adpk).ToList();
+                // Lists only active products whose available quantity is below the minimum.
+                var req = db.VWAvialProducts.Where(x => x.IsActive == true && x.availQntt < x.minQntt && x.orderBy == "Admin").ToList();
                 ViewBag.req = req;
                 return View();
             }
@@ -66,7 +62,7 @@ namespace CyveDex.Controllers
                 ViewBag.CompleteOrderList = com.Count();
                 var cancelorder = order.Where(x => x.OrderStatus == "Cancel").GroupBy(x => x.OrderNo).Select(x => x.OrderByDescending(y => y.OrderPk).FirstOrDefault()).ToList();
                 ViewBag.CancelOrderList = cancelorder.Count();
-                var ReturnOrder = db.Tbl_RetunProduct.Where(x => x.IsAvtive == false && x.ReturnStatus == "Change" || x.ReturnStatus == "Return").ToList().OrderByDescending(x => x.ReturnOrderPk);
+                var ReturnOrder = db.Tbl_RetunProduct.Where(x => x.IsAvtive == false && (x.ReturnStatus == "Change" || x.ReturnStatus == "Return")).ToList().OrderByDescending(x => x.ReturnOrderPk);
                 ViewBag.ReturnProductList = ReturnOrder.Count();
                 var pbdel = binv.Where(x => x.IsActive == true && x.Status == "Delivered").Count();
                 var pb = binv.Where(x => x.IsActive == true && x.Status == "Pending").Count();

@@ -245,7 +245,7 @@ namespace CyveDex.Controllers
             {
                 if (search != null && pk == null)
                 {
-                    var result = lst.Where(x => x.IsActive == true && x.Name.ToUpper().Contains(search.ToUpper()) || x.uniqId.ToUpper().Contains(search.ToUpper()) || x.PhoneNo.Contains(search) || x.Email.Contains(search)).ToList();
+                    var result = lst.Where(x => x.IsActive == true && x.Name.ToUpper().Contains(search.ToUpper()) || x.uniqId.ToUpper().Contains(search.ToUpper()) || x.PhoneNo?.Contains(search) == true || x.Email.Contains(search)).ToList();
                     return Json(result, JsonRequestBehavior.AllowGet);
                 }
                 else if(search == null && pk != null)
