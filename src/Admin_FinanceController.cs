@@ -17,8 +17,8 @@ namespace CyveDex.Controllers
                 int adminId = Convert.ToInt32(Session["AdminId"]);
                 var pur = db.VWOrderProductMasters.Where(x => x.IsActive == true).Sum(x => x.Amount);
                 ViewBag.pur = pur;
-                var sale1 = db.Tbl_Order.Sum(x => x.ProductPrice * x.OrderQuantity);
-                var sale2 = db.Tbl_BulkInvoiceMaster.Where(x => x.IsActive == true && x.Status == "Delivered").Sum(x => x.TotalPrice);
+                var sale1 = db.Tbl_Order.Sum(x => x.ProductPrice * x.OrderQuantity) ?? 0;
+                var sale2 = db.Tbl_BulkInvoiceMaster.Where(x => x.IsActive == true && x.Status == "Delivered").Sum(x => x.TotalPrice) ?? 0;
                 double tot = 0;
                 tot = tot + Convert.ToDouble(((sale1 + sale2) * 18) / 100);
                 ViewBag.totsales = tot + sale1 + sale2;
@@ -60,7 +60,7 @@ namespace CyveDex.Controllers
                 });
             var sale3 = sale.Select(y => new
             {
-                Amount =((Double?)(y.Amount+(sale2.Sum(x=>x.Amount) ?? 0))*0.18)+(Double?)(y.Amount+(sale2.Sum(x=>x.Amount) ?? 0)),
+                Amount =((Double?)(y.Amount+(sale2.Where(x=>x.month==y.month).Sum(x=>x.Amount) ?? 0))*0.18)+(Double?)(y.Amount+(sale2.Where(x=>x.month==y.month).Sum(x=>x.Amount) ?? 0)),
                 month=y.month
             });
             return Json(sale3);
@@ -68,14 +68,14 @@ namespace CyveDex.Controllers
         public JsonResult GetTaxsAmountByYear(int? Year)
         {
             double Amount = 0;
-            var sale = db.Tbl_BulkInvoiceMaster.Where(x => x.IsActive == true && x.Status == "Delivered").ToList();
+            var sale = db.Tbl_BulkInvoiceMaster.Where(x => x.IsActive == true && x.Status == "Delivered" && x.recieveDate.Value.Year == Year).ToList();
             foreach(var item in sale)
             {
                 var val = item.TotalPrice * item.percentage;
                 double Total = System.Convert.ToDouble(val / 100);
                 Amount += Total;
             }
-            var sale2 = db.Tbl_Order.Where(x => x.OrderStatus == "Delivered").ToList();
+            var sale2 = db.Tbl_Order.Where(x => x.OrderStatus == "Delivered" && x.CompleteOrderDate.Value.Year == Year).ToList();
             foreach (var item in sale2)
             {
                 var Pric = Convert.ToDouble((item.OrderQuantity)) * item.ProductPrice;

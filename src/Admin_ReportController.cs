@@ -149,7 +149,7 @@ namespace CyveDex.Controllers
             {
                 if (Year > 0 && Month > 0)
                 {
-                    var data = masterLst.Where(x => (x.OrderStatus == "Complete" || (x.OrderStatus == "Delivered" && x.OrderDate.Value.Year == Year && x.OrderDate.Value.Month==Month))).GroupBy(x => x.OrderNo).Select(x => x.OrderByDescending(y => y.OrderPk).FirstOrDefault()).ToList();
+                    var data = masterLst.Where(x => (x.OrderStatus == "Complete" || x.OrderStatus == "Delivered") && x.OrderDate.Value.Year == Year && x.OrderDate.Value.Month==Month).GroupBy(x => x.OrderNo).Select(x => x.OrderByDescending(y => y.OrderPk).FirstOrDefault()).ToList();
 
                     ViewBag.PendingOrderList = data;
 
@@ -218,7 +218,7 @@ namespace CyveDex.Controllers
                 
                 foreach (var item in data)
                 {
-                    lst.Add(new ExportToExcelOf_SaleRecord { Invoice = item.Invoice, Date = item.CompleteOrderDate, Amount = Convert.ToDouble(item.ProductPrice), Tax = Convert.ToDouble(item.TaxPersent), Customer = item.Name, OrderNo = Convert.ToInt32(item.OrderNo), Is_Distributor = "No" });
+                    lst.Add(new ExportToExcelOf_SaleRecord { Invoice = item.Invoice, Date = item.CompleteOrderDate, Amount = Convert.ToDouble(item.ProductPrice * item.OrderQuantity), Tax = Convert.ToDouble(item.TaxPersent), Customer = item.Name, OrderNo = Convert.ToInt32(item.OrderNo), Is_Distributor = "No" });
                 }
 
                 //To Export All Bulk Orders
@@ -234,7 +234,7 @@ namespace CyveDex.Controllers
                         lst.Add(new ExportToExcelOf_SaleRecord { Invoice = item.Invoice, Date = item.recieveDate, Amount = Convert.ToDouble(item.TotalPrice), Tax = Convert.ToDouble(item.percentage), Customer = item.distCustname, OrderNo = Convert.ToInt32(item.OrderNo), Is_Distributor = "Yes" });
                     }
                 }
-                var GroupedDate = lst.Select(x => new { x.Date, x.OrderNo, x.Invoice, x.Amount, x.Tax, x.Customer, x.Is_Distributor });
+                var GroupedDate = lst.Select(x => new { Date = x.Date.Value, x.OrderNo, x.Invoice, x.Amount, x.Tax, x.Customer, x.Is_Distributor });
                 double CalculateTotalAmountOfSaleOrders = lst.Sum(x => x.Amount);
 
                 //To calculate the tax amount ofv sale orders
@@ -280,10 +280,10 @@ namespace CyveDex.Controllers
                 string Month1 = CultureInfo.CurrentCulture.DateTimeFormat.GetMonthName(Convert.ToInt32(Month));
                 var GroupedData = data.Where(x => x.Recieve_date.Value.Month == Month && x.Recieve_date.Value.Year == Year).ToList().Select(x => new
                 {
-                    OrderNo = x.SupOrderNo,
+                    OrderNo = x.SupOrderNo ?? 0,
                     Invoice = x.Invoice,
-                    Amount = x.Amount,
-                    Tax = ((x.Amount * x.TaxOfOrder) / 100),
+                    Amount = x.Amount ?? 0,
+                    Tax = ((x.Amount * x.TaxOfOrder) / 100) ?? 0,
                     GrossTotal = Convert.ToDouble(x.Amount + (x.Amount * x.TaxOfOrder) / 100),
                     Date = Convert.ToDateTime(x.Recieve_date).ToShortDateString(),
                     Supplier = x.suppliername
