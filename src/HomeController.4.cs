@@ -30,7 +30,7 @@ namespace CyveDex.Controllers
             Tbl_PromoCode promo = db.Tbl_PromoCode.Where(x => x.IsActive == true && x.PromoName == CouponName).FirstOrDefault();
             int promoPrice = 0;
             int PromoPk = 0;
-            if (promo != null)
+            if (promo != null && UsePromoCodeList.Any(x => x.IsUsePromo == false && x.PromoFk == promo.PromoPk && x.UserFk == UserId))
             {
                 promoPrice = int.Parse(promo.PromoPrice.ToString());
                 PromoPk = int.Parse(promo.PromoPk.ToString());
