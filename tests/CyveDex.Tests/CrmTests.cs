@@ -90,7 +90,8 @@ namespace CyveDex.Tests
             Assert.True(Convert.ToBoolean(Column("IsForward", pk)));
             Db.Execute("UPDATE Tbl_Register_Complain_Master SET ComplainDate = @p0 WHERE Complain_Pk = @p1", DateTime.Now.AddDays(-3), pk);
             Assert.Contains(product, crm.Get("/Admin_CRM/Pendingmore48Hour"));
-            Db.Execute("UPDATE Tbl_Register_Complain_Master SET Status = 'Delivered' WHERE Complain_Pk = @p0", pk);
+            Assert.DoesNotContain(product, crm.Get("/Admin_CRM/DeliverComplaim_List"));
+            Site.Delivered("comPk", pk);
             Assert.Contains(product, crm.Get("/Admin_CRM/DeliverComplaim_List"));
             Assert.Contains("Closed", crm.Post("/Admin_CRM/Close_Complain", "compk", pk, "OTP", Column("OtpOfOrder", pk)));
             Assert.Contains(product, crm.Get("/Admin_CRM/ClosedComplainList"));

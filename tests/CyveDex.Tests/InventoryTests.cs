@@ -229,7 +229,8 @@ namespace CyveDex.Tests
             int prod = Db.Product(name);
             var s = Distributor();
             int bulk = DistributorOrder(s, prod, 9);
-            Db.Execute("UPDATE Tbl_BulkInvoiceMaster SET Status = 'Delivered' WHERE BulkPk = @p0", bulk);
+            Assert.DoesNotContain("RecieveingQuantity?orderPk=" + bulk + "\"", s.Post("/Dis_Inventory/RecieveOrder"));
+            Site.DeliverBulk(bulk);
             Assert.Contains("RecieveingQuantity?orderPk=" + bulk + "\"", s.Post("/Dis_Inventory/RecieveOrder"));
             Assert.Contains(name, s.Get("/Dis_Inventory/RecieveingQuantity?orderPk=" + bulk));
             s.Post("/Dis_Inventory/BulkPrductUpdateForDis_Inventory", "bulkFk", bulk);
@@ -240,15 +241,31 @@ namespace CyveDex.Tests
         }
 
         [Fact]
-        public void J57_ADeliveryManSeesAnOrderAssignedToHim()
+        public void J57_TheDeliveryManMarksAnOrderAssignedToHimDelivered()
         {
-            int no = NewOrderNo();
-            Db.Insert("INSERT INTO Tbl_Order (OrderNo, OrderStatus, ProductFk, UserFk, OrderQuantity, OrderDate) VALUES (@p0, 'Pending', @p1, 1, 1, @p2)", no, Db.Product(Db.Unique("Delivered")), DateTime.Now);
-            int man = Int("SELECT DeliveryManPk FROM Tbl_DeliveryManMaster WHERE delEmail = 'delivery@cyvedex.local'");
-            Site.As("CRM Manager").Post("/Admin_CRM/AddDeliveryMan", "delPk", man, "Order", no, "delDate", "2024-06-01");
+            int no = Site.Customer().Order(Db.Product(Db.Unique("Delivered")), 2);
+            Assert.Contains("Completed", Site.As("Inventory Manager").Post("/Inventory/CompleteOrderFromInventory", "orderNo", no));
+            Site.Assign("Order", no);
             var s = new Site();
-            string target = Site.Target(s.StaffSignIn("Delivery"));
-            Assert.Contains("<td>" + no + "</td>", s.Get(target));
+            string page = s.Get(Site.Target(s.StaffSignIn("Delivery")));
+            Assert.Contains("<input type=\"hidden\" name=\"Order\" value=\"" + no + "\">", page);
+            Assert.Equal("/DeliveryMaster/DashBoard", Site.Target(s.Post("/DeliveryMaster/Delivered", "Order", no)));
+            Assert.Equal("Delivered", Db.Scalar("SELECT OrderStatus FROM Tbl_Order WHERE OrderNo = @p0", no));
+            Assert.Equal(DateTime.Today, Convert.ToDateTime(Db.Scalar("SELECT CompleteOrderDate FROM Tbl_Order WHERE OrderNo = @p0", no)).Date);
+        }
+
+        [Fact]
+        public void ADeliveryManCannotMarkWhatIsAssignedToAnother()
+        {
+            int no = Site.Customer().Order(Db.Product(Db.Unique("Not his")), 1);
+            Site.Assign("Order", no);
+            string other = Db.Unique("dm").Replace(" ", "") + "@mail.test";
+            Db.Insert("INSERT INTO Tbl_DeliveryManMaster (delEmail, delpass, IsActive) VALUES (@p0, 'pw', 1)", other);
+            var s = new Site();
+            s.Post("/Home/AdminLogin", "UserId", other, "Password", "pw", "user", "Delivery");
+            Assert.DoesNotContain("value=\"" + no + "\"", s.Get("/DeliveryMaster/DashBoard"));
+            s.Post("/DeliveryMaster/Delivered", "Order", no);
+            Assert.Equal("Pending", Db.Scalar("SELECT OrderStatus FROM Tbl_Order WHERE OrderNo = @p0", no));
         }
     }
 }

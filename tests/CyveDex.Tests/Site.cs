@@ -102,7 +102,59 @@ namespace CyveDex.Tests
             Post("/Home/LoginAndSignUp", "Name", "Asha", "mName", "Kumari", "lName", "Rao", "Email", email, "Password", "pw1",
                 "PhoneNo", "9876543210", "HouseNo", "12", "Locality", "MG Road", "City", "Pune", "District", "Pune", "PinCode", "411001", "Pincode", "411001");
             Post("/Home/UserLogin", "Email", email, "Password", "pw1");
+            Uid = Convert.ToInt32(Db.Scalar("SELECT UID FROM Tbl_Registration WHERE Email = @p0", email));
             return email;
+        }
+
+        /// <summary>The UID of the customer that NewCustomer signed up.</summary>
+        public int Uid { get; private set; }
+
+        /// <summary>A new customer signed in on a site of its own.</summary>
+        public static Site Customer() { var s = new Site(); s.NewCustomer(); return s; }
+
+        /// <summary>The signed-in customer puts the products in the cart (product, quantity, …) and checks out cash on delivery; returns the OrderNo.</summary>
+        public int Order(params int[] lines)
+        {
+            for (int i = 0; i < lines.Length; i += 2) Post("/Home/Cart", "ProductFk", lines[i], "Quantity", lines[i + 1], "submitBtn", "Add to cart");
+            Post("/Home/OrderSummary", "Addrs", "Others", "HouseNo", "12", "Locality", "MG Road", "City", "Pune", "District", "Pune", "Pincode", "411001");
+            Post("/Home/UserPayment", "paymentType", "Cash on Delivery");
+            return Convert.ToInt32(Db.Scalar("SELECT MAX(OrderNo) FROM Tbl_Order WHERE UserFk = @p0", Uid));
+        }
+
+        /// <summary>The signed-in customer places a bulk order of the products (product, quantity, …); returns its BulkPk.</summary>
+        public int BulkOrder(params int[] lines)
+        {
+            for (int i = 0; i < lines.Length; i += 2) Post("/Home/SaveBulkOrder", "prodFk", lines[i], "orderQntt", lines[i + 1]);
+            Get("/Home/FinalBulkRecord");
+            return Convert.ToInt32(Db.Scalar("SELECT MAX(BulkPk) FROM Tbl_BulkInvoiceMaster WHERE UserPk = @p0", Uid));
+        }
+
+        public static readonly int DeliveryMan = Convert.ToInt32(Db.Scalar("SELECT DeliveryManPk FROM Tbl_DeliveryManMaster WHERE delEmail = 'delivery@cyvedex.local'"));
+
+        /// <summary>The CRM manager assigns the seeded delivery man: name Order with an OrderNo (a bulk invoice's is below 1000), or comPk with a complaint.</summary>
+        public static string Assign(string name, int id)
+        {
+            return As("CRM Manager").Post("/Admin_CRM/AddDeliveryMan", name, id, "delPk", DeliveryMan, "delDate", DateTime.Now.ToString("yyyy-MM-dd"));
+        }
+
+        /// <summary>The delivery man signs in and presses Delivered on a row of his dashboard: name Order, bulk or comPk.</summary>
+        public static string Delivered(string name, int id) { return As("Delivery").Post("/DeliveryMaster/Delivered", name, id); }
+
+        /// <summary>An order goes out the site's way: completed from inventory, assigned by the CRM manager, delivered.</summary>
+        public static void Deliver(int orderNo)
+        {
+            As("Inventory Manager").Post("/Inventory/CompleteOrderFromInventory", "orderNo", orderNo);
+            Assign("Order", orderNo);
+            Delivered("Order", orderNo);
+        }
+
+        /// <summary>A bulk invoice of a customer or a distributor goes out the site's way: sent from inventory, assigned, delivered.</summary>
+        public static void DeliverBulk(int bulk)
+        {
+            Func<string, object> column = c => Db.Scalar("SELECT " + c + " FROM Tbl_BulkInvoiceMaster WHERE BulkPk = @p0", bulk);
+            As("Inventory Manager").Post("/Inventory/CompleteBulkProductFromInventory", "bulk", bulk, "user", column("UserPk"), "DistFk", column("DistFk"));
+            Assign("Order", Convert.ToInt32(column("OrderNo")));
+            Delivered("bulk", bulk);
         }
     }
 
