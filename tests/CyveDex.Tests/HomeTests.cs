@@ -131,6 +131,7 @@ namespace CyveDex.Tests
             Assert.DoesNotContain(name, s.Get("/Home/WishList"));
             s.Get("/Home/MoveToWishlist?WishId=" + row);
             Assert.Contains(name, s.Get("/Home/WishList"));
+            Assert.Contains(name, s.Get(Site.Target(s.Get("/Home/MoveToWishlist?WishId=" + row))));
             s.Get("/Home/RemoveWishListItem?WishId=" + row);
             Assert.DoesNotContain(name, s.Get("/Home/WishList"));
         }
@@ -182,18 +183,19 @@ namespace CyveDex.Tests
         [Fact]
         public void J12_MyOrdersRateReviewReturnAndCancel()
         {
-            var s = new Site();
-            int uid = Uid(s.NewCustomer());
+            var s = Site.Customer();
             string name = Db.Unique("Ordered");
-            int p = Db.Product(name);
-            int no = Order(uid, p);
+            int p = Db.Product(name, price: 200);
+            int no = s.Order(p, 2, Db.Product(Db.Unique("Ordered"), price: 150), 1);
             Assert.Contains("OrderNo=" + no, s.Get("/Home/MyOrder"));
-            Assert.Contains(name, s.Get("/Home/Orders?OrderNo=" + no));
+            string page = s.Get("/Home/Orders?OrderNo=" + no);
+            Assert.Contains(name, page);
+            Assert.Contains("Total 550 ", page);
             s.Post("/Home/StarRating", "Rating", 4, "ProductFk", p, "OrderNo", no);
             s.Post("/Home/Review", "OrderId", no, "ProductId", p, "Feedback", "Sweet");
             Assert.Contains("Sweet", s.Post("/Home/GetReview", "OrderId", no, "ProductId", p));
             s.Post("/Home/ProductReturn", "OrderId", no, "ProductId", p, "Reasion", "Broken", "returnp", "Retrun Product");
-            Assert.Equal("Return|4", Value("SELECT OrderStatus || '|' || Rating FROM Tbl_Order WHERE OrderNo = @p0", no));
+            Assert.Equal("Return|4", Value("SELECT OrderStatus || '|' || Rating FROM Tbl_Order WHERE OrderNo = @p0 AND ProductFk = @p1", no, p));
             s.Get("/Home/CancelOrder?OrderNo=" + no);
             Assert.Equal("Cancel", Value("SELECT OrderStatus FROM Tbl_Order WHERE OrderNo = @p0", no));
         }
@@ -246,10 +248,15 @@ namespace CyveDex.Tests
         public void J15_EachStaffRoleLandsOnItsOwnDashboard()
         {
             var dashboards = new[] { "Admin", "/Admin/DashBoard", "Delivery", "/DeliveryMaster/DashBoard", "Finance Manager", "/Admin_Finance/DashBoard",
-                "Inventory Manager", "/Inventory/In_DashBoard", "CRM Manager", "/Admin_CRM/DashBoard", "Admin Head", "/AdminHead/DashBoard" };
+                "Inventory Manager", "/Inventory/In_DashbOard", "CRM Manager", "/Admin_CRM/DashBoard", "Admin Head", "/AdminHead/DashBoard" };
             Assert.Contains("Inventory Manager", new Site().Get("/Home/AdminLogin"));
             for (int i = 0; i < dashboards.Length; i += 2)
-                Assert.Equal(dashboards[i + 1], Site.Target(new Site().StaffSignIn(dashboards[i])));
+            {
+                var s = new Site();
+                string target = Site.Target(s.StaffSignIn(dashboards[i]));
+                Assert.Equal(dashboards[i + 1], target);
+                s.Get(target);
+            }
         }
 
         [Fact]
@@ -270,22 +277,28 @@ namespace CyveDex.Tests
             Assert.DoesNotContain("/Home/UserLogout", s.Get("/"));
         }
 
+        /// <summary>The customer orders a new product with the code typed in the coupon box; returns the order's coupon discount.</summary>
+        static long CheckoutWith(Site s, string code)
+        {
+            AddToCart(s, Db.Product(Db.Unique("Promo item")), 1);
+            s.Post("/Home/OrderSummary", "Addrs", Value("SELECT MAX(AddPk) FROM Tbl_Address WHERE UserFk = @p0", s.Uid), "CouponName", code);
+            Assert.Contains("Thankyou", s.Post("/Home/UserPayment", "paymentType", "Cash on Delivery"));
+            return (long)Value("SELECT CouponDiscountPrice FROM Tbl_Order WHERE OrderNo = (SELECT MAX(OrderNo) FROM Tbl_Order WHERE UserFk = @p0)", s.Uid);
+        }
+
         [Fact]
-        public void APromoCodeUsedAtCheckoutIsRefusedAfterwardsForThatCustomerOnly()
+        public void APromoCodeGivesItsDiscountOnlyWhenAppliedAndOnlyOnce()
         {
             string code = Db.Unique("SAVE").Replace(" ", "").ToUpper();
-            Db.Insert("INSERT INTO Tbl_PromoCode (PromoName, PromoPrice, IsActive) VALUES (@p0, 20, 1)", code);
-            var first = new Site();
-            first.NewCustomer();
+            Site.As("Admin").Post("/Admin/PromoCode", "PromoName", code, "PromoPrice", "20", "PromoDescription", "Festival");
+            var first = Site.Customer();
             Assert.Contains("Code is valid", first.Post("/Home/ApplyPromoCode", "PromoName", code));
-            var s = new Site();
-            int uid = Uid(s.NewCustomer());
+            var s = Site.Customer();
+            Assert.Equal(0L, CheckoutWith(s, code));
             Assert.Contains("Code is valid", s.Post("/Home/ApplyPromoCode", "PromoName", code.ToLower()));
-            AddToCart(s, Db.Product(Db.Unique("Promo item")), 1);
-            s.Post("/Home/OrderSummary", "Addrs", Value("SELECT AddPk FROM Tbl_Address WHERE UserFk = @p0", uid), "CouponName", code);
-            s.Post("/Home/UserPayment", "paymentType", "Cash on Delivery");
-            Assert.Equal(20L, Value("SELECT CouponDiscountPrice FROM Tbl_Order WHERE UserFk = @p0 AND CouponCodeName = @p1", uid, code));
+            Assert.Equal(20L, CheckoutWith(s, code));
             Assert.Contains("already availed", s.Post("/Home/ApplyPromoCode", "PromoName", code));
+            Assert.Equal(0L, CheckoutWith(s, code));
             Assert.Contains("Code is valid", first.Post("/Home/ApplyPromoCode", "PromoName", code));
         }
 
