@@ -1,4 +1,5 @@
 using System;
+using System.Text.RegularExpressions;
 using Xunit;
 
 namespace CyveDex.Tests
@@ -10,6 +11,7 @@ namespace CyveDex.Tests
 
         static int Int(string sql, params object[] args) { return Convert.ToInt32(Db.Scalar(sql, args)); }
         static string Status(int orderNo) { return (string)Db.Scalar("SELECT OrderStatus FROM Tbl_Order WHERE OrderNo = @p0", orderNo); }
+        static int Figure(string page, string label) { return int.Parse(Regex.Match(page, label + @"\D*(\d+)").Groups[1].Value); }
 
         static int Customer(string name = "Asha Rao")
         {
@@ -37,16 +39,21 @@ namespace CyveDex.Tests
 
         // J17
         [Fact]
-        public void DashboardShowsLowStockAndMarksNewOrdersSeen()
+        public void DashboardCountsNewOrdersShowsLowStockAndMarksOrdersSeen()
         {
             string low = Db.Unique("Low stevia");
             Db.Product(low, quantity: 3);
-            int no = Order(Customer(), "Pending", "Cash", 100, 1);
+            int before = Figure(admin.Get("/Admin/DashBoard"), "New orders"), a = Db.Product(Db.Unique("Stevia")), b = Db.Product(Db.Unique("Stevia"));
+            var customer = Site.Customer();
+            int no = customer.Order(a, 1, b, 2);
+            customer.Order(a, 1);
+            customer.Order(b, 1);
             string page = admin.Get("/Admin/DashBoard");
+            Assert.Equal(before + 3, Figure(page, "New orders"));
             Assert.Contains(low, page);
             Assert.Contains("action=\"/Admin/CloseRecentOrder\"", page);
             Assert.Equal("\"close\"", admin.Post("/Admin/CloseRecentOrder"));
-            Assert.Equal(1, Int("SELECT IsSeen FROM Tbl_Order WHERE OrderNo = @p0", no));
+            Assert.Equal(2, Int("SELECT SUM(IsSeen) FROM Tbl_Order WHERE OrderNo = @p0", no));
             Assert.Contains("/Admin/PendingOrderList?orderStatus=Pending", admin.Get("/Admin/OrderManagment"));
             Assert.Contains("/Admin/Product_Manage", admin.Get("/Admin/Website"));
             Assert.Contains("/Admin/GetAllProduct", admin.Get("/Admin/Product_Manage"));
@@ -181,18 +188,22 @@ namespace CyveDex.Tests
         [Fact]
         public void AnOrderIsAssignedDeliveredAndCompleted()
         {
-            int no = Order(Customer(), "Pending", "Cash", 100, 1);
+            var customer = Site.Customer();
+            int no = customer.Order(Db.Product(Db.Unique("Stevia"), 200), 2, Db.Product(Db.Unique("Stevia"), 150), 1);
             Assert.Contains("name=\"Order\" value=\"" + no + "\"", admin.Get("/Admin/PendingOrderList?orderStatus=Pending"));
-            int man = Int("SELECT DeliveryManPk FROM Tbl_DeliveryManMaster WHERE delEmail = 'delivery@cyvedex.local'");
-            Assert.Contains("Assigned", admin.Post("/Admin_CRM/AddDeliveryMan", "Order", no, "delPk", man, "delDate", "2024-06-01"));
-            Assert.Equal(man, Int("SELECT DeliveryFk FROM Tbl_Order WHERE OrderNo = @p0", no));
-            Db.Execute("UPDATE Tbl_Order SET OrderStatus = 'Delivered' WHERE OrderNo = @p0", no);
+            Assert.Contains("Assigned", admin.Post("/Admin_CRM/AddDeliveryMan", "Order", no, "delPk", Site.DeliveryMan, "delDate", "2024-06-01"));
+            Assert.Equal(Site.DeliveryMan, Int("SELECT DeliveryFk FROM Tbl_Order WHERE OrderNo = @p0", no));
+            Site.As("Inventory Manager").Post("/Inventory/CompleteOrderFromInventory", "orderNo", no);
+            Site.Delivered("Order", no);
             Assert.Contains("/Admin/CompleteOrder?CompleteOrderNo=" + no, admin.Get("/Admin/DeliverdList?orderStatus=Delivered"));
             admin.Get("/Admin/CompleteOrder?CompleteOrderNo=" + no);
             Assert.Contains("ViewOrderNo=" + no + "\"", admin.Get("/Admin/CompleteOrderList"));
             Assert.Contains("ViewOrderNo=" + no + "\"", admin.Get("/Admin/OrderList?orderStatus=Complete"));
-            Assert.Contains("Status: Complete", admin.Get("/Admin/ViewOrder?ViewOrderNo=" + no));
-            int cancelled = Order(Customer(), "Cancel", "Cash", 100, 1);
+            string view = admin.Get("/Admin/ViewOrder?ViewOrderNo=" + no);
+            Assert.Contains("Status: Complete", view);
+            Assert.Contains("Total price: 550<", view);
+            int cancelled = customer.Order(Db.Product(Db.Unique("Stevia")), 1);
+            customer.Get("/Home/CancelOrder?OrderNo=" + cancelled);
             Assert.Contains("ViewOrderNo=" + cancelled + "\"", admin.Get("/Admin/CancelOrderList?orderStatus=Cancel"));
         }
 
@@ -200,37 +211,42 @@ namespace CyveDex.Tests
         [Fact]
         public void BillsShowOrderOrBulkInvoiceCustomerAddressAndQrCode()
         {
-            string name = Db.Unique("Customer");
-            int user = Customer(name);
-            Db.Insert("INSERT INTO Tbl_Address (UserFk, IsDefault, IsActive, HouseNo, Locality, City, District, Pincode) VALUES (@p0, 1, 1, '12', 'MG Road', 'Pune', 'Pune', '411001')", user);
-            int no = Order(user, "Delivered", "Cash", 100, 1);
+            var customer = new Site();
+            string email = customer.NewCustomer(), name = Db.Unique("Stevia");
+            int a = Db.Product(name, 200), b = Db.Product(Db.Unique("Stevia"), 150), no = customer.Order(a, 2, b, 1);
             string bill = admin.Get("/Admin/Bill?ViewOrderNo=" + no);
-            foreach (var part in new[] { "INV" + no, name, "MG Road", "data:image/png;base64,iVBOR" }) Assert.Contains(part, bill);
-            int bulk = Db.Insert("INSERT INTO Tbl_BulkInvoiceMaster (IsActive, UserPk, Status, OrderNo, Invoice, cDate, TotalPrice) VALUES (1, @p0, 'Pending', 7, @p1, @p2, 1000)", user, "BLK" + no, DateTime.Now);
+            foreach (var part in new[] { "Order: " + no, email, "MG Road", "Amount: 550<", "Tax (18%): 99<", "Total: 649<", "data:image/png;base64,iVBOR" }) Assert.Contains(part, bill);
+            int bulk = customer.BulkOrder(a, 25);
             bill = admin.Get("/Admin/Bill?bulk=" + bulk);
-            foreach (var part in new[] { "BLK" + no, name, "Total: 1180", "data:image/png;base64,iVBOR" }) Assert.Contains(part, bill);
-            int pk = Int("SELECT OrderPk FROM Tbl_Order WHERE OrderNo = @p0", no);
-            Db.Execute("UPDATE Tbl_Order SET OrderStatus = 'Change', ReturnStatus = 'Pending', ReturnDate = @p1 WHERE OrderNo = @p0", no, DateTime.Now);
+            foreach (var part in new[] { "<td>" + name + "</td><td>200</td><td>25</td>", email, "Total: </p>", "data:image/png;base64,iVBOR" }) Assert.Contains(part, bill);
+            Db.Execute("UPDATE Tbl_BulkInvoiceMaster SET TotalPrice = 1000 WHERE BulkPk = @p0", bulk);
+            Assert.Contains("Total: 1180<", admin.Get("/Admin/Bill?bulk=" + bulk));
+            customer.Post("/Home/ProductReturn", "OrderId", no, "ProductId", b, "Reasion", "Wrong size", "changep", "Change Product");
+            int pk = Int("SELECT OrderPk FROM Tbl_Order WHERE OrderNo = @p0 AND ProductFk = @p1", no, b);
             bill = admin.Get("/Admin/ReturntAndChangeBill?OrderNo=" + no + "&OrderPk=" + pk);
-            foreach (var part in new[] { "Status: Change", name, "MG Road" }) Assert.Contains(part, bill);
+            foreach (var part in new[] { "Status: Change", email, "MG Road" }) Assert.Contains(part, bill);
         }
 
         // J28
         [Fact]
-        public void AnExchangeIsListedViewedAndCompleted()
+        public void AReturnIsPickedUpListedViewedAndCompleted()
         {
-            int user = Customer();
-            int no = Order(user, "Change", "Cash", 70, 1);
-            int pk = Int("SELECT OrderPk FROM Tbl_Order WHERE OrderNo = @p0", no);
-            int product = Int("SELECT ProductFk FROM Tbl_Order WHERE OrderNo = @p0", no);
-            Db.Execute("UPDATE Tbl_Order SET ReturnStatus = 'Pending', ReturnDate = @p1, ReturnAndChangeReasion = 'Broken seal' WHERE OrderNo = @p0", no, DateTime.Now);
-            Db.Insert("INSERT INTO Tbl_RetunProduct (ProductFk, UserFk, IsAvtive, OrderFk, ReturnStatus, ReturnDate) VALUES (@p0, @p1, 0, @p2, 'Change', @p3)", product, user, no, DateTime.Now);
-            string complete = "/Admin/CompleteReturnAndChangeProduct?OrderNo=" + no + "&ProductPk=" + product + "&UserId=" + user + "&OrderPk=" + pk;
+            var customer = Site.Customer();
+            int product = Db.Product(Db.Unique("Stevia"), 200), no = customer.Order(product, 2), pk = Int("SELECT OrderPk FROM Tbl_Order WHERE OrderNo = @p0", no);
+            Site.Deliver(no);
+            int returns = Figure(admin.Get("/Admin/OrderManagment"), "Returns and exchanges");
+            customer.Post("/Home/ProductReturn", "OrderId", no, "ProductId", product, "Reasion", "Broken seal", "returnp", "Retrun Product");
+            string complete = "/Admin/CompleteReturnAndChangeProduct?OrderNo=" + no + "&ProductPk=" + product + "&UserId=" + customer.Uid + "&OrderPk=" + pk;
+            Assert.Contains("Order Not Completes", admin.Get(complete));
+            Site.Delivered("Order", no);
             Assert.Contains(complete, admin.Get("/Admin/ReturnProductOrderList"));
-            Assert.Contains("Broken seal", admin.Get("/Admin/ViewReturnAndChangeProduct?OrderPk=" + pk + "&OrderNo=" + no));
-            Assert.Equal("/Admin/ReturnProductOrderList", Site.Target(admin.Get(complete)));
+            string view = admin.Get("/Admin/ViewReturnAndChangeProduct?OrderPk=" + pk + "&OrderNo=" + no);
+            Assert.Contains("Broken seal", view);
+            Assert.Contains("Total price: 400<", view);
+            Assert.Contains("Order Completed", admin.Get(complete));
             Assert.Equal("Complete", Status(no));
             Assert.Equal(1, Int("SELECT IsAvtive FROM Tbl_RetunProduct WHERE OrderFk = @p0", no));
+            Assert.Equal(returns, Figure(admin.Get("/Admin/OrderManagment"), "Returns and exchanges"));
         }
 
         // J29
@@ -312,33 +328,28 @@ namespace CyveDex.Tests
         }
 
         [Fact]
-        public void TheOnlyActiveBestDealBannerCannotBeDeleted()
+        public void OnlyTheOnlyActiveBestDealBannerCannotBeDeleted()
         {
-            string title = Db.Unique("Deal");
-            admin.PostFiles("/Admin/BestDealBanner", "Title", title, "BannerImage", Png, "ActiveBanner", "on");
-            int id = Int("SELECT BDBPk FROM Tbl_BestDealBanner WHERE Title = @p0", title);
-            Assert.Contains("active other banner", admin.Get("/Admin/DeleteBestDealBanner?BannerId=" + id));
-            Assert.Contains(title, admin.Get("/Admin/GetAllBestDealBanner"));
+            string old = Db.Unique("Deal"), title = Db.Unique("Deal");
+            foreach (var t in new[] { old, title }) admin.PostFiles("/Admin/BestDealBanner", "Title", t, "BannerImage", Png, "ActiveBanner", "on");
+            Func<string, string> delete = t => admin.Get("/Admin/DeleteBestDealBanner?BannerId=" + Int("SELECT BDBPk FROM Tbl_BestDealBanner WHERE Title = @p0", t));
+            Assert.Contains("active other banner", delete(title));
+            Assert.Contains("Banner Deleted", delete(old));
+            string page = admin.Get("/Admin/GetAllBestDealBanner");
+            Assert.Contains(title, page);
+            Assert.DoesNotContain(old, page);
         }
 
         [Fact]
         public void CompleteOrderCompletesOnlyDeliveredCashOrders()
         {
-            int cash = Order(Customer(), "Delivered", "Cash", 100, 1), online = Order(Customer(), "Delivered", "Online", 100, 1), pending = Order(Customer(), "Pending", "Cash", 100, 1);
+            var customer = Site.Customer();
+            int product = Db.Product(Db.Unique("Stevia")), cash = customer.Order(product, 1), pending = customer.Order(product, 1), online = Order(Customer(), "Delivered", "Online", 100, 1);
+            Site.Deliver(cash);
             foreach (int no in new[] { cash, online, pending }) admin.Get("/Admin/CompleteOrder?CompleteOrderNo=" + no);
             Assert.Equal("Complete", Status(cash));
             Assert.Equal("Delivered", Status(online));
             Assert.Equal("Pending", Status(pending));
-        }
-
-        [Fact]
-        public void BillTotalIsPriceTimesQuantityPlusEighteenPercent()
-        {
-            int no = Order(Customer(), "Pending", "Cash", 100, 2, 50, 1);
-            string bill = admin.Get("/Admin/Bill?ViewOrderNo=" + no);
-            Assert.Contains("Amount: 250<", bill);
-            Assert.Contains("Tax (18%): 45<", bill);
-            Assert.Contains("Total: 295<", bill);
         }
     }
 }
