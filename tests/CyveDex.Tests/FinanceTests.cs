@@ -16,13 +16,15 @@ namespace CyveDex.Tests
             return Db.Insert("INSERT INTO Tbl_Registration (IsActive, Name, Email, CreatedDate) VALUES (1, @p0, @p1, @p2)", name, Guid.NewGuid().ToString("N") + "@mail.test", DateTime.Now);
         }
 
-        static int NextOrderNo() { return Convert.ToInt32(Db.Scalar("SELECT COALESCE(MAX(OrderNo), 999) + 1 FROM Tbl_Order")); }
+        static int Stevia(double price = 100) { return Db.Product(Db.Unique("Stevia"), price); }
 
-        /// <summary>One order line; an order of several products has several lines with one OrderNo.</summary>
-        static void OrderLine(int orderNo, int user, string status, double price, int quantity, DateTime date, string returnStatus = null)
+        /// <summary>Moves a date column of the lines of an order (no page sets a past date).</summary>
+        static void Date(string column, int orderNo, DateTime date) { Db.Execute("UPDATE Tbl_Order SET " + column + " = @p0 WHERE OrderNo = @p1", date, orderNo); }
+
+        /// <summary>Prices a delivered bulk invoice (no page does) and moves its receipt date; null takes the price off again.</summary>
+        static void Price(int bulk, double? total, double? percentage = null, DateTime? received = null)
         {
-            Db.Insert("INSERT INTO Tbl_Order (OrderNo, UserFk, ProductFk, OrderStatus, ProductPrice, OrderQuantity, TaxPersent, OrderDate, CompleteOrderDate, ReturnStatus, ReturnDate) VALUES (@p0, @p1, @p2, @p3, @p4, @p5, 18, @p6, @p6, @p7, @p6)",
-                orderNo, user, Db.Product(Db.Unique("Stevia")), status, price, quantity, date, returnStatus);
+            Db.Execute("UPDATE Tbl_BulkInvoiceMaster SET TotalPrice = @p0, percentage = @p1, recieveDate = COALESCE(@p2, recieveDate) WHERE BulkPk = @p3", total, percentage, received, bulk);
         }
 
         static int Supplier(out string name)
@@ -39,37 +41,57 @@ namespace CyveDex.Tests
                 Supplier(out _), orderNo, invoice, amount, tax, status, DateTime.Now, received);
         }
 
-        static void BulkInvoice(int user, string status, double total, double percentage, DateTime date)
-        {
-            Db.Insert("INSERT INTO Tbl_BulkInvoiceMaster (IsActive, UserPk, Status, TotalPrice, percentage, OrderNo, Invoice, cDate, recieveDate) VALUES (1, @p0, @p1, @p2, @p3, 1, 'BI', @p4, @p4)", user, status, total, percentage, date);
-        }
-
         static double Number(string json) { return double.Parse(json, CultureInfo.InvariantCulture); }
 
         [Fact]
         public void J38_DashboardAndYearlyFigures()
         {
             var fin = Site.As("Finance Manager");
-            int year = 2041, user = Customer(out _);
+            int year = 2041, prod = Stevia(200);
             SupplierOrder("Complete", new DateTime(year, 3, 9), out _, "P1", 500);
-            OrderLine(NextOrderNo(), user, "Delivered", 100, 2, new DateTime(year, 3, 10));
+            var c = Site.Customer();
+            int march = c.Order(prod, 2), april = c.Order(prod, 1), bulk = c.BulkOrder(prod, 3);
+            Site.Deliver(march);
+            Site.Deliver(april);
+            Site.DeliverBulk(bulk);
+            Date("CompleteOrderDate", march, new DateTime(year, 3, 10));
+            Date("CompleteOrderDate", april, new DateTime(year, 4, 10));
             string page = fin.Get("/Admin_Finance/DashBoard");
             Assert.Contains("Purchases: " + Convert.ToDouble(Db.Scalar("SELECT SUM(Amount) FROM tbl_OrderProduct WHERE IsActive = 1")), page);
+            double sales = Convert.ToDouble(Db.Scalar("SELECT SUM(ProductPrice * OrderQuantity) FROM Tbl_Order"));
+            Assert.Contains("Sales with tax: " + (sales * 18 / 100 + sales) + "<", page);
             Assert.Contains("action=\"/Admin_Finance/GetTaxsAmountByYear\"", page);
             Assert.Contains("{\"Amount\":500,\"month\":3}", fin.Post("/Admin_Finance/GetPurchasePaymentDetailsByYear", "year", year));
-            Assert.Contains("{\"Amount\":236,\"month\":3}", fin.Post("/Admin_Finance/GetSalePaymentDetailsByYear", "year", year));
+            try
+            {
+                Price(bulk, 1000, 5, new DateTime(year, 3, 12));
+                string sale = fin.Post("/Admin_Finance/GetSalePaymentDetailsByYear", "year", year);
+                Assert.Contains("{\"Amount\":1652,\"month\":3}", sale);
+                Assert.Contains("{\"Amount\":236,\"month\":4}", sale);
+            }
+            finally { Price(bulk, null); }
         }
 
         [Fact]
-        public void J38_TaxAmountAddsEachDeliveredOrdersAndInvoicesOwnTax()
+        public void J38_TaxOfAYearAddsEachOfItsDeliveredOrdersAndInvoicesOwnTax()
         {
             var fin = Site.As("Finance Manager");
-            double before = Number(fin.Post("/Admin_Finance/GetTaxsAmountByYear", "Year", 2041));
-            int user = Customer(out _);
-            OrderLine(NextOrderNo(), user, "Delivered", 200, 2, DateTime.Now);
-            OrderLine(NextOrderNo(), user, "Pending", 900, 1, DateTime.Now);
-            BulkInvoice(user, "Delivered", 1000, 5, DateTime.Now);
-            Assert.Equal(before + 72 + 50, Number(fin.Post("/Admin_Finance/GetTaxsAmountByYear", "Year", 2041)), 6);
+            Func<int, double> tax = y => Number(fin.Post("/Admin_Finance/GetTaxsAmountByYear", "Year", y));
+            int year = 2042, now = DateTime.Now.Year;
+            double before = tax(year), other = tax(now);
+            var c = Site.Customer();
+            int returned = Stevia(900), order = c.Order(Stevia(200), 2, returned, 1), bulk = c.BulkOrder(Stevia(), 3);
+            Site.Deliver(order);
+            Site.DeliverBulk(bulk);
+            c.Post("/Home/ProductReturn", "OrderId", order, "ProductId", returned, "Reasion", "Broken", "returnp", "Retrun Product");
+            Date("CompleteOrderDate", order, new DateTime(year, 2, 1));
+            try
+            {
+                Price(bulk, 1000, 5, new DateTime(year, 2, 1));
+                Assert.Equal(before + 72 + 50, tax(year), 6);
+                Assert.Equal(other, tax(now), 6);
+            }
+            finally { Price(bulk, null); }
         }
 
         [Fact]
@@ -87,11 +109,13 @@ namespace CyveDex.Tests
             Assert.Equal(invoice, Db.Scalar("SELECT Invoice FROM tbl_OrderProduct WHERE Oerder_pk = @p0", pk));
             Assert.True(File.Exists(Path.Combine(Path.GetDirectoryName(Db.File), "..", Db.Scalar("SELECT InvoiceDoc FROM tbl_OrderProduct WHERE Oerder_pk = @p0", pk).ToString().TrimStart('/'))));
 
-            int user = Customer(out string name), order = NextOrderNo();
-            OrderLine(order, user, "Delivered", 100, 1, DateTime.Now);
-            OrderLine(order, user, "Delivered", 50, 2, DateTime.Now);
-            Assert.Single(Regex.Matches(fin.Get("/Admin_Finance/PurchaseRecieved"), Regex.Escape(name)).Cast<Match>());
-            OrderLine(NextOrderNo(), user, "Delivered", 80, 1, new DateTime(2042, 4, 12), "Pending");
+            var c = Site.Customer();
+            string name = Db.Unique("Returned stevia");
+            int returned = Db.Product(name), order = c.Order(returned, 1, Stevia(), 2);
+            Site.Deliver(order);
+            Assert.Single(Regex.Matches(fin.Get("/Admin_Finance/PurchaseRecieved"), "<tr><td>" + order + "</td>").Cast<Match>());
+            c.Post("/Home/ProductReturn", "OrderId", order, "ProductId", returned, "Reasion", "Broken", "returnp", "Retrun Product");
+            Date("ReturnDate", order, new DateTime(2042, 4, 12));
             Assert.Contains(name, fin.Get("/Admin_Finance/PurchaseReturn?Year=2042&Month=4"));
             Assert.Contains(name, fin.Get("/Admin_Finance/SaleReturn?Year=2042&Month=4"));
         }
@@ -100,16 +124,18 @@ namespace CyveDex.Tests
         public void J40_PaymentsOfCustomersAndDistributors()
         {
             var fin = Site.As("Finance Manager");
-            int user = Customer(out string name), order = NextOrderNo();
-            OrderLine(order, user, "Delivered", 100, 1, DateTime.Now);
-            Assert.Contains(name, fin.Get("/Admin_Finance/AddFund"));
+            var c = new Site();
+            string email = c.NewCustomer();
+            int user = c.Uid, order = c.Order(Stevia(), 1);
+            Site.Deliver(order);
+            Assert.Contains(email, fin.Get("/Admin_Finance/AddFund"));
             string answer = fin.Post("/Admin_Finance/SaveAddFund", "order_no", order, "cust_FK", user, "DistFk", 0, "fund_type", "By Cheque", "PayMode", "Full",
                 "transactid", "", "chequeno", "CHQ-" + order, "amount", 118, "amountfigure", "one hundred eighteen", "transferdate", "2041-05-06");
             Assert.Contains("successfully added", answer);
             Assert.Contains("CHQ-" + order, fin.Get("/Admin_Finance/AddFund"));
             Assert.Contains("\"order_no\":" + order, fin.Post("/Admin_Finance/PaymentDetail", "UserId", user));
             string detail = fin.Get("/Admin_Finance/BulkOrderUserPayDetail?UserId=" + user);
-            Assert.Contains(name, detail);
+            Assert.Contains(email, detail);
             Assert.Contains("CHQ-" + order, detail);
         }
 
@@ -117,8 +143,8 @@ namespace CyveDex.Tests
         public void J40_AddFundRefusesAPaidOrderNumberAndOneThatExistsNowhere()
         {
             var fin = Site.As("Finance Manager");
-            int user = Customer(out _), order = NextOrderNo();
-            OrderLine(order, user, "Delivered", 100, 1, DateTime.Now);
+            var c = Site.Customer();
+            int user = c.Uid, order = c.Order(Stevia(), 1);
             object[] fund = { "order_no", order, "cust_FK", user, "DistFk", 0, "fund_type", "Cash", "amount", 100, "transferdate", "2041-05-06" };
             Assert.Contains("successfully added", fin.Post("/Admin_Finance/SaveAddFund", fund));
             Assert.Contains("Already Exist", fin.Post("/Admin_Finance/SaveAddFund", fund));
@@ -130,9 +156,9 @@ namespace CyveDex.Tests
         public void J41_PurchaseAndSaleExpenses()
         {
             var fin = Site.As("Finance Manager");
-            int user = Customer(out _), order = NextOrderNo();
-            OrderLine(order, user, "Delivered", 100, 1, DateTime.Now);
-            OrderLine(order, user, "Delivered", 60, 1, DateTime.Now);
+            var c = Site.Customer();
+            int user = c.Uid, order = c.Order(Stevia(), 1, Stevia(60), 1);
+            Site.Deliver(order);
             string remark = Db.Unique("Freight");
             Assert.Contains("Saved", fin.Post("/Admin_Finance/SavePurchaseExpense", "PurchaseExpensePk", 0, "orderNo", order, "ExAmount", 40, "ExpenseType", "Freight", "Remark", remark));
             Assert.Contains(remark, fin.Get("/Admin_Finance/PurchaseExpense"));
@@ -153,8 +179,8 @@ namespace CyveDex.Tests
         public void J41_ExpensesRefuseASecondRecordForAnOrderAndUpdateByPk()
         {
             var fin = Site.As("Finance Manager");
-            int user = Customer(out _), order = NextOrderNo();
-            OrderLine(order, user, "Delivered", 100, 1, DateTime.Now);
+            var c = Site.Customer();
+            int user = c.Uid, order = c.Order(Stevia(), 1);
             string remark = Db.Unique("Expense");
             fin.Post("/Admin_Finance/SavePurchaseExpense", "PurchaseExpensePk", 0, "orderNo", order, "ExAmount", 40, "Remark", remark);
             Assert.Contains("Already Exist", fin.Post("/Admin_Finance/SavePurchaseExpense", "PurchaseExpensePk", 0, "orderNo", order, "ExAmount", 41));
@@ -211,9 +237,13 @@ namespace CyveDex.Tests
             Assert.Contains(invoice, fin.Get("/Admin_Report/Purchase_Product_Report?Year=2042&Month=8"));
             Assert.Contains(invoice, fin.Get("/Admin_Report/PurchaseFilter?Year=2042&Month=8"));
             Assert.Contains("Purchases of a month", fin.Get("/Admin_Report/PurchaseFilter?Year=2042"));
+            int order = Site.Customer().Order(Stevia(), 1);
+            Site.Deliver(order);
+            Assert.Contains("Order Completed", Site.As("Admin").Get("/Admin/CompleteOrder?CompleteOrderNo=" + order));
+            Date("OrderDate", order, new DateTime(2042, 8, 5));
+            Assert.Contains("<tr><td>" + order + "</td>", fin.Get("/Admin_Report/SaleProductReport?Year=2042&Month=8"));
+            Assert.DoesNotContain("<tr><td>" + order + "</td>", fin.Get("/Admin_Report/SaleProductReport?Year=2042&Month=9"));
             int user = Customer(out string name);
-            OrderLine(NextOrderNo(), user, "Delivered", 90, 1, new DateTime(2042, 8, 5));
-            Assert.Contains(name, fin.Get("/Admin_Report/SaleProductReport?Year=2042&Month=8"));
             Db.Insert("INSERT INTO Tbl_Register_Complain_Master (MasterType, userFk, Status, IsAsctive, complainNo, ComplainDate) VALUES ('Admin', @p0, 'Pending', 1, 5, @p1)", user, new DateTime(2042, 8, 6));
             Assert.Contains(name, fin.Get("/Admin_Report/SaleReturnReport?Year=2042&Month=8"));
             Assert.DoesNotContain(name, fin.Get("/Admin_Report/SaleReturnReport?Year=2042&Month=9"));
@@ -224,20 +254,21 @@ namespace CyveDex.Tests
         {
             var fin = Site.As("Finance Manager");
             string invoice = Db.Unique("INV");
-            SupplierOrder("Complete", new DateTime(2043, 5, 4), out _, invoice, 1000, 18);
+            SupplierOrder("Complete", new DateTime(2043, 5, 4), out int no, invoice, 1000, 18);
             fin.Get("/Admin_Report/Export?Month=5&Year=2043");
             using (var book = new XLWorkbook(new MemoryStream(fin.Bytes)))
                 Assert.Contains(book.Worksheet(1).CellsUsed(), c => c.GetString() == invoice);
             string purchase = fin.Get("/Admin_Report/ExportExcelOfPurchase?Month=5&Year=2043");
-            Assert.Contains(invoice, purchase);
+            Assert.Contains("<td>" + no + "</td><td>" + invoice + "</td><td>1000</td><td>180</td>", purchase);
             Assert.Contains("Amount -1000<", purchase);
             Assert.Contains("Total Amount With Tax Paid - 1180<", purchase);
-            int user = Customer(out string name);
-            OrderLine(NextOrderNo(), user, "Delivered", 300, 1, new DateTime(2043, 5, 6));
+            int order = Site.Customer().Order(Stevia(200), 4);
+            Site.Deliver(order);
+            Date("CompleteOrderDate", order, new DateTime(2043, 5, 6));
             string sale = fin.Get("/Admin_Report/ExportExcel?Month=5&Year=2043");
-            Assert.Contains(name, sale);
-            Assert.Contains("Amount -300<", sale);
-            Assert.Contains("Grand Total - 354<", sale);
+            Assert.Matches("<td>[^<]*2043[^<]*</td><td>" + order + "</td><td>[^<]*</td><td>800</td>", sale);
+            Assert.Contains("Amount -800<", sale);
+            Assert.Contains("Grand Total - 944<", sale);
         }
 
         [Fact]
