@@ -11,19 +11,7 @@ namespace CyveDex.Tests
 
         static int Customer(string name)
         {
-            return Db.Insert("INSERT INTO Tbl_Registration (Name, Email, PhoneNo, City, IsActive, CreatedDate) VALUES (@p0, @p1, '9000000000', 'Pune', 1, @p2)", name, name.Replace(" ", "") + "@mail.test", Now);
-        }
-
-        static void Order(string status, int product, int user, double price = 100, int quantity = 1)
-        {
-            Db.Insert("INSERT INTO Tbl_Order (OrderNo, OrderStatus, ProductFk, UserFk, ProductPrice, OrderQuantity, OrderDate, CompleteOrderDate, DeliveryFk, DeliveryDate, IsSeen) VALUES ((SELECT IFNULL(MAX(OrderNo), 1000) + 1 FROM Tbl_Order), @p0, @p1, @p2, @p3, @p4, @p5, @p5, 1, @p5, 0)",
-                status, product, user, price, quantity, Now);
-        }
-
-        static void Bulk(string status, int user, double total, string invoice = null)
-        {
-            Db.Insert("INSERT INTO Tbl_BulkInvoiceMaster (OrderNo, Invoice, Status, UserPk, TotalPrice, IsActive, isSeen, cDate, DeliveryFk, DeliverDate, recieveDate) VALUES ((SELECT IFNULL(MAX(OrderNo), 1000) + 1 FROM Tbl_BulkInvoiceMaster), @p0, @p1, @p2, @p3, 1, 0, @p4, 1, @p4, @p4)",
-                invoice, status, user, total, Now);
+            return Db.Insert("INSERT INTO Tbl_Registration (Name, Email, PhoneNo, uniqId, City, IsActive, CreatedDate) VALUES (@p0, @p1, '9000000000', 'AH1', 'Pune', 1, @p2)", name, name.Replace(" ", "") + "@mail.test", Now);
         }
 
         static int Supplier(string name) { return Db.Insert("INSERT INTO SupplierMaster (suppliername, isactive) VALUES (@p0, 1)", name); }
@@ -41,16 +29,21 @@ namespace CyveDex.Tests
 
         static void Fund(int user, string transaction, DateTime date)
         {
-            Db.Insert("INSERT INTO PaymentMaster (cust_FK, order_no, fund_type, PayMode, transactid, FundMaster, amount, transferdate, cdate) VALUES (@p0, 1001, 'Bulk', 'Online', @p1, 'Admin', 400, @p2, @p2)", user, transaction, date);
+            Db.Insert("INSERT INTO PaymentMaster (cust_FK, order_no, fund_type, PayMode, transactid, FundMaster, amount, transferdate, cdate) VALUES (@p0, 1, 'Bulk', 'Online', @p1, 'Admin', 400, @p2, @p2)", user, transaction, date);
         }
 
-        static int Complaint(string status, int product, int user, DateTime? closed = null)
+        static string AddFund(object orderNo, object user, string transaction)
         {
-            return Db.Insert("INSERT INTO Tbl_Register_Complain_Master (MasterType, userFk, prodfk, Status, IsAsctive, complainNo, ProOrderNO, damageQntt, AllFaults, ComplainDate, DeliverDate, ClosingDate) VALUES ('Admin', @p0, @p1, @p2, 1, 1, 1001, 1, 'Broken seal', @p3, @p4, @p4)",
-                user, product, status, Now, closed);
+            return Site.As("Finance Manager").Post("/Admin_Finance/SaveAddFund", "order_no", orderNo, "cust_FK", user, "DistFk", 0, "fund_type", "Online Transaction", "PayMode", "Full",
+                "transactid", transaction, "amount", 118, "transferdate", Now.ToString("yyyy-MM-dd"));
         }
 
-        static int HeadId() { return Convert.ToInt32(Db.Scalar("SELECT AdminIdPk FROM Tbl_AdminLogin WHERE Email = 'head@cyvedex.local'")); }
+        /// <summary>The CRM manager registers a complaint on a product of a customer's order; returns its Complain_Pk.</summary>
+        static int Complain(int user, int orderNo, int product)
+        {
+            Site.As("CRM Manager").Post("/Admin_CRM/SaveComplain", "userfk", user, "ordertype", "Non-Bulk Order", "orderNo", orderNo, "prodFk", product, "dQntt", 1, "fault", "Broken seal", "desc", "Damaged");
+            return Convert.ToInt32(Db.Scalar("SELECT MAX(Complain_Pk) FROM Tbl_Register_Complain_Master WHERE prodfk = @p0", product));
+        }
 
         static double Figure(string page, string label)
         {
@@ -58,13 +51,18 @@ namespace CyveDex.Tests
         }
 
         [Fact]
-        public void J31_DashboardShowsTheHeadsLowStockAndLeadsToEachDashboard()
+        public void J31_DashboardCountsNewOrdersShowsLowStockAndLeadsToEachDashboard()
         {
             string low = Db.Unique("Low stevia");
-            int product = Db.Product(low, quantity: 3);
-            Db.Execute("UPDATE Tbl_AvailableProdQntt SET orderMasterFk = @p0 WHERE productFk = @p1", HeadId(), product);
+            int product = Db.Product(low, quantity: 4), other = Db.Product(Db.Unique("Stevia"));
             var head = Site.As("Admin Head");
+            double before = Figure(head.Get("/AdminHead/DashBoard"), "New orders:");
+            var customer = Site.Customer();
+            customer.Order(other, 1);
+            customer.Order(other, 1, product, 1);
+            customer.Order(product, 1);
             string page = head.Get("/AdminHead/DashBoard");
+            Assert.Equal(before + 3, Figure(page, "New orders:"));
             Assert.Contains(low, page);
             foreach (string dashboard in new[] { "Admin_DashBoard", "OrderManagment", "InventoryDashboard", "ReportDashboard", "FinanceDashboard", "CRMDashboard" })
             {
@@ -74,24 +72,37 @@ namespace CyveDex.Tests
         }
 
         [Fact]
-        public void J32_OrderListsShowEachOrderUnderItsStatus()
+        public void J32_OrderListsShowEachOrderUnderItsStatusAndMonth()
         {
-            int user = Customer(Db.Unique("Order customer"));
-            string pending = Db.Unique("Pending stevia"), delivered = Db.Unique("Delivered stevia"), cancelled = Db.Unique("Cancelled stevia");
-            Order("Pending", Db.Product(pending), user);
-            Order("Delivered", Db.Product(delivered), user);
-            Order("Cancel", Db.Product(cancelled), user);
+            var customer = Site.Customer();
+            string pending = Db.Unique("Pending stevia"), delivered = Db.Unique("Delivered stevia"), completed = Db.Unique("Completed stevia"), cancelled = Db.Unique("Cancelled stevia");
+            customer.Order(Db.Product(pending), 1);
+            int d = customer.Order(Db.Product(delivered), 1), c = customer.Order(Db.Product(completed), 1);
+            customer.Get("/Home/CancelOrder?OrderNo=" + customer.Order(Db.Product(cancelled), 1));
+            Site.Deliver(d);
+            Site.Deliver(c);
+            Site.As("Admin").Get("/Admin/CompleteOrder?CompleteOrderNo=" + c);
             var head = Site.As("Admin Head");
             string page = head.Get("/AdminHead/PendingOrderLis");
             Assert.Contains(pending, page);
             Assert.DoesNotContain(delivered, page);
-            page = head.Get("/AdminHead/DeliverdList");
-            Assert.Contains(delivered, page);
-            Assert.DoesNotContain(pending, page);
             page = head.Get("/AdminHead/CancelOrderList");
             Assert.Contains(cancelled, page);
             Assert.DoesNotContain(delivered, page);
-            Assert.Contains(delivered, head.Get("/AdminHead/SaleProductReport"));
+            Db.Execute("UPDATE Tbl_Order SET OrderDate = @p0 WHERE OrderNo IN (@p1, @p2)", new DateTime(2038, 6, 10), d, c);
+            foreach (string list in new[] { "/AdminHead/DeliverdList", "/AdminHead/SaleProductReport" })
+            {
+                page = head.Get(list);
+                Assert.Contains(delivered, page);
+                Assert.Contains(completed, page);
+                Assert.DoesNotContain(pending, page);
+                page = head.Get(list + "?Year=" + Now.Year + "&Month=" + Now.Month);
+                Assert.DoesNotContain(delivered, page);
+                Assert.DoesNotContain(completed, page);
+                page = head.Get(list + "?Year=2038&Month=6");
+                Assert.Contains(delivered, page);
+                Assert.Contains(completed, page);
+            }
         }
 
         [Fact]
@@ -106,7 +117,6 @@ namespace CyveDex.Tests
             Db.Insert("INSERT INTO Tbl_PromoCode (PromoName, PromoPrice, IsActive, CreatedDate) VALUES (@p0, 20, 1, @p1)", promo, Now);
             Db.Insert("INSERT INTO Tbl_DeliveryManMaster (delEmail, delpass, IsActive) VALUES (@p0, 'pw', 1)", delivery);
             Supplier(supplier);
-            Bulk("Pending", user, 900, Db.Unique("INV"));
             var head = Site.As("Admin Head");
             string users = head.Get("/AdminHead/RegisterUserList");
             Assert.Contains(customer, users);
@@ -123,21 +133,24 @@ namespace CyveDex.Tests
         [Fact]
         public void J34_MoneyPagesShowPurchasesSalesAndPayments()
         {
-            string supplier = Db.Unique("Paid supplier"), customer = Db.Unique("Paying customer");
-            string purchase = Db.Unique("PINV"), payment = Db.Unique("SPAY"), fund = Db.Unique("FUND"), invoice = Db.Unique("BINV");
-            int sup = Supplier(supplier), user = Customer(customer);
+            string supplier = Db.Unique("Paid supplier"), purchase = Db.Unique("PINV"), payment = Db.Unique("SPAY"), fund = Db.Unique("FUND");
+            int sup = Supplier(supplier);
             SupplierOrder(sup, purchase, " Recieved", 700);
-            Order("Delivered", Db.Product(Db.Unique("Sold stevia")), user);
             SupplierPay(sup, payment, Now);
-            Fund(user, fund, Now);
-            Bulk("Delivered", user, 1200, invoice);
+            var customer = Site.Customer();
+            int product = Db.Product(Db.Unique("Sold stevia")), no = customer.Order(product, 1), bulk = customer.BulkOrder(product, 20);
+            Site.Deliver(no);
+            Assert.Contains("successfully added", AddFund(no, customer.Uid, fund));
+            // The shop's first order is number 1000; its payment is added unless it has one.
+            AddFund(1000, Db.Scalar("SELECT UserFk FROM Tbl_Order WHERE OrderNo = 1000"), Db.Unique("FIRST"));
             var head = Site.As("Admin Head");
             Assert.Contains(purchase, head.Get("/AdminHead/purchaseList"));
             string sales = head.Get("/AdminHead/SaleList");
             Assert.Contains(fund, sales);
-            Assert.Contains("/AdminHead/BulkOrderUserPayDetail?UserId=" + user, sales);
-            string detail = head.Get("/AdminHead/BulkOrderUserPayDetail?UserId=" + user);
-            Assert.Contains(invoice, detail);
+            Assert.Contains("<tr><td>1000</td>", sales);
+            Assert.Contains("/AdminHead/BulkOrderUserPayDetail?UserId=" + customer.Uid, sales);
+            string detail = head.Get("/AdminHead/BulkOrderUserPayDetail?UserId=" + customer.Uid);
+            Assert.Contains("<tr><td>" + Db.Scalar("SELECT OrderNo FROM Tbl_BulkInvoiceMaster WHERE BulkPk = @p0", bulk) + "</td>", detail);
             Assert.Contains(fund, detail);
             Assert.Contains(payment, head.Get("/AdminHead/TotalPurchaseRecord"));
             Assert.Contains(fund, head.Get("/AdminHead/TotalSaleRecord"));
@@ -146,47 +159,84 @@ namespace CyveDex.Tests
             Assert.Contains(payment, paid);
             Assert.Contains(purchase, paid);
             Assert.Contains("\"month\":" + Now.Month, head.Post("/AdminHead/GetPurchasePaymentDetailsByYear", "year", Now.Year));
-            Assert.Contains("\"month\":" + Now.Month, head.Post("/AdminHead/GetSalePaymentDetailsByYear", "year", Now.Year));
         }
 
         [Fact]
-        public void J35_StockAndReportPagesShowReceiptsReturnsAndDispatches()
+        public void J35_StockAndReportPagesShowReceiptsReturnsAndDispatchesAndFilterByMonth()
         {
-            string supplier = Db.Unique("Stock supplier"), received = Db.Unique("RINV"), returned = Db.Unique("RETINV"), dispatched = Db.Unique("Dispatched stevia");
-            int sup = Supplier(supplier), user = Customer(Db.Unique("Stock customer"));
+            string supplier = Db.Unique("Stock supplier"), received = Db.Unique("RINV"), returned = Db.Unique("RETINV"), dispatched = Db.Unique("Dispatched stevia"), assigned = Db.Unique("Assigned stevia");
+            int sup = Supplier(supplier), late = Db.Product(Db.Unique("Late stevia"));
             SupplierOrder(sup, received, " Recieved", 500);
             SupplierOrder(sup, returned, "Half Recieve", 300, Now);
-            int product = Db.Product(dispatched);
-            Order("Delivered", product, user);
-            Complaint("Pending", product, user);
+            // A supplier order sent back before anything of it was received has no receipt date.
+            var inventory = Site.As("Inventory Manager");
+            inventory.Post("/Inventory/OrderProductFromSupplier", "sup", sup, "prod", late, "orderQntt", 20);
+            inventory.Get("/Inventory/FinalSuplierOrder");
+            Func<string, object> item = c => Db.Scalar("SELECT " + c + " FROM Tbl_PRoductOrderFromSupplier p JOIN tbl_OrderProduct o ON o.Oerder_pk = p.OrderFk WHERE p.prodfk = @p0", late);
+            inventory.Post("/Inventory/Return_product", "ret", item("OrderFk"), "ordprodPk", item("OrderSuplierProPK"), "ReturnQuantity", 5, "Returndate", Now.ToString("yyyy-MM-dd"));
+            string undated = "<tr><td>" + item("SupOrderNo") + "</td>";
+            var customer = Site.Customer();
+            int product = Db.Product(dispatched), no = customer.Order(product, 1), waiting = customer.Order(Db.Product(assigned), 1);
+            Site.Deliver(no);
+            Site.Assign("Order", waiting);
+            Complain(customer.Uid, no, product);
             var head = Site.As("Admin Head");
-            Assert.Contains(received, head.Get("/AdminHead/RecieveOrder"));
-            string returns = head.Get("/AdminHead/ReturnProductList");
-            Assert.Contains(returned, returns);
-            Assert.DoesNotContain(received, returns);
+            string month = "?day=&month=" + Now.Month + "&year=" + Now.Year;
+            string page = head.Get("/AdminHead/RecieveOrder");
+            Assert.Contains(received, page);
+            Assert.Contains(undated, page);
+            page = head.Get("/AdminHead/RecieveOrder" + month);
+            Assert.Contains(received, page);
+            Assert.DoesNotContain(undated, page);
+            page = head.Get("/AdminHead/ReturnProductList");
+            Assert.Contains(returned, page);
+            Assert.Contains(undated, page);
+            Assert.DoesNotContain(received, page);
+            page = head.Get("/AdminHead/ReturnProductList" + month);
+            Assert.Contains(returned, page);
+            Assert.DoesNotContain(undated, page);
             Assert.Contains(received, head.Get("/AdminHead/Purchase_Product_Report"));
-            Assert.Contains(dispatched, head.Get("/AdminHead/ManageInventory"));
+            page = head.Get("/AdminHead/ManageInventory");
+            Assert.Contains(dispatched, page);
+            Assert.Contains(assigned, page);
+            page = head.Get("/AdminHead/ManageInventory" + month);
+            Assert.Contains(dispatched, page);
+            Assert.DoesNotContain(assigned, page);
             Assert.Contains(dispatched, head.Get("/AdminHead/SaleReturnReport"));
             Assert.Contains("/AdminHead/SaleReturnReport", head.Get("/AdminHead/Return_Product_Report"));
         }
 
         [Fact]
-        public void J36_ComplaintListsSplitPendingFromDelivered()
+        public void J36_ComplaintListsSplitPendingFromDeliveredAndFilterByDate()
         {
-            int user = Customer(Db.Unique("Complaining customer"));
-            string open = Db.Unique("Open stevia"), closed = Db.Unique("Closed stevia");
-            Complaint("Pending", Db.Product(open), user);
-            Complaint("Close", Db.Product(closed), user, Now);
+            string open = Db.Unique("Open stevia"), delivered = Db.Unique("Delivered stevia"), closed = Db.Unique("Closed stevia");
+            int o = Db.Product(open), d = Db.Product(delivered), c = Db.Product(closed);
+            var customer = Site.Customer();
+            int no = customer.Order(o, 1, d, 1, c, 1);
+            Site.Deliver(no);
+            Complain(customer.Uid, no, o);
+            int pk = Complain(customer.Uid, no, d);
+            Site.Assign("comPk", pk);
+            Site.Delivered("comPk", pk);
+            pk = Complain(customer.Uid, no, c);
+            Site.As("CRM Manager").Post("/Admin_CRM/Close_Complain", "compk", pk, "OTP", Db.Scalar("SELECT OtpOfOrder FROM Tbl_Register_Complain_Master WHERE Complain_Pk = @p0", pk));
             var head = Site.As("Admin Head");
             string all = head.Get("/AdminHead/All_Complain_List");
             Assert.Contains(open, all);
             Assert.Contains(closed, all);
-            string pending = head.Get("/AdminHead/PendinComplaim_List");
+            string pending = head.Get("/AdminHead/PendinComplaim_List?day=" + Now.Day + "&month=" + Now.Month + "&year=" + Now.Year);
             Assert.Contains(open, pending);
+            Assert.DoesNotContain(delivered, pending);
             Assert.DoesNotContain(closed, pending);
+            DateTime before = Now.AddMonths(-1);
+            Assert.DoesNotContain(open, head.Get("/AdminHead/PendinComplaim_List?month=" + before.Month + "&year=" + before.Year));
             string done = head.Get("/AdminHead/DeliverComplaim_List");
+            Assert.Contains(delivered, done);
             Assert.Contains(closed, done);
             Assert.DoesNotContain(open, done);
+            done = head.Get("/AdminHead/DeliverComplaim_List?day=&month=" + Now.Month + "&year=" + Now.Year);
+            Assert.Contains(closed, done);
+            Assert.DoesNotContain(delivered, done);
         }
 
         [Fact]
@@ -203,21 +253,52 @@ namespace CyveDex.Tests
         }
 
         [Fact]
-        public void FinanceDashboardTotalsDeliveredSalesPlus18PercentTaxAndActivePurchases()
+        public void FinanceDashboardTotalsSalesPlus18PercentTaxAndActivePurchasesAndSplitsSalesByMonth()
         {
-            int user = Customer(Db.Unique("Finance customer")), product = Db.Product(Db.Unique("Finance stevia"));
-            Order("Pending", product, user);
-            Bulk("Delivered", user, 100);
+            var customer = Site.Customer();
+            int product = Db.Product(Db.Unique("Finance stevia")), first = customer.Order(product, 2), bulk = customer.BulkOrder(product, 5), unsent = customer.BulkOrder(product, 5);
+            Site.Deliver(first);
+            Site.DeliverBulk(bulk);
             SupplierOrder(Supplier(Db.Unique("Finance supplier")), null, "Pending", 10);
             var head = Site.As("Admin Head");
             string before = head.Get("/AdminHead/FinanceDashboard");
-            Order("Pending", product, user, 100, 2);
-            Bulk("Delivered", user, 300);
-            Bulk("Pending", user, 1000);
+            int second = customer.Order(product, 1);
+            Site.Deliver(second);
             SupplierOrder(Supplier(Db.Unique("Finance supplier")), null, "Pending", 50);
-            string after = head.Get("/AdminHead/FinanceDashboard");
-            Assert.Equal(590, Figure(after, "Sales with 18% tax:") - Figure(before, "Sales with 18% tax:"), 6);
-            Assert.Equal(50, Figure(after, "Purchases:") - Figure(before, "Purchases:"), 6);
+            try
+            {
+                // No page prices a bulk invoice.
+                Db.Execute("UPDATE Tbl_BulkInvoiceMaster SET TotalPrice = CASE BulkPk WHEN @p0 THEN 300 ELSE 1000 END WHERE BulkPk IN (@p0, @p1)", bulk, unsent);
+                string after = head.Get("/AdminHead/FinanceDashboard");
+                Assert.Equal(472, Figure(after, "Sales with 18% tax:") - Figure(before, "Sales with 18% tax:"), 6);
+                Assert.Equal(50, Figure(after, "Purchases:") - Figure(before, "Purchases:"), 6);
+                Db.Execute("UPDATE Tbl_Order SET OrderDate = @p0, CompleteOrderDate = @p0 WHERE OrderNo = @p1", new DateTime(2039, 3, 10), first);
+                Db.Execute("UPDATE Tbl_Order SET OrderDate = @p0, CompleteOrderDate = @p0 WHERE OrderNo = @p1", new DateTime(2039, 5, 10), second);
+                Db.Execute("UPDATE Tbl_BulkInvoiceMaster SET recieveDate = @p0 WHERE BulkPk = @p1", new DateTime(2039, 3, 12), bulk);
+                string months = head.Post("/AdminHead/GetSalePaymentDetailsByYear", "year", 2039);
+                Assert.Contains("{\"Amount\":590,\"month\":3}", months);
+                Assert.Contains("{\"Amount\":118,\"month\":5}", months);
+            }
+            finally
+            {
+                Db.Execute("UPDATE Tbl_BulkInvoiceMaster SET TotalPrice = NULL WHERE BulkPk IN (@p0, @p1)", bulk, unsent);
+            }
+        }
+
+        [Fact]
+        public void OrderManagmentCountsOnlyOpenReturns()
+        {
+            var customer = Site.Customer();
+            int product = Db.Product(Db.Unique("Returned stevia")), no = customer.Order(product, 1);
+            Site.Deliver(no);
+            var head = Site.As("Admin Head");
+            const string label = "Returns and exchanges</a>:";
+            double before = Figure(head.Get("/AdminHead/OrderManagment"), label);
+            customer.Post("/Home/ProductReturn", "OrderId", no, "ProductId", product, "Reasion", "Broken", "returnp", "Retrun Product");
+            Assert.Equal(before + 1, Figure(head.Get("/AdminHead/OrderManagment"), label));
+            Site.Delivered("Order", no);
+            Site.As("Admin").Get("/Admin/CompleteReturnAndChangeProduct?OrderNo=" + no + "&ProductPk=" + product + "&UserId=" + customer.Uid + "&OrderPk=" + Db.Scalar("SELECT OrderPk FROM Tbl_Order WHERE OrderNo = @p0", no));
+            Assert.Equal(before, Figure(head.Get("/AdminHead/OrderManagment"), label));
         }
 
         [Fact]

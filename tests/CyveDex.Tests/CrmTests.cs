@@ -77,6 +77,14 @@ namespace CyveDex.Tests
         }
 
         [Fact]
+        public void SearchUserByTextSkipsCustomersWithoutAPhone()
+        {
+            new Site().Post("/Home/LoginAndSignUp", "Name", "Ravi", "mName", "Kumar", "lName", "Das", "Email", Guid.NewGuid().ToString("N") + "@mail.test", "Password", "pw1", "City", "Pune");
+            string email = new Site().NewCustomer();
+            Assert.Contains("\"Email\":\"" + email + "\"", Site.As("CRM Manager").Post("/Admin_CRM/SearchUser", "search", email));
+        }
+
+        [Fact]
         public void J56_AssignForwardCloseAndDeleteAComplaintFromItsLists()
         {
             var crm = Site.As("CRM Manager");
