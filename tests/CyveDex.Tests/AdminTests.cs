@@ -15,7 +15,7 @@ namespace CyveDex.Tests
 
         static int Customer(string name = "Asha Rao")
         {
-            return Db.Insert("INSERT INTO Tbl_Registration (Name, Email, PhoneNo, City, IsActive, CreatedDate) VALUES (@p0, @p1, '9876543210', 'Pune', 1, @p2)",
+            return Db.Insert("INSERT INTO Tbl_Registration (Name, Email, PhoneNo, uniqId, City, IsActive, CreatedDate) VALUES (@p0, @p1, '9876543210', 'AR1', 'Pune', 1, @p2)",
                 name, Guid.NewGuid().ToString("N") + "@mail.test", DateTime.Now);
         }
 

@@ -13,7 +13,7 @@ namespace CyveDex.Tests
         static int Customer(out string name)
         {
             name = Db.Unique("Buyer");
-            return Db.Insert("INSERT INTO Tbl_Registration (IsActive, Name, Email, CreatedDate) VALUES (1, @p0, @p1, @p2)", name, Guid.NewGuid().ToString("N") + "@mail.test", DateTime.Now);
+            return Db.Insert("INSERT INTO Tbl_Registration (IsActive, Name, Email, uniqId, CreatedDate) VALUES (1, @p0, @p1, 'B1', @p2)", name, Guid.NewGuid().ToString("N") + "@mail.test", DateTime.Now);
         }
 
         static int Stevia(double price = 100) { return Db.Product(Db.Unique("Stevia"), price); }

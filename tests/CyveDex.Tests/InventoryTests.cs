@@ -24,7 +24,7 @@ namespace CyveDex.Tests
 
         static int Item(int order) { return Int("SELECT OrderSuplierProPK FROM Tbl_PRoductOrderFromSupplier WHERE OrderFk = @p0", order); }
 
-        static int NewOrderNo() { return Int("SELECT IFNULL(MAX(OrderNo), 1000) + 1 FROM Tbl_Order"); }
+        static int NewOrderNo() { return Int("SELECT IFNULL(MAX(OrderNo), 999) + 1 FROM Tbl_Order"); }
 
         static Site Distributor() { var s = new Site(); s.DistributorSignIn(); return s; }
 
