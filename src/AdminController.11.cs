@@ -80,14 +80,14 @@ namespace CyveDex.Controllers
                 }
                 if(Year==0 && Month==0)
                 {
-                    var ww = OrderList.Where(x => (x.ReturnStatus == "Pending" || x.ReturnStatus == "Delivered")).ToList();
+                    var ww = OrderList.Where(x => x.ReturnStatus == "Pending" || x.ReturnStatus == "Delivered").ToList();
                     ViewBag.ReturnProductList = ww;
 
                     ViewBag.rt = ReBuk;
                 }
                 if(Year==null && Month==null)
                 {
-                    var cc = OrderList.Where(x => (x.ReturnStatus == "Pending" || x.ReturnStatus == "Delivered")).ToList();
+                    var cc = OrderList.Where(x => x.ReturnStatus == "Pending" || x.ReturnStatus == "Delivered").ToList();
                     ViewBag.ReturnProductList = cc;
 
                     ViewBag.rt = ReBuk;
