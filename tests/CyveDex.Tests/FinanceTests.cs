@@ -98,11 +98,13 @@ namespace CyveDex.Tests
         public void J39_PurchasesAndReturns()
         {
             var fin = Site.As("Finance Manager");
-            SupplierOrder("Process", null, out _);
+            int open = SupplierOrder("Process", null, out _);
             int pk = SupplierOrder("Complete", new DateTime(2042, 4, 10), out int no);
             int product = Db.Product(Db.Unique("Received stevia"));
             Db.Insert("INSERT INTO Tbl_RecieveProdOrderMastre (prodFk, orderFk, recieveQntt, recieveDate, IsActive) VALUES (@p0, @p1, 7, @p2, 1)", product, pk, DateTime.Now);
             Assert.Contains("<td>" + no + "</td>", fin.Get("/Admin_Finance/PurchasePayment?day=&month=4&year=2042"));
+            // An open order below newer ones is never placed and would take every later supplier order: once checked, it goes.
+            Site.As("Inventory Manager").Post("/Inventory/Delete", "orderPk", open);
             Assert.Contains("\"recieveQntt\":7", fin.Post("/Admin_Finance/purchasePayDetail", "orderPK", pk));
             string invoice = Db.Unique("INV");
             Assert.Contains("Record Update", fin.PostFiles("/Admin_Finance/SaveInvoiceDoc", "Invoice", invoice, "Amounts", 1200, "Taxs", 12, "OrderPk", pk, "Docs", new byte[] { 1, 2, 3 }));
