@@ -5,8 +5,6 @@ namespace CyveDex.Tests
 {
     public class CrmTests
     {
-        static readonly int DeliveryMan = Convert.ToInt32(Db.Scalar("SELECT DeliveryManPk FROM Tbl_DeliveryManMaster WHERE delEmail = 'delivery@cyvedex.local'"));
-
         static int Customer(string name)
         {
             return Db.Insert("INSERT INTO Tbl_Registration (Name, Email, PhoneNo, uniqId, IsActive, CreatedDate) VALUES (@p0, @p1, '9000000001', 'CRM1', 1, @p2)",
@@ -92,8 +90,8 @@ namespace CyveDex.Tests
             int user = Customer(Db.Unique("Customer")), prod = Db.Product(product);
             int pk = Complain(crm, user, Order(user, prod), prod);
             Assert.Contains("DeleteComplain?pk=" + pk, crm.Get("/Admin_CRM/PendinComplaim_List"));
-            Assert.Contains("Assigned", crm.Post("/Admin_CRM/AddDeliveryMan", "comPk", pk, "delPk", DeliveryMan, "delDate", "2030-01-15"));
-            Assert.Equal(DeliveryMan, Convert.ToInt32(Column("DeliverUserFk", pk)));
+            Assert.Contains("Assigned", crm.Post("/Admin_CRM/AddDeliveryMan", "comPk", pk, "delPk", Site.DeliveryMan, "delDate", "2030-01-15"));
+            Assert.Equal(Site.DeliveryMan, Convert.ToInt32(Column("DeliverUserFk", pk)));
             Assert.Equal("/Admin_CRM/PendinComplaim_List", Site.Target(crm.Get("/Admin_CRM/ForwardDistributor?pk=" + pk)));
             Assert.True(Convert.ToBoolean(Column("IsForward", pk)));
             Db.Execute("UPDATE Tbl_Register_Complain_Master SET ComplainDate = @p0 WHERE Complain_Pk = @p1", DateTime.Now.AddDays(-3), pk);
@@ -150,13 +148,13 @@ namespace CyveDex.Tests
             int user = Customer(Db.Unique("Customer")), prod = Db.Product(Db.Unique("Stevia")), bulkPk;
             int orderNo = Order(user, prod), bulkNo = BulkOrder(user, prod, out bulkPk), pk = Complain(crm, user, orderNo, prod);
             Assert.Contains("action=\"/Admin_CRM/AddDeliveryMan\"", crm.Get("/Admin_CRM/DashBoard"));
-            Assert.Contains("Assigned", crm.Post("/Admin_CRM/AddDeliveryMan", "comPk", pk, "delPk", DeliveryMan, "delDate", "2030-02-01"));
-            Assert.Contains("Assigned", crm.Post("/Admin_CRM/AddDeliveryMan", "Order", orderNo, "delPk", DeliveryMan, "delDate", "2030-02-02"));
-            Assert.Contains("Assigned", crm.Post("/Admin_CRM/AddDeliveryMan", "Order", bulkNo, "delPk", DeliveryMan, "delDate", "2030-02-03"));
+            Assert.Contains("Assigned", crm.Post("/Admin_CRM/AddDeliveryMan", "comPk", pk, "delPk", Site.DeliveryMan, "delDate", "2030-02-01"));
+            Assert.Contains("Assigned", crm.Post("/Admin_CRM/AddDeliveryMan", "Order", orderNo, "delPk", Site.DeliveryMan, "delDate", "2030-02-02"));
+            Assert.Contains("Assigned", crm.Post("/Admin_CRM/AddDeliveryMan", "Order", bulkNo, "delPk", Site.DeliveryMan, "delDate", "2030-02-03"));
             Assert.Equal(new DateTime(2030, 2, 1), Convert.ToDateTime(Column("DeliverDate", pk)));
-            Assert.Equal(DeliveryMan, Convert.ToInt32(Db.Scalar("SELECT DeliveryFk FROM Tbl_Order WHERE OrderNo = @p0 AND UserFk = @p1", orderNo, user)));
+            Assert.Equal(Site.DeliveryMan, Convert.ToInt32(Db.Scalar("SELECT DeliveryFk FROM Tbl_Order WHERE OrderNo = @p0 AND UserFk = @p1", orderNo, user)));
             Assert.Equal(new DateTime(2030, 2, 2), Convert.ToDateTime(Db.Scalar("SELECT DeliveryDate FROM Tbl_Order WHERE OrderNo = @p0 AND UserFk = @p1", orderNo, user)));
-            Assert.Equal(DeliveryMan, Convert.ToInt32(Db.Scalar("SELECT DeliveryFk FROM Tbl_BulkInvoiceMaster WHERE BulkPk = @p0", bulkPk)));
+            Assert.Equal(Site.DeliveryMan, Convert.ToInt32(Db.Scalar("SELECT DeliveryFk FROM Tbl_BulkInvoiceMaster WHERE BulkPk = @p0", bulkPk)));
             Assert.Equal(new DateTime(2030, 2, 3), Convert.ToDateTime(Db.Scalar("SELECT DeliverDate FROM Tbl_BulkInvoiceMaster WHERE BulkPk = @p0", bulkPk)));
         }
     }
