@@ -109,9 +109,8 @@ namespace CyveDex.Controllers
                 return RedirectToAction("AdminLogin", "Home");
             }
             var OrderList = db.Tbl_Order.Where(x => x.OrderNo == OrderNo).ToList();
-            // SingleOrDefault throws when more than one row matches; any "Change" row of the order
-            // matches without the product, user or status checks.
-            var cc = OrderList.Where(x => x.OrderStatus == "Change" || (x.OrderStatus == "Return" && x.OrderNo == OrderNo && x.ProductFk == ProductPk && x.UserFk == UserId && x.ReturnStatus == "Delivered" && x.OrderPk==OrderPk)).SingleOrDefault();
+            // The picked-up return or exchange line of this order, product, user and row.
+            var cc = OrderList.Where(x => (x.OrderStatus == "Change" || x.OrderStatus == "Return") && x.OrderNo == OrderNo && x.ProductFk == ProductPk && x.UserFk == UserId && x.ReturnStatus == "Delivered" && x.OrderPk==OrderPk).SingleOrDefault();
             var re = db.Tbl_RetunProduct.Where(x => x.IsAvtive == false && x.OrderFk == OrderNo && x.ProductFk == ProductPk && x.UserFk == UserId).SingleOrDefault();
             if (cc != null && re!=null)
             {

@@ -75,7 +75,7 @@ namespace CyveDex.Controllers
                 double Total = System.Convert.ToDouble(val / 100);
                 Amount += Total;
             }
-            var sale2 = db.Tbl_Order.Where(x => x.OrderStatus == "Delivered" && x.CompleteOrderDate.Value.Year == Year).ToList();
+            var sale2 = db.Tbl_Order.Where(x => (x.OrderStatus == "Delivered" || x.OrderStatus == "Complete") && x.CompleteOrderDate.Value.Year == Year).ToList();
             foreach (var item in sale2)
             {
                 var Pric = Convert.ToDouble((item.OrderQuantity)) * item.ProductPrice;

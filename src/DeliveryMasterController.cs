@@ -43,12 +43,12 @@ namespace CyveDex.Controllers
                         o.ReturnStatus = "Delivered";
                     }
                 }
-                foreach (var b in db.Tbl_BulkInvoiceMaster.Where(x => x.BulkPk == bulk && x.DeliveryFk == dl).ToList())
+                foreach (var b in db.Tbl_BulkInvoiceMaster.Where(x => x.BulkPk == bulk && x.DeliveryFk == dl && x.Status == "Pending").ToList())
                 {
                     b.Status = "Delivered";
                     b.recieveDate = DateTime.Now;
                 }
-                foreach (var c in db.Tbl_Register_Complain_Master.Where(x => x.Complain_Pk == comPk && x.DeliverUserFk == dl).ToList())
+                foreach (var c in db.Tbl_Register_Complain_Master.Where(x => x.Complain_Pk == comPk && x.DeliverUserFk == dl && x.Status == "Pending").ToList())
                 {
                     c.Status = "Delivered";
                 }

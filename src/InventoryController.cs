@@ -970,7 +970,7 @@ if (orderNo != null)
                     if (data.ProOrderNO>=1000 && data.ProOrderNO!=null)
 			{
 				      
-                    var upOrder = db.Tbl_Order.Where(x => x.OrderNo == data.ProOrderNO && x.ProductFk==data.prodfk && x.UserFk==data.userFk && x.ReturnStatus=="Change").FirstOrDefault();
+                    var upOrder = db.Tbl_Order.Where(x => x.OrderNo == data.ProOrderNO && x.ProductFk==data.prodfk && x.UserFk==data.userFk).FirstOrDefault();
         upOrder.isTransferFromInventory = "Yes";
         db.SaveChanges();
 			}

@@ -232,20 +232,23 @@ namespace CyveDex.Tests
         public void AReturnIsPickedUpListedViewedAndCompleted()
         {
             var customer = Site.Customer();
-            int product = Db.Product(Db.Unique("Stevia"), 200), no = customer.Order(product, 2), pk = Int("SELECT OrderPk FROM Tbl_Order WHERE OrderNo = @p0", no);
+            int product = Db.Product(Db.Unique("Stevia"), 200), changed = Db.Product(Db.Unique("Stevia"), 150), no = customer.Order(product, 2, changed, 1);
+            int pk = Int("SELECT OrderPk FROM Tbl_Order WHERE OrderNo = @p0 AND ProductFk = @p1", no, product);
             Site.Deliver(no);
             int returns = Figure(admin.Get("/Admin/OrderManagment"), "Returns and exchanges");
             customer.Post("/Home/ProductReturn", "OrderId", no, "ProductId", product, "Reasion", "Broken seal", "returnp", "Retrun Product");
-            string complete = "/Admin/CompleteReturnAndChangeProduct?OrderNo=" + no + "&ProductPk=" + product + "&UserId=" + customer.Uid + "&OrderPk=" + pk;
-            Assert.Contains("Order Not Completes", admin.Get(complete));
+            customer.Post("/Home/ProductReturn", "OrderId", no, "ProductId", changed, "Reasion", "Wrong size", "changep", "Change Product");
+            Func<int, string> complete = p => "/Admin/CompleteReturnAndChangeProduct?OrderNo=" + no + "&ProductPk=" + p + "&UserId=" + customer.Uid + "&OrderPk=" + Int("SELECT OrderPk FROM Tbl_Order WHERE OrderNo = @p0 AND ProductFk = @p1", no, p);
+            Assert.Contains("Order Not Completes", admin.Get(complete(product)));
             Site.Delivered("Order", no);
-            Assert.Contains(complete, admin.Get("/Admin/ReturnProductOrderList"));
+            Assert.Contains(complete(product), admin.Get("/Admin/ReturnProductOrderList"));
             string view = admin.Get("/Admin/ViewReturnAndChangeProduct?OrderPk=" + pk + "&OrderNo=" + no);
             Assert.Contains("Broken seal", view);
             Assert.Contains("Total price: 400<", view);
-            Assert.Contains("Order Completed", admin.Get(complete));
-            Assert.Equal("Complete", Status(no));
-            Assert.Equal(1, Int("SELECT IsAvtive FROM Tbl_RetunProduct WHERE OrderFk = @p0", no));
+            Assert.Contains("Order Completed", admin.Get(complete(product)));
+            Assert.Contains("Order Completed", admin.Get(complete(changed)));
+            Assert.Equal(2, Int("SELECT COUNT(*) FROM Tbl_Order WHERE OrderNo = @p0 AND OrderStatus = 'Complete'", no));
+            Assert.Equal(2, Int("SELECT SUM(IsAvtive) FROM Tbl_RetunProduct WHERE OrderFk = @p0", no));
             Assert.Equal(returns, Figure(admin.Get("/Admin/OrderManagment"), "Returns and exchanges"));
         }
 

@@ -100,6 +100,8 @@ namespace CyveDex.Tests
             Site.Delivered("comPk", pk);
             Assert.Contains(product, crm.Get("/Admin_CRM/DeliverComplaim_List"));
             Assert.Contains("Closed", crm.Post("/Admin_CRM/Close_Complain", "compk", pk, "OTP", Column("OtpOfOrder", pk)));
+            Site.Delivered("comPk", pk);
+            Assert.Equal("Close", Column("Status", pk));
             Assert.Contains(product, crm.Get("/Admin_CRM/ClosedComplainList"));
             Assert.Equal("/Admin_CRM/PendinComplaim_List", Site.Target(crm.Get("/Admin_CRM/DeleteComplain?pk=" + pk)));
             Assert.DoesNotContain(product, crm.Get("/Admin_CRM/All_Complain_List"));

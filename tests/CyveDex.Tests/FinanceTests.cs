@@ -90,6 +90,8 @@ namespace CyveDex.Tests
                 Price(bulk, 1000, 5, new DateTime(year, 2, 1));
                 Assert.Equal(before + 72 + 50, tax(year), 6);
                 Assert.Equal(other, tax(now), 6);
+                Site.As("Admin").Get("/Admin/CompleteOrder?CompleteOrderNo=" + order);
+                Assert.Equal(before + 72 + 50, tax(year), 6);
             }
             finally { Price(bulk, null); }
         }

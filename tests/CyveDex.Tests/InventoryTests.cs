@@ -142,16 +142,21 @@ namespace CyveDex.Tests
         }
 
         [Fact]
-        public void CompletingAComplaintFromInventoryTakesTheReplacementOffTheStock()
+        public void CompletingACustomersComplaintFromInventoryTakesTheReplacementOffTheStock()
         {
             string name = Db.Unique("Replaced stevia");
             int prod = Db.Product(name, quantity: 50);
-            int complaint = Db.Insert("INSERT INTO Tbl_Register_Complain_Master (IsAsctive, Status, prodfk, damageQntt, DeliverDate, DeliverUserFk, ComplainDate) VALUES (1, 'Pending', @p0, 2, @p1, 1, @p1)", prod, DateTime.Now);
+            var customer = Site.Customer();
+            int no = customer.Order(prod, 2);
+            Site.Deliver(no);
+            customer.Post("/Home/SaveCommonComplain", "fault", "Cracked", "desc", "Leaking", "orderPk", Int("SELECT OrderPk FROM Tbl_Order WHERE OrderNo = @p0", no), "ReplaceQntt", 2, "orderNo", no);
+            int complaint = Int("SELECT Complain_Pk FROM Tbl_Register_Complain_Master WHERE ProOrderNO = @p0", no), quantity = Quantity(prod), available = Available(prod);
+            Site.Assign("comPk", complaint);
             var s = Site.As("Inventory Manager");
             Assert.Contains(name, s.Get("/Inventory/ReturnProductComplain"));
-            s.Post("/Inventory/CompleteComplainFromInventory", "orderNo", complaint);
-            Assert.Equal(48, Quantity(prod));
-            Assert.Equal(48, Available(prod));
+            Assert.Contains("Order Completed From Inventory ...", s.Post("/Inventory/CompleteComplainFromInventory", "orderNo", complaint));
+            Assert.Equal(quantity - 2, Quantity(prod));
+            Assert.Equal(available - 2, Available(prod));
         }
 
         [Fact]
