@@ -55,13 +55,14 @@ namespace CyveDex.Tests
             return Text(Bytes);
         }
 
-        /// <summary>POST of a multipart form; a byte[] value is sent as a file.</summary>
+        /// <summary>POST of a multipart form; a byte[] value is sent as a file, a (file name, byte[]) value as a file of that name.</summary>
         public string PostFiles(string path, params object[] form)
         {
             var content = new MultipartFormDataContent();
             for (int i = 0; i < form.Length; i += 2)
             {
                 if (form[i + 1] is byte[] file) content.Add(new ByteArrayContent(file), (string)form[i], (string)form[i] + ".png");
+                else if (form[i + 1] is ValueTuple<string, byte[]> named) content.Add(new ByteArrayContent(named.Item2), (string)form[i], named.Item1);
                 else content.Add(new StringContent(Convert.ToString(form[i + 1])), (string)form[i]);
             }
             Send(new HttpRequestMessage(HttpMethod.Post, path) { Content = content }, true);
