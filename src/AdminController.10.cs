@@ -47,8 +47,12 @@ namespace CyveDex.Controllers
             return RedirectToAction("AdminLogin", "Home");
 
         }
-        public JsonResult CloseRecentOrder()
+        public ActionResult CloseRecentOrder()
         {
+            if (Session["UserName"] == null)
+            {
+                return RedirectToAction("AdminLogin", "Home");
+            }
             var RecentOrders = db.Tbl_Order.Where(x => x.IsSeen != true).ToList();
             foreach (var items in RecentOrders)
             {
@@ -68,6 +72,10 @@ namespace CyveDex.Controllers
 
         public ActionResult CompleteOrder(int? CompleteOrderNo)
         {
+            if (Session["UserName"] == null)
+            {
+                return RedirectToAction("AdminLogin", "Home");
+            }
             var data = db.Tbl_Order.Where(x => x.OrderStatus == "Delivered" && x.OrderNo == CompleteOrderNo).ToList();
             if (data != null && data.Count > 0)
             {

@@ -13,8 +13,13 @@ namespace CyveDex.Controllers
         [HttpPost]
         public ActionResult ChangeAdminPassword(string Password2, string AdminId, string Email)
         {
+            if (Session["UserName"] == null && Session["UserName2"] == null && Session["UserName3"] == null && Session["UserName4"] == null)
+            {
+                return RedirectToAction("AdminLogin", "Home");
+            }
             int Id = Convert.ToInt32(AdminId);
-            Tbl_AdminLogin bl = db.Tbl_AdminLogin.Where(x => x.IsActive == true && x.AdminIdPk == Id).SingleOrDefault();
+            int SignedInId = Convert.ToInt32(Session["AdminId"]);
+            Tbl_AdminLogin bl = db.Tbl_AdminLogin.Where(x => x.IsActive == true && x.AdminIdPk == Id && x.AdminIdPk == SignedInId).SingleOrDefault();
             if (bl != null)
             {
                 bl.Password = Password2;
@@ -43,19 +48,23 @@ namespace CyveDex.Controllers
         [HttpPost]
         public ActionResult BestDealBanner(Tbl_BestDealBanner banner, HttpPostedFileBase BannerImage, string ActiveBanner)
         {
+            if (Session["UserName"] == null)
+            {
+                return RedirectToAction("AdminLogin", "Home");
+            }
             Tbl_BestDealBanner ban = new Tbl_BestDealBanner();
             Tbl_BestDealBanner fl=db.Tbl_BestDealBanner.Where(x=>x.IsActive==true && x.ActiveBanner==true).SingleOrDefault();
-            if (fl != null)
+            if (fl != null && ActiveBanner != null && BannerImage != null && Upload.IsPicture(BannerImage))
             {
                 fl.ActiveBanner = false;
                 db.SaveChanges();
             }
             string strImagePath = "";
-            if (BannerImage != null)
+            if (BannerImage != null && Upload.IsPicture(BannerImage))
             {
                 if (BannerImage != null && BannerImage.ContentLength > 0)
                 {
-                    var fname = Path.GetFileName(BannerImage.FileName);
+                    var fname = Upload.Name(BannerImage);
                     var path = Path.Combine(Server.MapPath("/BestDealBannerImage/"), fname);
                     strImagePath = "/BestDealBannerImage/" + fname;
                     BannerImage.SaveAs(path);
@@ -140,9 +149,13 @@ namespace CyveDex.Controllers
         [HttpPost]
         public ActionResult EditBestDealBanner(Tbl_BestDealBanner banner, HttpPostedFileBase BannerImage, string BDBPk, string ActiveBanner)
         {
+            if (Session["UserName"] == null)
+            {
+                return RedirectToAction("AdminLogin", "Home");
+            }
             int BannerId = Convert.ToInt32(BDBPk);
             Tbl_BestDealBanner ban = db.Tbl_BestDealBanner.Where(x => x.IsActive == true && x.ActiveBanner == true).SingleOrDefault();
-            if (ban != null)
+            if (ban != null && ActiveBanner != null && db.Tbl_BestDealBanner.Any(x => x.IsActive == true && x.BDBPk == BannerId))
             {
                 ban.ActiveBanner = false;
                 db.SaveChanges();
@@ -151,9 +164,9 @@ namespace CyveDex.Controllers
             if (banner1 != null)
             {
                 string strImagePath = "";
-                if (BannerImage != null && BannerImage.ContentLength > 0)
+                if (BannerImage != null && BannerImage.ContentLength > 0 && Upload.IsPicture(BannerImage))
                 {
-                    var fname = Path.GetFileName(BannerImage.FileName);
+                    var fname = Upload.Name(BannerImage);
                     var path = Path.Combine(Server.MapPath("/BestDealBannerImage/"), fname);
                     strImagePath = "/BestDealBannerImage/" + fname;
                     BannerImage.SaveAs(path);
@@ -220,6 +233,10 @@ namespace CyveDex.Controllers
         [HttpPost]
         public ActionResult PromoCode(Tbl_PromoCode promo)
         {
+            if (Session["UserName"] == null)
+            {
+                return RedirectToAction("AdminLogin", "Home");
+            }
             Tbl_PromoCode promoCode = new Tbl_PromoCode();
             List<Tbl_PromoCode> lst = db.Tbl_PromoCode.Where(x => x.PromoName == promo.PromoName && x.IsActive == true).ToList();
             if (lst.Count == 0)

@@ -24,6 +24,10 @@ namespace CyveDex.Controllers
         //Dealt Bill
         public ActionResult Bill(int? ViewOrderNo, int? bulk,int? user)
         {
+            if (Session["UserName"] == null)
+            {
+                return RedirectToAction("AdminLogin", "Home");
+            }
             var data = db.View_OrderList.Where(x => x.OrderNo == ViewOrderNo).ToList();
             var DataB = db.VWBulkInvoiceMasters.Where(x => x.IsActive == true && x.BulkPk == bulk).ToList();
       

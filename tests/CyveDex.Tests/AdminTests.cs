@@ -146,9 +146,17 @@ namespace CyveDex.Tests
         [Fact]
         public void BestDealBannerIsAddedEditedAndDeleted()
         {
-            string title = Db.Unique("Deal");
+            string title = Db.Unique("Deal"), off = Db.Unique("Deal");
             admin.PostFiles("/Admin/BestDealBanner", "Title", title, "BannerImage", Png, "ActiveBanner", "on");
             int id = Int("SELECT BDBPk FROM Tbl_BestDealBanner WHERE Title = @p0", title);
+            Assert.Matches(@"^/BestDealBannerImage/\w{32}\.png$", (string)Db.Scalar("SELECT BannerImage FROM Tbl_BestDealBanner WHERE BDBPk = @p0", id));
+            // A failed add, an inactive one, an edit of another banner or of none leave the active banner active.
+            Assert.Contains("Not Added", admin.PostFiles("/Admin/BestDealBanner", "Title", title, "BannerImage", ("deal.txt", Png), "ActiveBanner", "on"));
+            admin.PostFiles("/Admin/BestDealBanner", "Title", off, "BannerImage", Png);
+            admin.PostFiles("/Admin/EditBestDealBanner", "BDBPk", Int("SELECT BDBPk FROM Tbl_BestDealBanner WHERE Title = @p0", off), "Title", off, "BannerImage", ("deal.txt", Png));
+            admin.PostFiles("/Admin/EditBestDealBanner", "BDBPk", 0, "Title", title, "ActiveBanner", "on");
+            Assert.Equal(1, Int("SELECT ActiveBanner FROM Tbl_BestDealBanner WHERE BDBPk = @p0", id));
+            Assert.Equal(0, Int("SELECT COUNT(*) FROM Tbl_BestDealBanner WHERE BannerImage LIKE '%.txt'"));
             Assert.Contains("/Admin/EditBestDealBanner?BannerId=" + id, admin.Get("/Admin/GetAllBestDealBanner"));
             Assert.Contains(title, admin.Get("/Admin/EditBestDealBanner?BannerId=" + id));
             admin.PostFiles("/Admin/EditBestDealBanner", "BDBPk", id, "Title", title + " edited");
@@ -353,6 +361,24 @@ namespace CyveDex.Tests
             Assert.Equal("Complete", Status(cash));
             Assert.Equal("Delivered", Status(online));
             Assert.Equal("Pending", Status(pending));
+        }
+
+        [Fact]
+        public void SignedOutVisitorsAreSentToTheSignInAndChangeNothing()
+        {
+            int no = Order(Customer(), "Delivered", "Cash", 100, 1), other = Db.Insert("INSERT INTO Tbl_AdminLogin (Name, Email, Password, AdminType, IsActive) VALUES ('Other', 'o@mail.test', 'old1', 'Admin', 1)");
+            string title = Db.Unique("Deal"), code = "P" + Guid.NewGuid().ToString("N").Substring(0, 8).ToUpper();
+            admin.PostFiles("/Admin/BestDealBanner", "Title", title, "BannerImage", Png);
+            int banner = Int("SELECT BDBPk FROM Tbl_BestDealBanner WHERE Title = @p0", title);
+            var visitor = new Site();
+            foreach (string answer in new[] { visitor.Get("/Admin/CompleteOrder?CompleteOrderNo=" + no), visitor.Get("/Admin/Bill?ViewOrderNo=" + no), visitor.Post("/Admin/CloseRecentOrder"),
+                visitor.Post("/Admin/ChangeAdminPassword", "AdminId", other, "Email", "x@mail.test", "Password2", "new"), visitor.Post("/Admin/PromoCode", "PromoName", code, "PromoPrice", "50"),
+                visitor.PostFiles("/Admin/BestDealBanner", "Title", code, "BannerImage", Png), visitor.PostFiles("/Admin/EditBestDealBanner", "BDBPk", banner, "Title", code) })
+                Assert.Contains("Staff sign-in", answer);
+            Assert.Equal("Delivered", Status(no));
+            Assert.Equal(0, Int("SELECT IsSeen FROM Tbl_Order WHERE OrderNo = @p0", no));
+            Assert.Equal("old1", Db.Scalar("SELECT Password FROM Tbl_AdminLogin WHERE AdminIdPk = @p0", other));
+            Assert.Equal(0, Int("SELECT COUNT(*) FROM Tbl_PromoCode WHERE PromoName = @p0", code) + Int("SELECT COUNT(*) FROM Tbl_BestDealBanner WHERE Title = @p0", code));
         }
     }
 }
