@@ -56,6 +56,10 @@ namespace CyveDex.Controllers
         [HttpPost]
         public ActionResult ProductCategory(Tbl_ProductCategory category, string btn, int? Year, int? Month)
         {
+            if (Session["UserName"] == null)
+            {
+                return RedirectToAction("AdminLogin", "Home");
+            }
             Tbl_ProductCategory pd = new Tbl_ProductCategory();
             if (btn == "submit")
             {
@@ -99,6 +103,10 @@ namespace CyveDex.Controllers
 
         public ActionResult DeleteCategory(int? CategoryId)
         {
+            if (Session["UserName"] == null)
+            {
+                return RedirectToAction("AdminLogin", "Home");
+            }
             if (CategoryId > 0)
             {
                 Tbl_ProductCategory category = db.Tbl_ProductCategory.Where(x => x.CatePk == CategoryId && x.IsActive == true).SingleOrDefault();
@@ -124,6 +132,10 @@ namespace CyveDex.Controllers
         [HttpGet]
         public ActionResult EditProductCategory(int? CategoryId)
         {
+            if (Session["UserName"] == null)
+            {
+                return RedirectToAction("AdminLogin", "Home");
+            }
             var data = db.Tbl_ProductCategory.Where(x => x.CatePk == CategoryId && x.IsActive == true).SingleOrDefault();
             ViewBag.Editdata = data;
             return View();
@@ -132,6 +144,10 @@ namespace CyveDex.Controllers
         [HttpPost]
         public ActionResult EditProductCategory(Tbl_ProductCategory category, string CatePk)
         {
+            if (Session["UserName"] == null)
+            {
+                return RedirectToAction("AdminLogin", "Home");
+            }
             int catpk = Convert.ToInt32(CatePk);
             Tbl_ProductCategory ctry = db.Tbl_ProductCategory.Where(x => x.IsActive == true && x.CatePk == catpk).SingleOrDefault();
             if (ctry != null)
@@ -171,6 +187,10 @@ namespace CyveDex.Controllers
         public ActionResult Product(Tbl_Product product, HttpPostedFileBase ProductImage, Tbl_ProductMultipleImages PMImages,
             HttpPostedFileBase ProductImage1, HttpPostedFileBase ProductImage2, HttpPostedFileBase ProductImage3, HttpPostedFileBase ProductImage4)
         {
+            if (Session["UserName"] == null)
+            {
+                return RedirectToAction("AdminLogin", "Home");
+            }
 
             Tbl_Product pd = new Tbl_Product();
 
@@ -183,9 +203,9 @@ namespace CyveDex.Controllers
 
             if (product.ProductName != null)
             {
-                if (ProductImage != null && ProductImage.ContentLength > 0)
+                if (ProductImage != null && ProductImage.ContentLength > 0 && Upload.IsPicture(ProductImage))
                 {
-                    string extension = Path.GetFileName(ProductImage.FileName);
+                    string extension = Upload.Name(ProductImage);
                     string path = Path.Combine(Server.MapPath("/ProductImages/"), extension);
                     filePath = "/ProductImages/" + extension.ToString();
                     ProductImage.SaveAs(path);
@@ -216,30 +236,30 @@ namespace CyveDex.Controllers
 
 
                 Tbl_ProductMultipleImages pm = new Tbl_ProductMultipleImages();
-                if (ProductImage1 != null && ProductImage1.ContentLength > 0)
+                if (ProductImage1 != null && ProductImage1.ContentLength > 0 && Upload.IsPicture(ProductImage1))
                 {
-                    string extension = Path.GetFileName(ProductImage1.FileName);
+                    string extension = Upload.Name(ProductImage1);
                     string path = Path.Combine(Server.MapPath("/ProductImages/"), extension);
                     Pimg1 = "/ProductImages/" + extension.ToString();
                     ProductImage1.SaveAs(path);
                 }
-                if (ProductImage2 != null && ProductImage2.ContentLength > 0)
+                if (ProductImage2 != null && ProductImage2.ContentLength > 0 && Upload.IsPicture(ProductImage2))
                 {
-                    string extension = Path.GetFileName(ProductImage2.FileName);
+                    string extension = Upload.Name(ProductImage2);
                     string path = Path.Combine(Server.MapPath("/ProductImages/"), extension);
                     Pimg2 = "/ProductImages/" + extension.ToString();
                     ProductImage2.SaveAs(path);
                 }
-                if (ProductImage3 != null && ProductImage3.ContentLength > 0)
+                if (ProductImage3 != null && ProductImage3.ContentLength > 0 && Upload.IsPicture(ProductImage3))
                 {
-                    string extension = Path.GetFileName(ProductImage3.FileName);
+                    string extension = Upload.Name(ProductImage3);
                     string path = Path.Combine(Server.MapPath("/ProductImages/"), extension);
                     Pimg3 = "/ProductImages/" + extension.ToString();
                     ProductImage3.SaveAs(path);
                 }
-                if (ProductImage4 != null && ProductImage4.ContentLength > 0)
+                if (ProductImage4 != null && ProductImage4.ContentLength > 0 && Upload.IsPicture(ProductImage4))
                 {
-                    string extension = Path.GetFileName(ProductImage4.FileName);
+                    string extension = Upload.Name(ProductImage4);
                     string path = Path.Combine(Server.MapPath("/ProductImages/"), extension);
                     Pimg4 = "/ProductImages/" + extension.ToString();
                     ProductImage4.SaveAs(path);

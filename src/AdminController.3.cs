@@ -91,6 +91,10 @@ namespace CyveDex.Controllers
         [HttpPost]
         public ActionResult EditProduct(Tbl_Product product, HttpPostedFileBase ProductImage, string ProductPk, string IsHotProduct, string IsTopProduct, string IsBestDealProduct, HttpPostedFileBase ProductImage1, HttpPostedFileBase ProductImage2, HttpPostedFileBase ProductImage3, HttpPostedFileBase ProductImage4)
         {
+            if (Session["UserName"] == null)
+            {
+                return RedirectToAction("AdminLogin", "Home");
+            }
 
             int ProductId = Convert.ToInt32(ProductPk);
 
@@ -98,9 +102,9 @@ namespace CyveDex.Controllers
             if (data != null)
             {
                 string strImagePath = "";
-                if (ProductImage != null && ProductImage.ContentLength > 0)
+                if (ProductImage != null && ProductImage.ContentLength > 0 && Upload.IsPicture(ProductImage))
                 {
-                    var fileName = Path.GetFileName(ProductImage.FileName);
+                    var fileName = Upload.Name(ProductImage);
                     var path = Path.Combine(Server.MapPath("/ProductImages/"), fileName);
                     strImagePath = "/ProductImages/" + fileName;
                     ProductImage.SaveAs(path);
@@ -145,30 +149,30 @@ namespace CyveDex.Controllers
                 var multiImage = db.Tbl_ProductMultipleImages.Where(x => x.IsActive == true && x.ProductFk == ProductId).SingleOrDefault();
                 if (multiImage != null)
                 {
-                    if (ProductImage1 != null && ProductImage1.ContentLength > 0)
+                    if (ProductImage1 != null && ProductImage1.ContentLength > 0 && Upload.IsPicture(ProductImage1))
                     {
-                        var fileName = Path.GetFileName(ProductImage1.FileName);
+                        var fileName = Upload.Name(ProductImage1);
                         var path = Path.Combine(Server.MapPath("/ProductImages/"), fileName);
                         image1 = "/ProductImages/" + fileName;
                         ProductImage1.SaveAs(path);
                     }
-                    if (ProductImage2 != null && ProductImage2.ContentLength > 0)
+                    if (ProductImage2 != null && ProductImage2.ContentLength > 0 && Upload.IsPicture(ProductImage2))
                     {
-                        var fileName = Path.GetFileName(ProductImage2.FileName);
+                        var fileName = Upload.Name(ProductImage2);
                         var path = Path.Combine(Server.MapPath("/ProductImages/"), fileName);
                         image2 = "/ProductImages/" + fileName;
                         ProductImage2.SaveAs(path);
                     }
-                    if (ProductImage3 != null && ProductImage3.ContentLength > 0)
+                    if (ProductImage3 != null && ProductImage3.ContentLength > 0 && Upload.IsPicture(ProductImage3))
                     {
-                        var fileName = Path.GetFileName(ProductImage3.FileName);
+                        var fileName = Upload.Name(ProductImage3);
                         var path = Path.Combine(Server.MapPath("/ProductImages/"), fileName);
                         image3 = "/ProductImages/" + fileName;
                         ProductImage3.SaveAs(path);
                     }
-                    if (ProductImage4 != null && ProductImage4.ContentLength > 0)
+                    if (ProductImage4 != null && ProductImage4.ContentLength > 0 && Upload.IsPicture(ProductImage4))
                     {
-                        var fileName = Path.GetFileName(ProductImage4.FileName);
+                        var fileName = Upload.Name(ProductImage4);
                         var path = Path.Combine(Server.MapPath("/ProductImages/"), fileName);
                         image4 = "/ProductImages/" + fileName;
                         ProductImage4.SaveAs(path);
@@ -226,14 +230,18 @@ namespace CyveDex.Controllers
         [HttpPost]
         public ActionResult Banner(Tbl_Banner banner, HttpPostedFileBase BannerImage, string BannerActive)
         {
+            if (Session["UserName"] == null)
+            {
+                return RedirectToAction("AdminLogin", "Home");
+            }
             Tbl_Banner table = new Tbl_Banner();
             string strBannerImage = "";
 
-            if (BannerImage != null)
+            if (BannerImage != null && Upload.IsPicture(BannerImage))
             {
                 if (BannerImage != null && BannerImage.ContentLength > 0)
                 {
-                    var fileName = Path.GetFileName(BannerImage.FileName);
+                    var fileName = Upload.Name(BannerImage);
                     var path = Path.Combine(Server.MapPath("/BannerImage/"), fileName);
                     strBannerImage = "/BannerImage/" + fileName;
                     BannerImage.SaveAs(path);
@@ -330,6 +338,10 @@ namespace CyveDex.Controllers
         [HttpPost]
         public ActionResult EditBanner(Tbl_Banner banner, HttpPostedFileBase BannerImage, string BannerPk, string BannerActive)
         {
+            if (Session["UserName"] == null)
+            {
+                return RedirectToAction("AdminLogin", "Home");
+            }
             int BannerId = Convert.ToInt32(BannerPk);
 
             Tbl_Banner table = db.Tbl_Banner.Where(x => x.IsActive == true && x.BannerPk == BannerId).SingleOrDefault();
@@ -337,9 +349,9 @@ namespace CyveDex.Controllers
             if (table != null)
             {
                 string strBannerImage = "";
-                if (BannerImage != null && BannerImage.ContentLength > 0)
+                if (BannerImage != null && BannerImage.ContentLength > 0 && Upload.IsPicture(BannerImage))
                 {
-                    var fileName = Path.GetFileName(BannerImage.FileName);
+                    var fileName = Upload.Name(BannerImage);
                     var path = Path.Combine(Server.MapPath("/BannerImage/"), fileName);
                     strBannerImage = "/BannerImage/" + fileName;
                     BannerImage.SaveAs(path);

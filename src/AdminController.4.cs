@@ -141,9 +141,13 @@ namespace CyveDex.Controllers
         [HttpPost]
         public ActionResult DiscountBanner(Tbl_DiscountBanner banner , HttpPostedFileBase BannerImage , string BannerActive)
         {
+            if (Session["UserName"] == null)
+            {
+                return RedirectToAction("AdminLogin", "Home");
+            }
             Tbl_DiscountBanner insert = new Tbl_DiscountBanner();
             string ImgPth = "";
-            if (BannerImage != null)
+            if (BannerImage != null && Upload.IsPicture(BannerImage))
             {
                 if (BannerImage != null && BannerImage.ContentLength > 0)
                 {
@@ -204,14 +208,18 @@ namespace CyveDex.Controllers
         [HttpPost]
         public ActionResult EditDiscountBanner(Tbl_DiscountBanner banner, HttpPostedFileBase BannerImage, string DBannerPk, string BannerActive)
         {
+            if (Session["UserName"] == null)
+            {
+                return RedirectToAction("AdminLogin", "Home");
+            }
             int BannerId = Convert.ToInt32(DBannerPk);
             var data = db.Tbl_DiscountBanner.Where(x => x.IsActive == true && x.DBannerPk == BannerId).SingleOrDefault();
             if (data != null)
             {
                 string ImgPth = "";
-                if (BannerImage != null && BannerImage.ContentLength > 0)
+                if (BannerImage != null && BannerImage.ContentLength > 0 && Upload.IsPicture(BannerImage))
                 {
-                    string fileName = System.IO.Path.GetFileName(BannerImage.FileName);
+                    string fileName = Upload.Name(BannerImage);
                     string path = System.IO.Path.Combine(Server.MapPath("/DiscountBanner/"), fileName);
                     ImgPth = "/DiscountBanner/" + fileName;
                     BannerImage.SaveAs(path);
@@ -258,6 +266,10 @@ namespace CyveDex.Controllers
 
         public ActionResult ContactUs(int? Year, int? Month)
         {
+            if (Session["UserName"] == null)
+            {
+                return RedirectToAction("AdminLogin", "Home");
+            }
             if (Year > 0 && Month > 0)
             {
                 var ContactList = db.Tbl_ContactUs.Where(x => x.IsActive == true && x.CreatedDate.Value.Year == Year && x.CreatedDate.Value.Month == Month).ToList().OrderByDescending(x => x.ContactPk);

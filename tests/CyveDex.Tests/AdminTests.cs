@@ -84,12 +84,15 @@ namespace CyveDex.Tests
             string name = Db.Unique("Stevia");
             Assert.Contains("<option value=\"" + cat + "\">", admin.Get("/Admin/Product"));
             Assert.Equal("/Admin/GetAllProduct", Site.Target(admin.PostFiles("/Admin/Product", "ProductName", name, "CateFk", cat, "Price", "120", "Quantity", "40",
-                "Discount", "5", "Description", "Drops", "ProductImage", Png, "ProductImage1", Png)));
+                "Discount", "5", "Description", "Drops", "ProductImage", Png, "ProductImage1", Png, "ProductImage2", ("a.txt", Png))));
             int id = Int("SELECT ProductPk FROM Tbl_Product WHERE ProductName = @p0", name);
             Assert.Equal(40, Int("SELECT availQntt FROM Tbl_AvailableProdQntt WHERE productFk = @p0", id));
             Assert.Contains("/Admin/EditProduct?ProductId=" + id, admin.Get("/Admin/GetAllProduct"));
-            Assert.Contains("/ProductImages/ProductImage1.png", admin.Get("/Admin/GetAllMultipleProductImage?ProductId=" + id));
-            admin.PostFiles("/Admin/EditProduct", "ProductPk", id, "ProductName", name, "CateFk", cat, "Price", "99", "Quantity", "40", "Discount", "5", "Description", "Drops", "IsHotProduct", "on");
+            string images = admin.Get("/Admin/GetAllMultipleProductImage?ProductId=" + id);
+            Assert.Matches("/ProductImages/[0-9a-f]{32}\\.png", images);
+            Assert.DoesNotContain(".txt", images);
+            admin.PostFiles("/Admin/EditProduct", "ProductPk", id, "ProductName", name, "CateFk", cat, "Price", "99", "Quantity", "40", "Discount", "5", "Description", "Drops", "IsHotProduct", "on", "ProductImage", ("a.txt", Png));
+            Assert.Matches("^/ProductImages/[0-9a-f]{32}\\.png$", (string)Db.Scalar("SELECT ProductImage FROM Tbl_Product WHERE ProductPk = @p0", id));
             Assert.Contains("name=\"IsHotProduct\" checked", admin.Get("/Admin/EditProduct?ProductId=" + id));
             Assert.Equal(99.0, Convert.ToDouble(Db.Scalar("SELECT Price FROM Tbl_Product WHERE ProductPk = @p0", id)));
             admin.Get("/Admin/DeleteProduct?ProductId=" + id);
@@ -116,11 +119,13 @@ namespace CyveDex.Tests
         public void BannerIsAddedEditedAndDeleted()
         {
             string title = Db.Unique("Banner");
+            Assert.Contains("Not Added", admin.PostFiles("/Admin/Banner", "Title", title, "BannerImage", ("a.txt", Png)));
             admin.PostFiles("/Admin/Banner", "Title", title, "Description", "Sale", "BannerImage", Png, "BannerActive", "on");
             int id = Int("SELECT BannerPk FROM Tbl_Banner WHERE Title = @p0", title);
             Assert.Contains("/Admin/EditBanner?BannerId=" + id, admin.Get("/Admin/GetAllBanner"));
             Assert.Contains(title, admin.Get("/Admin/EditBanner?BannerId=" + id));
-            admin.PostFiles("/Admin/EditBanner", "BannerPk", id, "Title", title + " edited", "Description", "Sale");
+            admin.PostFiles("/Admin/EditBanner", "BannerPk", id, "Title", title + " edited", "Description", "Sale", "BannerImage", ("a.txt", Png));
+            Assert.Matches("^/BannerImage/[0-9a-f]{32}\\.png$", (string)Db.Scalar("SELECT BannerImage FROM Tbl_Banner WHERE BannerPk = @p0", id));
             Assert.Contains(title + " edited", admin.Get("/Admin/GetAllBanner"));
             Assert.Equal(0, Int("SELECT BannerActive FROM Tbl_Banner WHERE BannerPk = @p0", id));
             admin.Get("/Admin/DeleteBanner?BannerId=" + id);
@@ -132,11 +137,16 @@ namespace CyveDex.Tests
         public void DiscountBannerIsAddedEditedAndDeleted()
         {
             string title = Db.Unique("Discount");
+            Assert.Contains("Not Added", admin.PostFiles("/Admin/DiscountBanner", "Title", title, "BannerImage", ("a.txt", Png)));
             admin.PostFiles("/Admin/DiscountBanner", "Title", title, "Discount", "15", "Description", "Sale", "BannerImage", Png, "BannerActive", "on");
             int id = Int("SELECT DBannerPk FROM Tbl_DiscountBanner WHERE Title = @p0", title);
             Assert.Contains("/Admin/EditDiscountBanner?BannerId=" + id, admin.Get("/Admin/GetAllDiscountBanner"));
             Assert.Contains(title, admin.Get("/Admin/EditDiscountBanner?BannerId=" + id));
-            admin.PostFiles("/Admin/EditDiscountBanner", "DBannerPk", id, "Title", title, "Discount", "25", "Description", "Sale", "BannerActive", "on");
+            Func<object, string> edit = file => { admin.PostFiles("/Admin/EditDiscountBanner", "DBannerPk", id, "Title", title, "Discount", "25", "Description", "Sale", "BannerActive", "on", "BannerImage", file);
+                return (string)Db.Scalar("SELECT BannerImage FROM Tbl_DiscountBanner WHERE DBannerPk = @p0", id); };
+            string image = edit(Png);
+            Assert.Matches("^/DiscountBanner/[0-9a-f]{32}\\.png$", image);
+            Assert.Equal(image, edit(("a.txt", Png)));
             Assert.Equal(25, Int("SELECT Discount FROM Tbl_DiscountBanner WHERE DBannerPk = @p0", id));
             admin.Get("/Admin/DeleteDiscountBanner?BannerId=" + id);
             Assert.DoesNotContain(title, admin.Get("/Admin/GetAllDiscountBanner"));
@@ -182,6 +192,27 @@ namespace CyveDex.Tests
             Assert.Contains(friend, referrals);
             Assert.Contains(name, referrals);
             Assert.Contains(Message(DateTime.Now), admin.Get("/Admin/ContactUs"));
+        }
+
+        [Fact]
+        public void SignedOutCategoryProductBannerAndMessageActionsSendToTheSignIn()
+        {
+            string u = Db.Unique("Anon"), subject = Message(DateTime.Now);
+            int cat = Db.Insert("INSERT INTO Tbl_ProductCategory (CategoryName, IsActive) VALUES ('Kept', 1)"), product = Db.Product("Kept"),
+                banner = Db.Insert("INSERT INTO Tbl_Banner (Title, IsActive) VALUES ('Kept', 1)"), discount = Db.Insert("INSERT INTO Tbl_DiscountBanner (Title, IsActive) VALUES ('Kept', 1)");
+            var site = new Site();
+            foreach (var (path, form) in new[] { ("ContactUs", null), ("EditProductCategory?CategoryId=" + cat, null), ("DeleteCategory?CategoryId=" + cat, new object[0]),
+                ("ProductCategory", new object[] { "CategoryName", u, "btn", "submit" }), ("EditProductCategory", new object[] { "CatePk", cat, "CategoryName", u }),
+                ("Product", new object[] { "ProductName", u }), ("EditProduct", new object[] { "ProductPk", product, "ProductName", u }),
+                ("Banner", new object[] { "Title", u, "BannerImage", Png }), ("EditBanner", new object[] { "BannerPk", banner, "Title", u }),
+                ("DiscountBanner", new object[] { "Title", u, "BannerImage", Png }), ("EditDiscountBanner", new object[] { "DBannerPk", discount, "Title", u }) })
+            {
+                string answer = form == null ? site.Get("/Admin/" + path) : site.PostFiles("/Admin/" + path, form);
+                Assert.Contains("Staff sign-in", answer);
+                Assert.DoesNotContain(subject, answer);
+            }
+            Assert.Equal(0, Int("SELECT (SELECT COUNT(*) FROM Tbl_ProductCategory WHERE CategoryName = @p0 OR CatePk = @p1 AND IsActive = 0) + (SELECT COUNT(*) FROM Tbl_Product WHERE ProductName = @p0)"
+                + " + (SELECT COUNT(*) FROM Tbl_Banner WHERE Title = @p0) + (SELECT COUNT(*) FROM Tbl_DiscountBanner WHERE Title = @p0)", u, cat));
         }
 
         // J26
