@@ -29,7 +29,7 @@ namespace CyveDex.Controllers
                 int user2 = lst.Where(x => x.IsAsctive == true).ToList().Count;
                 ViewBag.pt = lst.Where(x => x.IsAsctive == true && x.Status == "Pending").ToList();
                 ViewBag.ct = lst.Where(x => x.IsAsctive == true && x.Status == "Close").ToList();
-                ViewBag.plt2 = lst.Where(x => x.IsAsctive == true && x.Status == "Pending" && x.ComplainDate.Value.Day != DateTime.Now.Day).ToList();
+                ViewBag.plt2 = lst.Where(x => x.IsAsctive == true && x.Status == "Pending" && x.ComplainDate.Value.Date != DateTime.Now.Date).ToList();
                 var ct = lst.Where(x => x.IsAsctive == true && x.Status == "Pending" && x.ComplainDate.Value.AddDays(2) < DateTime.Now).ToList();
                 ViewBag.user3 = ct;
                 var delv = lst.Where(x =>  x.IsAsctive == true && x.Status == "Delivered").ToList();
@@ -62,6 +62,10 @@ namespace CyveDex.Controllers
 
         public JsonResult SaveFault(Tbl_Add_Fault fl)
         {
+            if (Session["UserName4"] == null)
+            {
+                return Json("Please Login first !!!", JsonRequestBehavior.AllowGet);
+            }
             int adpk = Convert.ToInt32(Session["AdminId"]);
             Tbl_Add_Fault fault = new Tbl_Add_Fault();
             fault.faultDes = fl.faultDes;
@@ -155,6 +159,10 @@ namespace CyveDex.Controllers
             {
                 int adpk = Convert.ToInt32(Session["AdminId"]);
                 var comId = db.Tbl_Register_Complain_Master.Where(x => x.IsAsctive == true && x.MasterFk==adpk && x.MasterType == "Admin" && x.userFk == userFk && x.Status == "Pending").FirstOrDefault();
+                if (comId == null)
+                {
+                    return Json("Record Not Found !!!", JsonRequestBehavior.AllowGet);
+                }
                 var result = db.VwProductComFaults.Where(x => x.IsActive == true && x.Userfk == userFk && x.ComplainFk == comId.Complain_Pk).OrderByDescending(x => x.cdate).ToList();
                 return Json(result, JsonRequestBehavior.AllowGet);
             }
@@ -197,7 +205,7 @@ namespace CyveDex.Controllers
                     comp.complainNo = 1;
                 }
                 string allfault = "";
-                foreach (var flt in fault)
+                foreach (var flt in fault ?? new string[0])
                 {
                     allfault += " " + flt;
                 }
@@ -379,6 +387,11 @@ namespace CyveDex.Controllers
 
         public JsonResult AddDeliveryMan(int? comPk, int? delPk, string delDate, int? Order)
         {
+            // The admin's order lists assign delivery men here too.
+            if (Session["UserName4"] == null && Session["UserName"] == null)
+            {
+                return Json("Please Login first !!!", JsonRequestBehavior.AllowGet);
+            }
             if (delPk != null && comPk != null && Order == null)
             {
                 var lst =  db.Tbl_Register_Complain_Master.Where(x => x.IsAsctive == true && x.Complain_Pk == comPk).FirstOrDefault();
@@ -452,6 +465,10 @@ namespace CyveDex.Controllers
 
         public ActionResult DeleteComplain(int? pk)
         {
+            if (Session["UserName4"] == null)
+            {
+                return RedirectToAction("AdminLogin", "Home");
+            }
             if (pk != null)
             {
                 var lst = db.Tbl_Register_Complain_Master.Where(x => x.IsAsctive == true && x.Complain_Pk == pk).FirstOrDefault();
@@ -467,6 +484,10 @@ namespace CyveDex.Controllers
 
         public ActionResult ForwardDistributor(int? pk)
         {
+            if (Session["UserName4"] == null)
+            {
+                return RedirectToAction("AdminLogin", "Home");
+            }
             if (pk != null)
             {
                 var lst = db.Tbl_Register_Complain_Master.Where(x => x.IsAsctive == true && x.Complain_Pk == pk).FirstOrDefault();

@@ -1,4 +1,5 @@
 using System;
+using System.Text.RegularExpressions;
 using Xunit;
 
 namespace CyveDex.Tests
@@ -71,6 +72,8 @@ namespace CyveDex.Tests
             Assert.Equal(" Leaking Torn seal", Column("AllFaults", pk));
             Assert.Equal("Pending", Column("Status", pk));
             Assert.Contains("Arrived damaged", crm.Post("/Admin_CRM/Get_Complain_Record", "userFk", user, "prodFk", prod));
+            Assert.Contains("Record Not Found", crm.Post("/Admin_CRM/Get_Complain_Record", "userFk", Customer(Db.Unique("Customer")), "prodFk", prod));
+            Assert.Contains("Record Added", crm.Post("/Admin_CRM/SaveComplain", "userfk", user, "ordertype", "Non-Bulk Order", "orderNo", orderNo, "prodFk", prod, "dQntt", 1, "desc", "No fault ticked"));
             Assert.Contains(product, crm.Get("/Admin_CRM/PendinComplaim_List"));
         }
 
@@ -94,7 +97,10 @@ namespace CyveDex.Tests
             Assert.Equal(Site.DeliveryMan, Convert.ToInt32(Column("DeliverUserFk", pk)));
             Assert.Equal("/Admin_CRM/PendinComplaim_List", Site.Target(crm.Get("/Admin_CRM/ForwardDistributor?pk=" + pk)));
             Assert.True(Convert.ToBoolean(Column("IsForward", pk)));
-            Db.Execute("UPDATE Tbl_Register_Complain_Master SET ComplainDate = @p0 WHERE Complain_Pk = @p1", DateTime.Now.AddDays(-3), pk);
+            Func<int> earlier = () => int.Parse(Regex.Match(crm.Get("/Admin_CRM/DashBoard"), @"before today: (\d+)").Groups[1].Value);
+            int count = earlier();
+            Db.Execute("UPDATE Tbl_Register_Complain_Master SET ComplainDate = @p0 WHERE Complain_Pk = @p1", DateTime.Now.AddMonths(-1), pk);
+            Assert.Equal(count + 1, earlier());
             Assert.Contains(product, crm.Get("/Admin_CRM/Pendingmore48Hour"));
             Assert.DoesNotContain(product, crm.Get("/Admin_CRM/DeliverComplaim_List"));
             Site.Delivered("comPk", pk);
@@ -107,6 +113,22 @@ namespace CyveDex.Tests
             Assert.DoesNotContain(product, crm.Get("/Admin_CRM/All_Complain_List"));
             Assert.Equal("/Home/AdminLogin", Site.Target(crm.Get("/Admin_CRM/Logout")));
             Assert.DoesNotContain("CRM dashboard", crm.TryGet("/Admin_CRM/DashBoard"));
+        }
+
+        [Fact]
+        public void SignedOutCallsOfTheCrmActionsChangeNothing()
+        {
+            int user = Customer(Db.Unique("Customer")), prod = Db.Product(Db.Unique("Stevia")), orderNo = Order(user, prod), pk = Complain(Site.As("CRM Manager"), user, orderNo, prod);
+            string fault = Db.Unique("Fault"), signIn = "name=\"UserId\"";
+            var anonymous = new Site();
+            Assert.Contains("Login", anonymous.Post("/Admin_CRM/SaveFault", "faultDes", fault));
+            Assert.Contains("Login", anonymous.Post("/Admin_CRM/AddDeliveryMan", "comPk", pk, "delPk", Site.DeliveryMan, "delDate", "2030-01-15"));
+            Assert.Contains("Login", anonymous.Post("/Admin_CRM/AddDeliveryMan", "Order", orderNo, "delPk", Site.DeliveryMan, "delDate", "2030-01-15"));
+            Assert.Contains(signIn, anonymous.Get("/Admin_CRM/ForwardDistributor?pk=" + pk));
+            Assert.Contains(signIn, anonymous.Get("/Admin_CRM/DeleteComplain?pk=" + pk));
+            Assert.Equal(0L, Db.Scalar("SELECT COUNT(*) FROM Tbl_Add_Fault WHERE faultDes = @p0", fault));
+            Assert.Equal(1L, Db.Scalar("SELECT COUNT(*) FROM Tbl_Register_Complain_Master WHERE Complain_Pk = @p0 AND IsAsctive = 1 AND IsForward IS NOT 1 AND DeliverUserFk IS NULL", pk));
+            Assert.Equal(DBNull.Value, Db.Scalar("SELECT DeliveryFk FROM Tbl_Order WHERE OrderNo = @p0", orderNo));
         }
 
         [Fact]
