@@ -31,7 +31,7 @@ namespace CyveDex.Controllers
                 // A null parameter makes "> 0" false, so this branch needs all three values.
                 if (year > 0 && month > 0 && day > 0)
                 {
-                    var o = or.Where(x => x.CompleteOrderDate?.Day == day && x.CompleteOrderDate?.Month == month && x.CompleteOrderDate?.Year <= year).ToList();
+                    var o = or.Where(x => x.CompleteOrderDate?.Day == day && x.CompleteOrderDate?.Month == month && x.CompleteOrderDate?.Year == year).ToList();
                     ViewBag.ord = o;
 
 
@@ -48,7 +48,7 @@ namespace CyveDex.Controllers
                 else if (year > 0 && month > 0 && day == null)
                 {
 
-                    var o = or.Where(x => x.CompleteOrderDate?.Month == month && x.CompleteOrderDate?.Year <= year).ToList();
+                    var o = or.Where(x => x.CompleteOrderDate?.Month == month && x.CompleteOrderDate?.Year == year).ToList();
                     ViewBag.ord = o;
 
                    

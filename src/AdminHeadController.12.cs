@@ -39,9 +39,8 @@ namespace CyveDex.Controllers
                 ViewBag.user2 = plt;
                 ViewBag.pt = data2.Where(x => x.IsAsctive == true && x.Status == "Pending").ToList();
                 ViewBag.ct = data2.Where(x => x.IsAsctive == true && x.Status == "Close").ToList();
-                // Compares only the day of month, so a complaint from the same day number in an
-                // earlier month counts as today.
-                ViewBag.plt2 = data2.Where(x => x.IsAsctive == true && x.Status == "Pending" && x.ComplainDate.Value.Day != DateTime.Now.Day).ToList();
+                // Pending complaints made before today.
+                ViewBag.plt2 = data2.Where(x => x.IsAsctive == true && x.Status == "Pending" && x.ComplainDate.Value.Date != DateTime.Now.Date).ToList();
 
                 var delv = data2.Where(x => x.IsAsctive == true && x.Status == "Delivered").ToList();
                 ViewBag.delv = delv;

@@ -10,7 +10,7 @@ namespace CyveDex.Controllers
     {
         /// <summary>
         /// Lists active pending complaints, newest complaint first, with the active delivery staff
-        /// for the view. Filters apply to the closing date, not the complaint date.
+        /// for the view. Filters apply to the complaint date.
         /// </summary>
         public ActionResult PendinComplaim_List(int? day, int? month, int? year)
         {

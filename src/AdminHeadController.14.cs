@@ -20,7 +20,7 @@ namespace CyveDex.Controllers
             {
                 // ToList runs the query once here, so the Year and Month filters below run in
                 // memory over this list.
-                var GetData = db.VWOrderProductMasters.Where(x => x.IsActive == true && x.OrderBY == "Admin" && x.Status == " Recieved" || x.Status == "Half Recieve").OrderByDescending(x => x.Recieve_date).ToList();
+                var GetData = db.VWOrderProductMasters.Where(x => x.IsActive == true && x.OrderBY == "Admin" && (x.Status == " Recieved" || x.Status == "Half Recieve")).OrderByDescending(x => x.Recieve_date).ToList();
                 if (Year > 0 && Month > 0)
                 {
                     // Status must match " Recieved" exactly, including the leading space, or the
@@ -65,7 +65,7 @@ namespace CyveDex.Controllers
             // ViewBag.del holds the active delivery staff for the view.
             ViewBag.del = db.Tbl_DeliveryManMaster.Where(x => x.IsActive == true).ToList();
             var getorders = db.View_OrderList.OrderByDescending(x => x.OrderPk).ToList();
-            var GetbulkOrder = db.VWBulkInvoiceMasters.Where(x => x.IsActive == true && x.Status == "Complete" || x.Status == "Delivered").OrderByDescending(x => x.cDate).ToList();
+            var GetbulkOrder = db.VWBulkInvoiceMasters.Where(x => x.IsActive == true && (x.Status == "Complete" || x.Status == "Delivered")).OrderByDescending(x => x.cDate).ToList();
             if (Session["UserName5"] != null)
             {
                 if (Year > 0 && Month > 0)
@@ -83,7 +83,7 @@ namespace CyveDex.Controllers
                 {
                     var GetData = getorders.Where(x => (x.OrderStatus == "Complete" || x.OrderStatus == "Delivered") && x.OrderDate.Value.Year == Year).GroupBy(x => x.OrderNo).Select(x => x.OrderByDescending(y => y.OrderPk).FirstOrDefault()).ToList();
                     ViewBag.PendingOrderList = GetData;
-                    ViewBag.bulk = GetbulkOrder;
+                    ViewBag.bulk = GetbulkOrder.Where(x => x.cDate.Value.Year == Year).ToList();
                 }
                 if (Year == null && Month == null)
                 {

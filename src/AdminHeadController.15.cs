@@ -55,6 +55,10 @@ namespace CyveDex.Controllers
         }
         public ActionResult ChangePassword(int? pk, string Email, string nPasswd)
         {
+            if (Session["UserName5"] == null)
+            {
+                return RedirectToAction("AdminLogin", "Home");
+            }
             Tbl_AdminLogin  objdata = db.Tbl_AdminLogin.Where(x => x.AdminIdPk == pk).FirstOrDefault();
             objdata.Password = nPasswd;
             objdata.Email = Email;

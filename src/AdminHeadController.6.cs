@@ -38,17 +38,17 @@ namespace CyveDex.Controllers
                 var data = db.VWOrderProductMasters.Where(x => x.IsActive == true && x.OrderBY== "Admin" && x.Status != "Pending").ToList();
                 if (year > 0 && month > 0 && day > 0)
                 {
-                    var data1 = data.Where(x => x.Recieve_date.Value.Day == day && x.Recieve_date.Value.Month == month && x.Recieve_date.Value.Year <= year && x.IsActive == true).ToList();
+                    var data1 = data.Where(x => x.Recieve_date?.Day == day && x.Recieve_date?.Month == month && x.Recieve_date?.Year == year && x.IsActive == true).ToList();
                     ViewBag.data = data1;
                 }
                 if (year > 0 && month > 0 && day == null)
                 {
-                    var data2 = data.Where(x => x.Recieve_date.Value.Month == month && x.Recieve_date.Value.Year <= year && x.IsActive == true).ToList();
+                    var data2 = data.Where(x => x.Recieve_date?.Month == month && x.Recieve_date?.Year == year && x.IsActive == true).ToList();
                     ViewBag.data = data2;
                 }
                 if (year > 0 && month == 0 && day == 0)
                 {
-                    var data3 = data.Where(x => x.Recieve_date.Value.Year <= year && x.IsActive == true).ToList();
+                    var data3 = data.Where(x => x.Recieve_date?.Year == year && x.IsActive == true).ToList();
                     ViewBag.data = data3;
                 }
                 if(year == null && month == null && day == null)

@@ -103,6 +103,10 @@ namespace CyveDex.Tests
                 Assert.Contains(delivered, page);
                 Assert.Contains(completed, page);
             }
+            int stevia = Db.Product(Db.Unique("Bulk stevia")), gone = customer.BulkOrder(stevia, 5), sent = customer.BulkOrder(stevia, 5);
+            Db.Execute("UPDATE Tbl_BulkInvoiceMaster SET Status = 'Delivered', IsActive = BulkPk <> @p0, Invoice = 'BI' || BulkPk WHERE BulkPk IN (@p0, @p1)", gone, sent);
+            Assert.DoesNotContain("<td>BI" + gone + "</td>", head.Get("/AdminHead/SaleProductReport"));
+            Assert.DoesNotContain("<td>BI" + sent + "</td>", head.Get("/AdminHead/SaleProductReport?Year=2038&Month=0"));
         }
 
         [Fact]
@@ -165,8 +169,11 @@ namespace CyveDex.Tests
         public void J35_StockAndReportPagesShowReceiptsReturnsAndDispatchesAndFilterByMonth()
         {
             string supplier = Db.Unique("Stock supplier"), received = Db.Unique("RINV"), returned = Db.Unique("RETINV"), dispatched = Db.Unique("Dispatched stevia"), assigned = Db.Unique("Assigned stevia");
+            string earlier = Db.Unique("Earlier stevia"), old = Db.Unique("OLDINV");
             int sup = Supplier(supplier), late = Db.Product(Db.Unique("Late stevia"));
             SupplierOrder(sup, received, " Recieved", 500);
+            SupplierOrder(sup, old, " Recieved", 100);
+            Db.Execute("UPDATE tbl_OrderProduct SET Recieve_date = @p0 WHERE Invoice = @p1", Now.AddYears(-1), old);
             SupplierOrder(sup, returned, "Half Recieve", 300, Now);
             // A supplier order sent back before anything of it was received has no receipt date.
             var inventory = Site.As("Inventory Manager");
@@ -176,10 +183,12 @@ namespace CyveDex.Tests
             inventory.Post("/Inventory/Return_product", "ret", item("OrderFk"), "ordprodPk", item("OrderSuplierProPK"), "ReturnQuantity", 5, "Returndate", Now.ToString("yyyy-MM-dd"));
             string undated = "<tr><td>" + item("SupOrderNo") + "</td>";
             var customer = Site.Customer();
-            int product = Db.Product(dispatched), no = customer.Order(product, 1), waiting = customer.Order(Db.Product(assigned), 1);
+            int product = Db.Product(dispatched), no = customer.Order(product, 1), waiting = customer.Order(Db.Product(assigned), 1), before = customer.Order(Db.Product(earlier), 1);
             Site.Deliver(no);
+            Site.Deliver(before);
+            Db.Execute("UPDATE Tbl_Order SET CompleteOrderDate = @p0 WHERE OrderNo = @p1", Now.AddYears(-1), before);
             Site.Assign("Order", waiting);
-            Complain(customer.Uid, no, product);
+            Site.Assign("comPk", Complain(customer.Uid, no, product));
             var head = Site.As("Admin Head");
             string month = "?day=&month=" + Now.Month + "&year=" + Now.Year;
             string page = head.Get("/AdminHead/RecieveOrder");
@@ -202,10 +211,16 @@ namespace CyveDex.Tests
             page = head.Get("/AdminHead/ManageInventory" + month);
             Assert.Contains(dispatched, page);
             Assert.DoesNotContain(assigned, page);
+            Assert.DoesNotContain(earlier, page);
+            page = head.Get("/AdminHead/purchaseList?day=0&month=0&year=" + Now.Year);
+            Assert.Contains(received, page);
+            Assert.DoesNotContain(old, page);
             Assert.Contains(dispatched, head.Get("/AdminHead/SaleReturnReport"));
             Assert.Contains("/AdminHead/SaleReturnReport", head.Get("/AdminHead/Return_Product_Report"));
             // The finance manager's purchase payments answer 500 on an order returned before any receipt: once checked, it goes.
             inventory.Post("/Inventory/Delete", "orderPk", item("OrderFk"));
+            Db.Execute("UPDATE tbl_OrderProduct SET IsActive = 0 WHERE Invoice = @p0", returned);
+            Assert.DoesNotContain(returned, head.Get("/AdminHead/Purchase_Product_Report"));
         }
 
         [Fact]
@@ -246,6 +261,7 @@ namespace CyveDex.Tests
         {
             string email = Db.Unique("head").Replace(" ", "") + "@mail.test";
             int pk = Db.Insert("INSERT INTO Tbl_AdminLogin (Name, Email, Password, AdminType, IsActive) VALUES ('Second head', @p0, 'old1', 'Admin Head', 1)", email);
+            Assert.Contains("name=\"UserId\"", new Site().Post("/AdminHead/ChangePassword", "pk", pk, "Email", email, "nPasswd", "anon1"));
             var head = new Site();
             head.Post("/Home/AdminLogin", "UserId", email, "Password", "old1", "user", "Admin Head");
             Assert.Contains("name=\"pk\" value=\"" + pk + "\"", head.Get("/AdminHead/DashBoard"));
