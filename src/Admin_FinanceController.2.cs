@@ -22,7 +22,7 @@ namespace CyveDex.Controllers
                     List<VWOrderProductMaster> dayVise = data.Where(x => x.Recieve_date.Value.Day == day && x.Recieve_date.Value.Month == month && x.Recieve_date.Value.Year == year && x.IsActive == true).ToList();
                     ViewBag.data = dayVise;
                 }
-                if (year > 0 && month > 0 && day == 0 || day == null)
+                if (year > 0 && month > 0 && (day == 0 || day == null))
                 {
                     List<VWOrderProductMaster> monthVise = data.Where(x => x.Recieve_date.Value.Month == month && x.Recieve_date.Value.Year == year && x.IsActive == true).ToList();
                     ViewBag.data = monthVise;
@@ -44,7 +44,10 @@ namespace CyveDex.Controllers
         }
         public JsonResult purchasePayDetail(int? orderNo,int? orderPK)
         {
-            
+            if (Session["UserName2"] == null)
+            {
+                return Json("Something Error", JsonRequestBehavior.AllowGet);
+            }
             if (orderNo != null && orderPK == null)
             {
                 VWOrderProductMaster data = db.VWOrderProductMasters.Where(x => x.IsActive == true && x.SupOrderNo == orderNo && x.OrderBY == "Admin" && x.Status != "Pending").FirstOrDefault();
@@ -68,11 +71,15 @@ namespace CyveDex.Controllers
         }
         public ActionResult SaveInvoiceDoc(string Invoice, float? Amounts, HttpPostedFileBase Docs, int? OrderPk ,double? Taxs) 
         {
+            if (Session["UserName2"] == null)
+            {
+                return RedirectToAction("AdminLogin", "Home");
+            }
 
             if (Invoice != null && Amounts != null && Taxs !=null && OrderPk != null)
             {
                tbl_OrderProduct data = db.tbl_OrderProduct.Where(x => x.IsActive == true && x.Oerder_pk == OrderPk).FirstOrDefault();
-                if (Docs != null)
+                if (Docs != null && Upload.IsPicture(Docs, ".pdf"))
                 {
                     Guid g = Guid.NewGuid();
                     

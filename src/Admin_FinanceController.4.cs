@@ -34,6 +34,10 @@ namespace CyveDex.Controllers
         [HttpPost]
         public ActionResult SaveAddFund(PaymentMaster rec)
         {
+            if (Session["UserName2"] == null)
+            {
+                return RedirectToAction("AdminLogin", "Home");
+            }
             int sessionadmfk = Convert.ToInt32(Session["AdminId"]);
 
             string message = ""; PaymentMaster pm = new PaymentMaster();
@@ -119,6 +123,10 @@ namespace CyveDex.Controllers
         }
         public JsonResult SavePurchaseExpense(Tbl_PurchaseExpenses pr)
         {
+            if (Session["UserName2"] == null)
+            {
+                return Json("Something Errore ...", JsonRequestBehavior.AllowGet);
+            }
 
             string message = "";
             if (pr.PurchaseExpensePk == 0)
@@ -193,6 +201,10 @@ namespace CyveDex.Controllers
 
         public ActionResult Delete(int? purchaseExpense, int? SaleExpsense)
         {
+            if (Session["UserName2"] == null)
+            {
+                return RedirectToAction("AdminLogin", "Home");
+            }
             if (purchaseExpense != null)
             {
                 var item = db.Tbl_PurchaseExpenses.Where(x => x.IsActive == true && x.PurchaseExpensePk == purchaseExpense).FirstOrDefault();

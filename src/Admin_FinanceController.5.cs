@@ -43,6 +43,10 @@ namespace CyveDex.Controllers
 
         public JsonResult SaveSaleExpense(Tbl_SaleExpenses sp)
         {
+            if (Session["UserName2"] == null)
+            {
+                return Json("Something Error ...", JsonRequestBehavior.AllowGet);
+            }
             string results = "";
             if (sp.SaleExPk == 0)
             {
@@ -134,6 +138,10 @@ namespace CyveDex.Controllers
         }
         public JsonResult SavePaidSuppAmount(float? amn, int? supfk, string Desc, string transId, string cheqNo, string payMode)
         {
+            if (Session["UserName2"] == null)
+            {
+                return Json("Something Error ...", JsonRequestBehavior.AllowGet);
+            }
             if (amn != null && supfk != null)
             {
                 Tbl_SuppliearPaidMaster tm = new Tbl_SuppliearPaidMaster()

@@ -74,10 +74,8 @@ namespace CyveDex.Controllers
                     ViewBag.data = data;
 
                 }
-                // && binds tighter than ||, so a null day enters this branch whatever year and
-                // month are, and null year and month then match no rows before line 88 restores
-                // the full list.
-                if (year > 0 && month > 0 && day == 0 || day == null)
+                // Year and month with a day of 0 or none give the month.
+                if (year > 0 && month > 0 && (day == 0 || day == null))
                 {
 
                     var data = sale.Where(x => x.transferdate.Value.Month == month && x.transferdate.Value.Year == year).ToList();

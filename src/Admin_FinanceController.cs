@@ -30,8 +30,12 @@ namespace CyveDex.Controllers
                 return RedirectToAction("AdminLogin", "Home");
             }
         }
-        public JsonResult GetPurchasePaymentDetailsByYear(int? year)
+        public ActionResult GetPurchasePaymentDetailsByYear(int? year)
         {
+            if (Session["UserName2"] == null)
+            {
+                return RedirectToAction("AdminLogin", "Home");
+            }
 
             var Payment = db.VWOrderProductMasters
                 .Where(x => x.Recieve_date.Value.Year == year)
@@ -43,8 +47,12 @@ namespace CyveDex.Controllers
                 }).ToList();
             return Json(Payment);
         }
-        public JsonResult GetSalePaymentDetailsByYear(int? year)
+        public ActionResult GetSalePaymentDetailsByYear(int? year)
         {
+            if (Session["UserName2"] == null)
+            {
+                return RedirectToAction("AdminLogin", "Home");
+            }
             var sale = db.Tbl_Order
                 .Where(x => x.CompleteOrderDate.Value.Year == year)
                    .GroupBy(x => x.CompleteOrderDate.Value.Month)
@@ -58,15 +66,19 @@ namespace CyveDex.Controllers
                     Amount = y.Sum(x=>(Double?)x.TotalPrice),
                     month=y.Key
                 });
-            var sale3 = sale.Select(y => new
+            var sale3 = sale.Concat(sale2).GroupBy(y => y.month).Select(y => new
             {
-                Amount =((Double?)(y.Amount+(sale2.Where(x=>x.month==y.month).Sum(x=>x.Amount) ?? 0))*0.18)+(Double?)(y.Amount+(sale2.Where(x=>x.month==y.month).Sum(x=>x.Amount) ?? 0)),
-                month=y.month
+                Amount =((Double?)y.Sum(x=>x.Amount)*0.18)+(Double?)y.Sum(x=>x.Amount),
+                month=y.Key
             });
             return Json(sale3);
         }
-        public JsonResult GetTaxsAmountByYear(int? Year)
+        public ActionResult GetTaxsAmountByYear(int? Year)
         {
+            if (Session["UserName2"] == null)
+            {
+                return RedirectToAction("AdminLogin", "Home");
+            }
             double Amount = 0;
             var sale = db.Tbl_BulkInvoiceMaster.Where(x => x.IsActive == true && x.Status == "Delivered" && x.recieveDate.Value.Year == Year).ToList();
             foreach(var item in sale)

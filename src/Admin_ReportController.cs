@@ -143,7 +143,7 @@ namespace CyveDex.Controllers
             var Delivery = (from x in db.Tbl_DeliveryManMaster where x.IsActive == true select x).ToList();
             ViewBag.del = Delivery;
             List<View_OrderList> masterLst = db.View_OrderList.OrderByDescending(x => x.OrderPk).ToList();
-            var bulkLst = db.VWBulkInvoiceMasters.Where(x => x.IsActive == true && x.Status == "Complete" || x.Status == "Delivered").OrderByDescending(x => x.cDate).ToList();
+            var bulkLst = db.VWBulkInvoiceMasters.Where(x => x.IsActive == true && (x.Status == "Complete" || x.Status == "Delivered")).OrderByDescending(x => x.cDate).ToList();
             
             if (Session["UserName2"] != null)
             {
@@ -210,6 +210,11 @@ namespace CyveDex.Controllers
 
         public void ExportExcel(int? Day, int? Month, int? Year)
         {
+            if (Session["UserName2"] == null)
+            {
+                Response.Redirect("/Home/AdminLogin", false);
+                return;
+            }
             if(Month != null && Year != null)
             {
                 //To Export all completed Orders
@@ -238,7 +243,7 @@ namespace CyveDex.Controllers
                 double CalculateTotalAmountOfSaleOrders = lst.Sum(x => x.Amount);
 
                 //To calculate the tax amount ofv sale orders
-                double CalculateTaxAmountOfSaleOrders = ((CalculateTotalAmountOfSaleOrders * 18) / 100);
+                double CalculateTaxAmountOfSaleOrders = lst.Sum(x => (x.Amount * x.Tax) / 100);
 
                 string MonthName = CultureInfo.CurrentCulture.DateTimeFormat.GetMonthName(Convert.ToInt32(Month));
 
@@ -271,12 +276,17 @@ namespace CyveDex.Controllers
 
         public void ExportExcelOfPurchase(int? Month, int? Year)
         {
+            if (Session["UserName2"] == null)
+            {
+                Response.Redirect("/Home/AdminLogin", false);
+                return;
+            }
             var data = db.VWOrderProductMasters.Where(x => x.IsActive == true && x.Invoice != null && x.Invoice != "").ToList();
 
             if (Month != null && Year != null)
             {
                 var total = data.Where(x => x.Recieve_date.Value.Month == Month && x.Recieve_date.Value.Year == Year).Sum(x => x.Amount);
-                var tax = (total * 18) / 100;
+                var tax = data.Where(x => x.Recieve_date.Value.Month == Month && x.Recieve_date.Value.Year == Year).Sum(x => (x.Amount * x.TaxOfOrder) / 100);
                 string Month1 = CultureInfo.CurrentCulture.DateTimeFormat.GetMonthName(Convert.ToInt32(Month));
                 var GroupedData = data.Where(x => x.Recieve_date.Value.Month == Month && x.Recieve_date.Value.Year == Year).ToList().Select(x => new
                 {
@@ -314,8 +324,12 @@ namespace CyveDex.Controllers
             }
         }
 
-        public FileResult Export(int? Month, int? Year)
+        public ActionResult Export(int? Month, int? Year)
         {
+            if (Session["UserName2"] == null)
+            {
+                return RedirectToAction("AdminLogin", "Home");
+            }
             MisaroEntities2 entities = new MisaroEntities2();
             DataTable dt = new DataTable("Grid");
             dt.Columns.AddRange(new DataColumn[8] { new DataColumn("Sr No"),

@@ -68,6 +68,8 @@ namespace CyveDex.Tests
                 string sale = fin.Post("/Admin_Finance/GetSalePaymentDetailsByYear", "year", year);
                 Assert.Contains("{\"Amount\":1652,\"month\":3}", sale);
                 Assert.Contains("{\"Amount\":236,\"month\":4}", sale);
+                Price(bulk, 1000, 5, new DateTime(year, 5, 12));
+                Assert.Contains("{\"Amount\":1180,\"month\":5}", fin.Post("/Admin_Finance/GetSalePaymentDetailsByYear", "year", year));
             }
             finally { Price(bulk, null); }
         }
@@ -112,6 +114,10 @@ namespace CyveDex.Tests
             Assert.Contains("Record Update", fin.PostFiles("/Admin_Finance/SaveInvoiceDoc", "Invoice", invoice, "Amounts", 1200, "Taxs", 12, "OrderPk", pk, "Docs", new byte[] { 1, 2, 3 }));
             Assert.Equal(invoice, Db.Scalar("SELECT Invoice FROM tbl_OrderProduct WHERE Oerder_pk = @p0", pk));
             Assert.True(File.Exists(Path.Combine(Path.GetDirectoryName(Db.File), "..", Db.Scalar("SELECT InvoiceDoc FROM tbl_OrderProduct WHERE Oerder_pk = @p0", pk).ToString().TrimStart('/'))));
+            fin.PostFiles("/Admin_Finance/SaveInvoiceDoc", "Invoice", invoice, "Amounts", 1200, "Taxs", 12, "OrderPk", pk, "Docs", ("invoice.txt", new byte[] { 1 }));
+            Assert.EndsWith(".png", Db.Scalar("SELECT InvoiceDoc FROM tbl_OrderProduct WHERE Oerder_pk = @p0", pk).ToString());
+            // A year alone is no filter of these pages: they list nothing rather than an empty month.
+            Assert.DoesNotContain("<table", fin.Get("/Admin_Finance/PurchasePayment?day=&month=&year=2042"));
 
             var c = Site.Customer();
             string name = Db.Unique("Returned stevia");
@@ -225,6 +231,7 @@ namespace CyveDex.Tests
             Db.Insert("INSERT INTO PaymentMaster (cust_FK, order_no, FundMaster, amount, transferdate) VALUES (@p0, 1, 'Admin', 10, @p1)", user, new DateTime(2041, 6, 2));
             Assert.Contains(name, fin.Get("/Admin_Finance/TotalSaleRecord?day=&month=6&year=2041"));
             Assert.DoesNotContain(name, fin.Get("/Admin_Finance/TotalSaleRecord?day=&month=7&year=2041"));
+            Assert.DoesNotContain("<table", fin.Get("/Admin_Finance/TotalSaleRecord?day=&month=&year=2041"));
         }
 
         [Fact]
@@ -247,6 +254,9 @@ namespace CyveDex.Tests
             Date("OrderDate", order, new DateTime(2042, 8, 5));
             Assert.Contains("<tr><td>" + order + "</td>", fin.Get("/Admin_Report/SaleProductReport?Year=2042&Month=8"));
             Assert.DoesNotContain("<tr><td>" + order + "</td>", fin.Get("/Admin_Report/SaleProductReport?Year=2042&Month=9"));
+            string gone = Db.Unique("Inactive");
+            Db.Insert("INSERT INTO Tbl_BulkInvoiceMaster (IsActive, Status, Invoice, cDate) VALUES (0, 'Delivered', @p0, @p1)", gone, DateTime.Now);
+            Assert.DoesNotContain(gone, fin.Get("/Admin_Report/SaleProductReport"));
             int user = Customer(out string name);
             Db.Insert("INSERT INTO Tbl_Register_Complain_Master (MasterType, userFk, Status, IsAsctive, complainNo, ComplainDate) VALUES ('Admin', @p0, 'Pending', 1, 5, @p1)", user, new DateTime(2042, 8, 6));
             Assert.Contains(name, fin.Get("/Admin_Report/SaleReturnReport?Year=2042&Month=8"));
@@ -259,20 +269,40 @@ namespace CyveDex.Tests
             var fin = Site.As("Finance Manager");
             string invoice = Db.Unique("INV");
             SupplierOrder("Complete", new DateTime(2043, 5, 4), out int no, invoice, 1000, 18);
+            SupplierOrder("Complete", new DateTime(2043, 5, 5), out _, "J44", 1000, 5);
             fin.Get("/Admin_Report/Export?Month=5&Year=2043");
             using (var book = new XLWorkbook(new MemoryStream(fin.Bytes)))
                 Assert.Contains(book.Worksheet(1).CellsUsed(), c => c.GetString() == invoice);
             string purchase = fin.Get("/Admin_Report/ExportExcelOfPurchase?Month=5&Year=2043");
             Assert.Contains("<td>" + no + "</td><td>" + invoice + "</td><td>1000</td><td>180</td>", purchase);
-            Assert.Contains("Amount -1000<", purchase);
-            Assert.Contains("Total Amount With Tax Paid - 1180<", purchase);
-            int order = Site.Customer().Order(Stevia(200), 4);
+            Assert.Contains("Amount -2000<", purchase);
+            Assert.Contains("Total Amount With Tax Paid - 2230<", purchase);
+            var c = Site.Customer();
+            int order = c.Order(Stevia(200), 4);
             Site.Deliver(order);
+            Price(c.BulkOrder(Stevia(), 1), 1000, 5, new DateTime(2043, 5, 7));
             Date("CompleteOrderDate", order, new DateTime(2043, 5, 6));
             string sale = fin.Get("/Admin_Report/ExportExcel?Month=5&Year=2043");
             Assert.Matches("<td>[^<]*2043[^<]*</td><td>" + order + "</td><td>[^<]*</td><td>800</td>", sale);
-            Assert.Contains("Amount -800<", sale);
-            Assert.Contains("Grand Total - 944<", sale);
+            Assert.Contains("Amount -1800<", sale);
+            Assert.Contains("Grand Total - 1994<", sale);
+        }
+
+        [Fact]
+        public void J38_J44_SignedOutCallersChangeAndSeeNothing()
+        {
+            var c = Site.Customer();
+            int order = c.Order(Stevia(), 1), pk = SupplierOrder("Complete", new DateTime(2047, 1, 2), out _, "Signed", 10);
+            int pe = Db.Insert("INSERT INTO Tbl_PurchaseExpenses (IsActive) VALUES (1)"), se = Db.Insert("INSERT INTO Tbl_SaleExpenses (IsActive) VALUES (1)");
+            Func<object> state = () => Db.Scalar("SELECT (SELECT COUNT(*) FROM Tbl_PurchaseExpenses WHERE IsActive = 1) || (SELECT COUNT(*) FROM Tbl_SaleExpenses WHERE IsActive = 1) || '/' || (SELECT COUNT(*) FROM Tbl_SuppliearPaidMaster)"
+                + " || '/' || (SELECT COUNT(*) FROM PaymentMaster) || (SELECT Invoice FROM tbl_OrderProduct WHERE Oerder_pk = @p0)", pk);
+            object before = state();
+            foreach (string path in new[] { "Finance/SaveAddFund?order_no={0}&cust_FK={1}&fund_type=Cash&amount=1&transferdate=2041-05-06", "Finance/SavePurchaseExpense?orderNo={0}&ExAmount=1",
+                "Finance/SaveSaleExpense?OrderNos={0}&customerFk={1}&ExAmounts=1", "Finance/Delete?purchaseExpense={2}", "Finance/Delete?SaleExpsense={3}", "Finance/SavePaidSuppAmount?amn=1&supfk=1",
+                "Finance/SaveInvoiceDoc?Invoice=X&Amounts=1&Taxs=1&OrderPk={4}", "Finance/purchasePayDetail?orderPK={4}", "Finance/GetPurchasePaymentDetailsByYear?year=2047",
+                "Finance/GetSalePaymentDetailsByYear?year=2047", "Finance/GetTaxsAmountByYear?Year=2047", "Report/ExportExcel?Month=1&Year=2047", "Report/ExportExcelOfPurchase?Month=1&Year=2047", "Report/Export?Month=1&Year=2047" })
+                Assert.Matches("Staff sign-in|^\"Something Error", new Site().Post("/Admin_" + string.Format(path, order, c.Uid, pe, se, pk)));
+            Assert.Equal(before, state());
         }
 
         [Fact]
