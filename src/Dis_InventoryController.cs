@@ -177,6 +177,10 @@ namespace CyveDex.Controllers
             {
                 int dist = Convert.ToInt32(Session["dpk"]);
                 Tbl_BulkInvoiceMaster obj = db.Tbl_BulkInvoiceMaster.Where(x => x.IsActive == true && x.DistFk == dist && x.Invoice == null && x.Status == "Process").FirstOrDefault();
+                if (obj == null)
+                {
+                    return Content("<script>alert('No Open Order ...');window.location.href='/Dis_Inventory/OrderProduct'</script>");
+                }
                 obj.Status = "Pending";
                 obj.isSeen = false;
                 obj.cDate = Convert.ToDateTime(DateTime.Now, cult);
@@ -224,6 +228,10 @@ namespace CyveDex.Controllers
         }
         public ActionResult EditOrder(int? OrderPk)
         {
+            if (Session["dist"] == null)
+            {
+                return RedirectToAction("Distributor_Login", "Home");
+            }
             VWOrderProductMaster pk = db.VWOrderProductMasters.Where(x => x.IsActive == true && x.Oerder_pk == OrderPk).FirstOrDefault();
             ViewBag.uData = pk;
             return View();
@@ -231,6 +239,10 @@ namespace CyveDex.Controllers
         [HttpPost]
         public ActionResult Delete(int? Prod, int? sup, int? orderPk,int? exp)
         {
+            if (Session["dist"] == null)
+            {
+                return RedirectToAction("Distributor_Login", "Home");
+            }
             if (Prod != null)
             {
                 var DataOfProd = db.Tbl_Product.Where(x => x.IsActive == true && x.ProductPk == Prod).FirstOrDefault();
@@ -352,7 +364,7 @@ namespace CyveDex.Controllers
             if (Session["dist"] != null)
             {
                 int dist = Convert.ToInt32(Session["dpk"]);
-                var lst = db.Tbl_BulkProductMaster.Where(x => x.bulkFk == bulkFk && x.isaCative == true).ToList();
+                var lst = db.Tbl_BulkProductMaster.Where(x => x.bulkFk == bulkFk && x.isaCative == true && x.distFk == dist && x.recieveQntt == null).ToList();
                 foreach (var item in lst)
                 {
                     item.recieveQntt = item.orderQntt;

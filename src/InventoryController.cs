@@ -129,6 +129,10 @@ namespace CyveDex.Controllers
         [HttpPost]
         public JsonResult OrderProductFromSupplier(int? sup, int? prod,int ? orderQntt)
         {
+            if (Session["UserName3"] == null)
+            {
+                return Json("Please Login First ...", JsonRequestBehavior.AllowGet);
+            }
             if ((sup != null) && (prod != null) && (orderQntt != null))
             {
                 string msg = "";
@@ -285,6 +289,10 @@ namespace CyveDex.Controllers
 
         public ActionResult EditOrder(int ? OrderPk)
         {
+            if (Session["UserName3"] == null)
+            {
+                return RedirectToAction("AdminLogin", "Home");
+            }
 
           
 
@@ -310,6 +318,10 @@ namespace CyveDex.Controllers
         [HttpPost]
         public ActionResult EditOrder(FormCollection frm, string Status)
         {
+            if (Session["UserName3"] == null)
+            {
+                return RedirectToAction("AdminLogin", "Home");
+            }
             int orderfk=0;
            
 
@@ -370,7 +382,6 @@ namespace CyveDex.Controllers
                     upData.Avial_qntt = upAvail.availQntt;
                     upData.RemindQuantity = upData.OrderQuantity - upData.RecieveQuantity;
                   upData.RecieveDate=Convert.ToDateTime(recDate[i],cult);
-                    db.SaveChanges();
 
                     Tbl_RecieveProdOrderMastre recieve = new Tbl_RecieveProdOrderMastre()
                     {
@@ -382,7 +393,6 @@ namespace CyveDex.Controllers
                         IsActive = true
                     };
                     db.Tbl_RecieveProdOrderMastre.Add(recieve);
-                    db.SaveChanges();
                        
 
                    
@@ -400,6 +410,10 @@ namespace CyveDex.Controllers
         }
         public ActionResult Delete(int ? Prod,int ?sup,int ? orderPk,int ? exp)
         {
+            if (Session["UserName3"] == null)
+            {
+                return RedirectToAction("AdminLogin", "Home");
+            }
 
             if (Prod != null)
             {
@@ -540,6 +554,10 @@ namespace CyveDex.Controllers
         [HttpPost]
         public ActionResult Return_product(FormCollection coll, string ret)
         {
+            if (Session["UserName3"] == null)
+            {
+                return RedirectToAction("AdminLogin", "Home");
+            }
 
             int AdminId = Convert.ToInt32(Session["AdminId"]);
            
@@ -750,6 +768,14 @@ namespace CyveDex.Controllers
 
         public ActionResult BulkPrductUpdateForInventory(int? userfk, int? bulkFk, int? sendQntt, FormCollection collect)
         {
+            if (Session["UserName3"] == null)
+            {
+                return RedirectToAction("AdminLogin", "Home");
+            }
+            if (db.Tbl_BulkInvoiceMaster.Any(x => x.BulkPk == bulkFk && x.isTransferFromInventory == "Yes"))
+            {
+                return Content("<script>alert('Order Already Completed From Inventory ...');window.location.href='/Inventory/ManageInventory'</script>");
+            }
             if (userfk != null && bulkFk!=null)
             {
 
@@ -810,6 +836,11 @@ db.SaveChanges();
             {
 
                 string msg = "";
+                if (db.Tbl_BulkInvoiceMaster.Any(x => x.BulkPk == bulk && x.isTransferFromInventory == "Yes"))
+                {
+                    msg = "Order Already Completed From Inventory ...";
+                    return Json(msg, JsonRequestBehavior.AllowGet);
+                }
 
                 if (user != null && DistFk==null)
                 {
@@ -884,6 +915,10 @@ db.SaveChanges();
 
         public JsonResult CompleteOrderFromInventory(int? orderNo)
         {
+            if (Session["UserName3"] == null)
+            {
+                return Json("Please Login First ...", JsonRequestBehavior.AllowGet);
+            }
          
               var ordData = db.Tbl_Order.ToList();
 
@@ -893,12 +928,9 @@ db.SaveChanges();
               {
 
 
-                  Random generator = new Random();
-                  int randomMobileNo  = generator.Next(10000, 99999);
+                  string invoice = "DAS/22-23/" + (10000 + orderNo);
 
-                  string invoice = "DAS/22-23/" +randomMobileNo ;
-
-                  var upOrde = ordData.Where(x => x.OrderNo == orderNo && x.OrderStatus==  "Pending").ToList();
+                  var upOrde = ordData.Where(x => x.OrderNo == orderNo && x.OrderStatus==  "Pending" && x.isTransferFromInventory != "Yes").ToList();
 
                   foreach (var item in upOrde)
                   {
@@ -936,11 +968,15 @@ db.SaveChanges();
 
        public JsonResult CompleteComplainFromInventory(int ?orderNo)
         {
+            if (Session["UserName3"] == null)
+            {
+                return Json("Please Login First ...", JsonRequestBehavior.AllowGet);
+            }
 
             string msg = "";
 if (orderNo != null)
             {
-                var data = db.Tbl_Register_Complain_Master.Where(x => x.IsAsctive == true && x.Complain_Pk == orderNo).FirstOrDefault();
+                var data = db.Tbl_Register_Complain_Master.Where(x => x.IsAsctive == true && x.Complain_Pk == orderNo && x.isTransferFromInventory != "Yes").FirstOrDefault();
                 if (data != null)
                 {
                     data.isTransferFromInventory = "Yes";

@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using Xunit;
 
 namespace CyveDex.Tests
@@ -101,11 +102,15 @@ namespace CyveDex.Tests
         {
             int prod = Db.Product(Db.Unique("Over stevia"), quantity: 50);
             var s = Site.As("Inventory Manager");
-            int order = SupplierOrder(s, prod, 20);
-            string answer = s.Post("/Inventory/EditOrder", "ordprodPk", Item(order), "RecieveQuantity", 25, "RecieveDate", "2024-05-01", "Status", " Recieved");
+            int order = SupplierOrder(s, prod, 20), item = Item(order), first = Db.Product(Db.Unique("First stevia"), quantity: 50);
+            int firstItem = Db.Insert("INSERT INTO Tbl_PRoductOrderFromSupplier (OrderFk, prodfk, OrderQuantity, IsActive) VALUES (@p0, @p1, 20, 1)", order, first);
+            // A later row over its ordered quantity leaves the earlier rows unsaved too.
+            string answer = s.Post("/Inventory/EditOrder", "ordprodPk", firstItem, "ordprodPk", item, "RecieveQuantity", 5, "RecieveQuantity", 25, "RecieveDate", "2024-05-01", "RecieveDate", "2024-05-01", "Status", " Recieved");
             Assert.Equal("/Inventory/EditOrder?OrderPk=" + order, Site.Target(answer));
             Assert.Equal(50, Quantity(prod));
             Assert.Equal(50, Available(prod));
+            Assert.Equal(50, Quantity(first));
+            Assert.Equal(50, Available(first));
         }
 
         [Fact]
@@ -125,6 +130,11 @@ namespace CyveDex.Tests
             Assert.Equal(44, Quantity(prod));
             Assert.Equal(44, Available(prod));
             Assert.Equal("Yes", Db.Scalar("SELECT isTransferFromInventory FROM Tbl_BulkInvoiceMaster WHERE BulkPk = @p0", bulk));
+            // A sent order completed or sent again takes nothing more off the stock.
+            Assert.Contains("Already", s.Post("/Inventory/CompleteBulkProductFromInventory", "bulk", bulk, "user", 1));
+            Assert.Equal(44, Quantity(prod));
+            s.Post("/Inventory/BulkPrductUpdateForInventory", "userfk", 1, "bulkFk", bulk, "prodPks", prod, "sendQ", 6);
+            Assert.Equal(44, Available(prod));
         }
 
         [Fact]
@@ -139,6 +149,10 @@ namespace CyveDex.Tests
             Assert.Equal(46, Quantity(prod));
             Assert.Equal(46, Available(prod));
             Assert.Equal("Yes", Db.Scalar("SELECT isTransferFromInventory FROM Tbl_Order WHERE OrderNo = @p0", no));
+            // The invoice number comes from the order's own number; a second completion changes neither it nor the stock.
+            s.Post("/Inventory/CompleteOrderFromInventory", "orderNo", no);
+            Assert.Equal(46, Quantity(prod));
+            Assert.Equal("DAS/22-23/" + (10000 + no), Db.Scalar("SELECT Invoice FROM Tbl_Order WHERE OrderNo = @p0", no));
         }
 
         [Fact]
@@ -155,6 +169,7 @@ namespace CyveDex.Tests
             var s = Site.As("Inventory Manager");
             Assert.Contains(name, s.Get("/Inventory/ReturnProductComplain"));
             Assert.Contains("Order Completed From Inventory ...", s.Post("/Inventory/CompleteComplainFromInventory", "orderNo", complaint));
+            s.Post("/Inventory/CompleteComplainFromInventory", "orderNo", complaint);
             Assert.Equal(quantity - 2, Quantity(prod));
             Assert.Equal(available - 2, Available(prod));
         }
@@ -174,6 +189,33 @@ namespace CyveDex.Tests
             Assert.Equal("/Inventory/AddSupplier", Site.Target(s.Post("/Inventory/Delete", "sup", sup)));
             Assert.DoesNotContain(supplier, s.Get("/Inventory/AddSupplier"));
             s.Get("/Inventory/SendPDf");
+        }
+
+        [Fact]
+        public void SignedOutCallsOfTheInventoryActionsChangeNothing()
+        {
+            int prod = Db.Product(Db.Unique("Guarded stevia"), quantity: 50), order = SupplierOrder(Site.As("Inventory Manager"), prod, 20), no = NewOrderNo();
+            Db.Insert("INSERT INTO Tbl_Order (OrderNo, OrderStatus, ProductFk, UserFk, OrderQuantity) VALUES (@p0, 'Pending', @p1, 1, 4)", no, prod);
+            int complaint = Db.Insert("INSERT INTO Tbl_Register_Complain_Master (IsAsctive, prodfk, damageQntt) VALUES (1, @p0, 2)", prod);
+            int bulk = Db.Insert("INSERT INTO Tbl_BulkInvoiceMaster (IsActive, UserPk, Status, OrderNo) SELECT 1, 1, 'Pending', IFNULL(MAX(OrderNo), 0) + 1 FROM Tbl_BulkInvoiceMaster");
+            var calls = new[]
+            {
+                new object[] { "/Inventory/EditOrder", "ordprodPk", Item(order), "RecieveQuantity", 5, "RecieveDate", "2024-05-01", "Status", "Half Recieve" },
+                new object[] { "/Inventory/Return_product", "ret", order, "ordprodPk", Item(order), "ReturnQuantity", 5, "Returndate", "2024-05-03" },
+                new object[] { "/Inventory/BulkPrductUpdateForInventory", "userfk", 1, "bulkFk", bulk, "prodPks", prod, "sendQ", 3 },
+                new object[] { "/Inventory/CompleteOrderFromInventory", "orderNo", no }, new object[] { "/Inventory/CompleteComplainFromInventory", "orderNo", complaint },
+                new object[] { "/Inventory/OrderProductFromSupplier", "sup", 1, "prod", prod, "orderQntt", 5 },
+                new object[] { "/Dis_Inventory/Delete", "orderPk", order }, new object[] { "/Inventory/Delete", "Prod", prod },
+            };
+            string signIn = "name=\"UserId\"";
+            var open = calls.Where(c => !System.Text.RegularExpressions.Regex.IsMatch(new Site().Post((string)c[0], c.Skip(1).ToArray()), signIn + "|Please Login")).Select(c => c[0]).ToList();
+            open.AddRange(new[] { "/Dis_Inventory", "/Inventory" }.Where(c => !new Site().Get(c + "/EditOrder?OrderPk=" + order).Contains(signIn)));
+            Assert.Empty(open);
+            Assert.Equal(50, Quantity(prod));
+            Assert.Equal(50, Available(prod));
+            Assert.Equal(1, Int("SELECT IsActive FROM Tbl_Product WHERE ProductPk = @p0", prod));
+            Assert.Equal(1, Int("SELECT IsActive FROM tbl_OrderProduct WHERE Oerder_pk = @p0", order));
+            Assert.Equal(1, Int("SELECT COUNT(*) FROM Tbl_PRoductOrderFromSupplier WHERE prodfk = @p0", prod));
         }
 
         [Fact]
@@ -213,6 +255,7 @@ namespace CyveDex.Tests
             s.Post("/Dis_Inventory/DeleteBulk", "delPk", Int("SELECT BukProd_Pk FROM Tbl_BulkProductMaster WHERE prodFk = @p0", other));
             Assert.DoesNotContain(dropped, s.Post("/Dis_Inventory/All_BulkRecord"));
             int bulk = DistributorOrder(s, prod, 12);
+            Assert.Equal("/Dis_Inventory/OrderProduct", Site.Target(s.Get("/Dis_Inventory/FinalBulkRecord")));
             Assert.Equal("Pending", Db.Scalar("SELECT Status FROM Tbl_BulkInvoiceMaster WHERE BulkPk = @p0", bulk));
             Assert.Contains("DetailOfOrderOfDistributor?orderPk=" + bulk + "\"", s.Get("/Dis_Inventory/OrderProduct"));
             Assert.Contains(name, s.Get("/Dis_Inventory/DetailOfOrderOfDistributor?orderPk=" + bulk));
@@ -239,6 +282,10 @@ namespace CyveDex.Tests
             Assert.Contains("RecieveingQuantity?orderPk=" + bulk + "\"", s.Post("/Dis_Inventory/RecieveOrder"));
             Assert.Contains(name, s.Get("/Dis_Inventory/RecieveingQuantity?orderPk=" + bulk));
             s.Post("/Dis_Inventory/BulkPrductUpdateForDis_Inventory", "bulkFk", bulk);
+            // Receiving again, or receiving another distributor's order, adds nothing.
+            Db.Insert("INSERT INTO Tbl_BulkProductMaster (prodFk, bulkFk, isaCative, distFk, orderQntt) VALUES (@p0, @p1, 1, 0, 5)", prod, -bulk);
+            s.Post("/Dis_Inventory/BulkPrductUpdateForDis_Inventory", "bulkFk", bulk);
+            s.Post("/Dis_Inventory/BulkPrductUpdateForDis_Inventory", "bulkFk", -bulk);
             Assert.Equal(9, Int("SELECT availQntt FROM Tbl_AvailableProdQntt WHERE productFk = @p0 AND orderBy = 'Distributor'", prod));
             s.Get("/Dis_Inventory/UsingQuantity?OrderPk=" + bulk);
             s.Get("/Dis_Inventory/SendPDf");
