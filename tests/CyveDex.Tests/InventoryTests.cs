@@ -208,8 +208,8 @@ namespace CyveDex.Tests
                 new object[] { "/Dis_Inventory/Delete", "orderPk", order }, new object[] { "/Inventory/Delete", "Prod", prod },
             };
             string signIn = "name=\"UserId\"";
-            var open = calls.Where(c => !System.Text.RegularExpressions.Regex.IsMatch(new Site().Post((string)c[0], c.Skip(1).ToArray()), signIn + "|Please Login")).Select(c => c[0]).ToList();
-            open.AddRange(new[] { "/Dis_Inventory", "/Inventory" }.Where(c => !new Site().Get(c + "/EditOrder?OrderPk=" + order).Contains(signIn)));
+            var open = new[] { "/Dis_Inventory", "/Inventory" }.Where(c => !new Site().Get(c + "/EditOrder?OrderPk=" + order).Contains(signIn)).ToList<object>();
+            open.AddRange(calls.Where(c => !System.Text.RegularExpressions.Regex.IsMatch(new Site().Post((string)c[0], c.Skip(1).ToArray()), signIn + "|Please Login")).Select(c => c[0]));
             Assert.Empty(open);
             Assert.Equal(50, Quantity(prod));
             Assert.Equal(50, Available(prod));
