@@ -87,9 +87,9 @@ namespace CyveDex.Controllers
                 else
                 {
                     string url = "";
-                    if (Profile != null && Profile.ContentLength > 0)
+                    if (Profile != null && Profile.ContentLength > 0 && Upload.IsPicture(Profile))
                     {
-                        string file = Path.GetFileName(Profile.FileName);
+                        string file = Upload.Name(Profile);
                         string path1 = Path.Combine(Server.MapPath("/UserProfileImages/"), file);
                         url = @"/UserProfileImages/" + file;
                         Profile.SaveAs(path1);

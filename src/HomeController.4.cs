@@ -18,6 +18,10 @@ namespace CyveDex.Controllers
         [HttpPost]
         public ActionResult UserPayment(string paymentType, Tbl_Order order)
         {
+            if (Session["Email"] == null)
+            {
+                return RedirectToAction("Login", "Home");
+            }
             int UserId = int.Parse(Session["UID"].ToString());
             string CouponName = TempData["Coupon"]?.ToString();
 
@@ -37,6 +41,10 @@ namespace CyveDex.Controllers
             }
 
             int OrderInvoice = db.Tbl_Order.Max(x => x.OrderNo) != null ? Convert.ToInt32(db.Tbl_Order.Max(x => x.OrderNo)) + 1 : 1000;
+            if (paymentType == "Cash on Delivery" && UserAddress == null)
+            {
+                return Content("<script>alert('Please choose a delivery address');window.location.href='/Home/OrderSummary'</script>");
+            }
             if (paymentType == "Cash on Delivery")
             {
                 foreach (var item in supplierList1)

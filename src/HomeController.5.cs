@@ -47,7 +47,7 @@ namespace CyveDex.Controllers
                 ViewBag.data = data;
                 ViewBag.prod = userOrders;
                 ViewBag.flt = db.Tbl_Add_Fault.Where(x => x.IsActive == true).ToList();
-                ViewBag.comp = db.VWProductComplainMasters.Where(x => x.IsAsctive == true && x.ProOrderNO == OrderNo).ToList();
+                ViewBag.comp = db.VWProductComplainMasters.Where(x => x.IsAsctive == true && x.ProOrderNO == OrderNo && x.userFk == UserId).ToList();
                 return View();
             }
             else
@@ -76,8 +76,14 @@ namespace CyveDex.Controllers
             }
         }
 
+        [HttpPost]
+        [ValidateAntiForgeryToken]
         public JsonResult StarRating(string Rating, string ProductFk, string OrderNo)
         {
+            if (Session["Email"] == null)
+            {
+                return Json(new { Success = "PLease Login First !!!" }, JsonRequestBehavior.AllowGet);
+            }
             int UserId = int.Parse(Session["UID"].ToString());
             int ProductId = int.Parse(ProductFk.ToString());
             int OrderId = int.Parse(OrderNo.ToString());
@@ -99,8 +105,14 @@ namespace CyveDex.Controllers
             }
         }
 
+        [HttpPost]
+        [ValidateAntiForgeryToken]
         public JsonResult Review(string OrderId, string ProductId, string Feedback)
         {
+            if (Session["Email"] == null)
+            {
+                return Json(new { Success = "PLease Login First !!!" }, JsonRequestBehavior.AllowGet);
+            }
             int UserId = int.Parse(Session["UID"].ToString());
             int OrderNo = int.Parse(OrderId.ToString());
             int ProId = int.Parse(ProductId.ToString());
@@ -123,6 +135,10 @@ namespace CyveDex.Controllers
 
         public JsonResult GetReview(string OrderId, string ProductId)
         {
+            if (Session["Email"] == null)
+            {
+                return Json(new { Success = "PLease Login First !!!" }, JsonRequestBehavior.AllowGet);
+            }
             int UserId = int.Parse(Session["UID"].ToString());
             int OrderNo = int.Parse(OrderId.ToString());
             int ProId = int.Parse(ProductId.ToString());
@@ -142,8 +158,14 @@ namespace CyveDex.Controllers
             }
         }
 
+        [HttpPost]
+        [ValidateAntiForgeryToken]
         public JsonResult ProductReturn(int OrderId, int ProductId, string Reasion, string returnp, string changep)
         {
+            if (Session["Email"] == null)
+            {
+                return Json(new { Success = "PLease Login First !!!" }, JsonRequestBehavior.AllowGet);
+            }
             int UserId = int.Parse(Session["UID"].ToString());
             Tbl_RetunProduct product = new Tbl_RetunProduct();
             var update = db.Tbl_Order.Where(x => x.UserFk == UserId && x.ProductFk == ProductId && x.OrderNo == OrderId).FirstOrDefault();

@@ -11,6 +11,10 @@ namespace CyveDex.Controllers
     {
         public JsonResult SaveBulkOrder(Tbl_BulkProductMaster pd)
         {
+            if (Session["Email"] == null)
+            {
+                return Json("PLease Login First !!!", JsonRequestBehavior.AllowGet);
+            }
             int UserId = int.Parse(Session["UID"].ToString());
             int bulkFK = 0;
             string rt = "";
@@ -67,6 +71,10 @@ namespace CyveDex.Controllers
         }
         public JsonResult All_BulkRecord(int? delPk)
         {
+            if (Session["Email"] == null)
+            {
+                return Json("PLease Login First !!!", JsonRequestBehavior.AllowGet);
+            }
             int UserId = int.Parse(Session["UID"].ToString());
             var look = db.VWBulkProdMasters.Where(x => x.isaCative == true).ToList();
             var maxn = db.Tbl_BulkInvoiceMaster
@@ -85,11 +93,18 @@ namespace CyveDex.Controllers
         }
         public JsonResult DeleteBulk(int? delPk)
         {
+            if (Session["Email"] == null)
+            {
+                return Json("PLease Login First !!!", JsonRequestBehavior.AllowGet);
+            }
             int UserId = int.Parse(Session["UID"].ToString());
             var det = db.Tbl_BulkProductMaster.Where(x => x.isaCative == true).ToList();
             var qw = det.Where(x => x.userFk == UserId && x.BukProd_Pk == delPk).FirstOrDefault();
-            qw.isaCative = false;
-            db.SaveChanges();
+            if (qw != null)
+            {
+                qw.isaCative = false;
+                db.SaveChanges();
+            }
             return Json(qw, JsonRequestBehavior.AllowGet);
         }
         public ActionResult FinalBulkRecord()
@@ -99,6 +114,10 @@ namespace CyveDex.Controllers
                 int UserId = int.Parse(Session["UID"].ToString());
                 var maxn = db.Tbl_BulkInvoiceMaster
                 .Where(x => x.IsActive == true && x.UserPk == UserId && x.Invoice == null && x.Status == "Process").FirstOrDefault();
+                if (maxn == null)
+                {
+                    return Content("<script>alert('No bulk order to send. Add a product first ...');window.location.href='/Home/BulkOrder'</script>");
+                }
                 maxn.Status = "Pending";
                 maxn.isSeen = false;
                 maxn.cDate = Convert.ToDateTime(DateTime.Now, cult);
@@ -158,7 +177,7 @@ namespace CyveDex.Controllers
             if (Session["Email"] != null)
             {
                 int UserId = int.Parse(Session["UID"].ToString());
-                var sys = db.View_OrderList.Where(x=>x.OrderNo== OrderNo).ToList();
+                var sys = db.View_OrderList.Where(x=>x.OrderNo== OrderNo && x.UserFk == UserId).ToList();
                 var data = sys.Where(x => x.OrderNo == OrderNo).FirstOrDefault();
                 ViewBag.data = data;
                 var prod = sys;
@@ -167,7 +186,7 @@ namespace CyveDex.Controllers
                     .Where(x => x.IsActive == true)
                     .ToList();
                 ViewBag.flt = flt;
-                var comp = db.VWProductComplainMasters.Where(x => x.IsAsctive == true && x.ProOrderNO == OrderNo).ToList();
+                var comp = db.VWProductComplainMasters.Where(x => x.IsAsctive == true && x.ProOrderNO == OrderNo && x.userFk == UserId).ToList();
                 ViewBag.comp = comp;
                 return View();
             }

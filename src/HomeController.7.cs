@@ -30,13 +30,13 @@ namespace CyveDex.Controllers
                
                 if (OrderNo == null)
                 {
-                    var data = db.VWBulkProdMasters.Where(x => x.isaCative == true).ToList().Where(x => x.isaCative == true && x.prodFk == blkPrd && x.bulkFk == bulkFk && x.userFk == userFk).FirstOrDefault();
+                    var data = db.VWBulkProdMasters.Where(x => x.isaCative == true).ToList().Where(x => x.isaCative == true && x.prodFk == blkPrd && x.bulkFk == bulkFk && x.userFk == id).FirstOrDefault();
                     return Json(data, JsonRequestBehavior.AllowGet);
                 }
 
                 else if (OrderNo != null)
                 {
-                    var data = db.View_OrderList.Where(x => x.OrderNo == OrderNo && x.ProductFk == blkPrd && x.UserFk == userFk).FirstOrDefault();
+                    var data = db.View_OrderList.Where(x => x.OrderNo == OrderNo && x.ProductFk == blkPrd && x.UserFk == id).FirstOrDefault();
                     return Json(data, JsonRequestBehavior.AllowGet);
                 }
                 else
@@ -59,7 +59,13 @@ namespace CyveDex.Controllers
         {
             if (Session["Email"] != null)
             {
-                var data = db.Tbl_BulkProductMaster.Where(x => x.BukProd_Pk == BukProd_Pk && x.isaCative == true).FirstOrDefault();
+                int id = int.Parse(Session["UID"].ToString());
+                var data = db.Tbl_BulkProductMaster.Where(x => x.BukProd_Pk == BukProd_Pk && x.isaCative == true && x.userFk == id).FirstOrDefault();
+                if (data == null)
+                {
+                    string error = "Error !!!";
+                    return Json(error, JsonRequestBehavior.AllowGet);
+                }
                 data.remailQntt = remailQntt;
                 data.ReplaceQntt = ReplaceQntt;
                 data.recieveQntt = recieveQntt;
@@ -104,7 +110,7 @@ namespace CyveDex.Controllers
                     if (maxValuesOfComplainNo != 0) { compdata.complainNo = maxValuesOfComplainNo + 1; }
                     else { compdata.complainNo = 1; }
                     string flt = "";
-                    foreach (var item in fault) { flt = flt + " " + item; }
+                    foreach (var item in fault ?? new string[0]) { flt = flt + " " + item; }
                     compdata.AllFaults = flt;
                     compdata.Description = desc;
                     if (ordr.DistributorFk != null)
@@ -144,7 +150,13 @@ namespace CyveDex.Controllers
                 if (orderPk != null && ReplaceQntt != null)
                 {
                     string message = "";
-                    var data = db.Tbl_Order.Where(x => x.OrderNo == orderNo && x.OrderPk == orderPk).FirstOrDefault();
+                    int UserId = int.Parse(Session["UID"].ToString());
+                    var data = db.Tbl_Order.Where(x => x.OrderNo == orderNo && x.OrderPk == orderPk && x.UserFk == UserId).FirstOrDefault();
+                    if (data == null)
+                    {
+                        message = "Something Error !!!";
+                        return Json(message, JsonRequestBehavior.AllowGet);
+                    }
                     var maxValuesOfComplainNo = Convert.ToInt32(db.Tbl_Register_Complain_Master.Max(x => x.complainNo));
                     var forcheck = db.Tbl_Register_Complain_Master.Where(x => x.IsAsctive == true && x.userFk == data.UserFk && x.ProOrderNO == data.OrderNo && x.prodfk == data.ProductFk && x.Status == "Pending").FirstOrDefault();
                     if (forcheck != null)
@@ -178,7 +190,7 @@ namespace CyveDex.Controllers
                         if (maxValuesOfComplainNo != 0) { compdata.complainNo = maxValuesOfComplainNo + 1; }
                         else { compdata.complainNo = 1; }
                         string flt = "";
-                        foreach (var item in fault) { flt = flt + " " + item; }
+                        foreach (var item in fault ?? new string[0]) { flt = flt + " " + item; }
                         compdata.AllFaults = flt;
                         compdata.Description = desc;
                         compdata.MasterType = "Admin";
@@ -257,7 +269,12 @@ namespace CyveDex.Controllers
                 }
                 if (fault == false)
                 {
-                    var data = db.Tbl_BulkInvoiceMaster.Where(x => x.IsActive == true && x.BulkPk == bulk).FirstOrDefault();
+                    var data = db.Tbl_BulkInvoiceMaster.Where(x => x.IsActive == true && x.BulkPk == bulk && x.UserPk == user).FirstOrDefault();
+                    if (data == null)
+                    {
+                        msg = "This order is not completed yet !!!";
+                        return Json(msg, JsonRequestBehavior.AllowGet);
+                    }
                     data.Status = "Complete";
                     data.recieveDate = Convert.ToDateTime(DateTime.Now, cult);
                     db.SaveChanges();

@@ -87,9 +87,9 @@ namespace CyveDex.Controllers
                  
                     var text = user.Name;
                     string first = text.Substring(0, 1);
-                    string middle = mName.Substring(0, 1);
-                    string last = lName.Substring(0, 1);
-                    tb.Name = user.Name + " " + mName + " " + lName;
+                    string middle = string.IsNullOrEmpty(mName) ? "" : mName.Substring(0, 1);
+                    string last = string.IsNullOrEmpty(lName) ? "" : lName.Substring(0, 1);
+                    tb.Name = string.Join(" ", new[] { user.Name, mName, lName }.Where(x => !string.IsNullOrEmpty(x)));
                     tb.uniqId = Convert.ToString(first + middle + last + rnd).ToUpper();
                     tb.PhoneNo =user.PhoneNo;
                     tb.Email = user.Email;

@@ -1,4 +1,5 @@
 using System;
+using System.Text.RegularExpressions;
 using Xunit;
 
 namespace CyveDex.Tests
@@ -16,6 +17,12 @@ namespace CyveDex.Tests
             int no = Convert.ToInt32(Value("SELECT COALESCE(MAX(OrderNo), 999) + 1 FROM Tbl_Order"));
             Db.Insert("INSERT INTO Tbl_Order (OrderNo, UserFk, ProductFk, ProductPrice, OrderQuantity, OrderStatus, PaymentMethod, PaymentStatus, OrderDate) VALUES (@p0, @p1, @p2, 100, 2, 'Pending', 'Cash', 'Pending', @p3)", no, uid, product, DateTime.Now);
             return no;
+        }
+
+        /// <summary>The anti-forgery field of the customer's page of the order, which its rating, review and return forms post.</summary>
+        public static string Token(Site s, int no)
+        {
+            return Regex.Match(s.Get("/Home/Orders?OrderNo=" + no), "__RequestVerificationToken\" type=\"hidden\" value=\"([^\"]+)").Groups[1].Value;
         }
 
         static string AddToCart(Site s, int product, int quantity, string button = "Add to cart")
@@ -58,6 +65,9 @@ namespace CyveDex.Tests
             Assert.StartsWith("AKR", (string)Value("SELECT uniqId FROM Tbl_Registration WHERE UID = @p0", uid));
             Assert.Equal("Asha Kumari Rao", Value("SELECT Name FROM Tbl_Registration WHERE UID = @p0", uid));
             Assert.Equal("MG Road", Value("SELECT Locality FROM Tbl_Address WHERE UserFk = @p0 AND IsDefault = 1", uid));
+            string email = Db.Unique("solo").Replace(" ", "") + "@mail.test";
+            new Site().Post("/Home/LoginAndSignUp", "Name", "Asha", "Email", email, "Password", "pw");
+            Assert.Equal("Asha", Value("SELECT Name FROM Tbl_Registration WHERE Email = @p0", email));
         }
 
         [Fact]
@@ -93,6 +103,11 @@ namespace CyveDex.Tests
             string page = s.Get("/Home/UserProfile");
             Assert.Contains("value=\"Asha R\"", page);
             Assert.Contains("/UserProfileImages/", page);
+            string photo = (string)Value("SELECT Profile FROM Tbl_Registration WHERE UID = @p0", uid);
+            Assert.EndsWith(".png", photo);
+            Assert.NotEqual("/UserProfileImages/Profile.png", photo);
+            s.PostFiles("/Home/UserProfile", "Name", "Asha R", "Email", email, "UserId", uid, "Profile", ("note.txt", new byte[] { 65 }));
+            Assert.Equal(photo, Value("SELECT Profile FROM Tbl_Registration WHERE UID = @p0", uid));
             Assert.Equal(1L, Value("SELECT COUNT(*) FROM Tbl_Address WHERE UserFk = @p0 AND HouseNo = '44' AND Pincode = '403001'", uid));
         }
 
@@ -191,10 +206,13 @@ namespace CyveDex.Tests
             string page = s.Get("/Home/Orders?OrderNo=" + no);
             Assert.Contains(name, page);
             Assert.Contains("Total 550 ", page);
-            s.Post("/Home/StarRating", "Rating", 4, "ProductFk", p, "OrderNo", no);
-            s.Post("/Home/Review", "OrderId", no, "ProductId", p, "Feedback", "Sweet");
+            string token = Token(s, no);
+            s.Post("/Home/StarRating", "Rating", 4, "ProductFk", p, "OrderNo", no, "__RequestVerificationToken", token);
+            s.Post("/Home/Review", "OrderId", no, "ProductId", p, "Feedback", "Sweet", "__RequestVerificationToken", token);
+            s.TryGet("/Home/StarRating?Rating=1&ProductFk=" + p + "&OrderNo=" + no);
+            Assert.ThrowsAny<Exception>(() => s.Post("/Home/Review", "OrderId", no, "ProductId", p, "Feedback", "Sour"));
             Assert.Contains("Sweet", s.Post("/Home/GetReview", "OrderId", no, "ProductId", p));
-            s.Post("/Home/ProductReturn", "OrderId", no, "ProductId", p, "Reasion", "Broken", "returnp", "Retrun Product");
+            s.Post("/Home/ProductReturn", "OrderId", no, "ProductId", p, "Reasion", "Broken", "returnp", "Retrun Product", "__RequestVerificationToken", token);
             Assert.Equal("Return|4", Value("SELECT OrderStatus || '|' || Rating FROM Tbl_Order WHERE OrderNo = @p0 AND ProductFk = @p1", no, p));
             s.Get("/Home/CancelOrder?OrderNo=" + no);
             Assert.Equal("Cancel", Value("SELECT OrderStatus FROM Tbl_Order WHERE OrderNo = @p0", no));
@@ -225,6 +243,7 @@ namespace CyveDex.Tests
             int uid = Uid(s.NewCustomer());
             string name = Db.Unique("Bulk");
             int p = Db.Product(name);
+            Assert.Equal("/Home/BulkOrder", Site.Target(s.Get("/Home/FinalBulkRecord")));
             int dropped = Db.Product(Db.Unique("Bulk dropped"));
             s.Post("/Home/SaveBulkOrder", "prodFk", p, "orderQntt", 100);
             s.Post("/Home/SaveBulkOrder", "prodFk", dropped, "orderQntt", 5);
@@ -309,6 +328,49 @@ namespace CyveDex.Tests
             s.NewCustomer();
             AddToCart(s, Db.Product(Db.Unique("Scarce"), quantity: 1), 5);
             Assert.Equal("/Home/Cart", Site.Target(s.Get("/Home/OrderSummary")));
+        }
+
+        [Fact]
+        public void CheckoutWithoutADefaultAddressAsksForOne()
+        {
+            var s = Site.Customer();
+            s.Get("/Home/DeleteUserAddress?AddId=" + Value("SELECT AddPk FROM Tbl_Address WHERE UserFk = @p0", s.Uid));
+            AddToCart(s, Db.Product(Db.Unique("No address")), 1);
+            Assert.Equal("/Home/OrderSummary", Site.Target(s.Post("/Home/UserPayment", "paymentType", "Cash on Delivery")));
+            Assert.Equal(0L, Value("SELECT COUNT(*) FROM Tbl_Order WHERE UserFk = @p0", s.Uid));
+        }
+
+        [Fact]
+        public void SignedOutCustomerActionsAskForTheSignIn()
+        {
+            var s = Site.Customer();
+            int p = Db.Product(Db.Unique("Signed out")), no = s.Order(p, 1);
+            string token = Token(s, no);
+            s.Get("/Home/UserLogout");
+            foreach (var action in new[] { "StarRating", "Review", "GetReview", "ProductReturn", "SaveBulkOrder", "All_BulkRecord", "DeleteBulk" })
+                Assert.Contains("Login First", s.Post("/Home/" + action, "__RequestVerificationToken", token, "Rating", 1, "ProductFk", p, "OrderNo", no, "ProductId", p, "OrderId", no, "prodFk", p, "orderQntt", 1));
+            Assert.Contains("action=\"/Home/UserLogin\"", s.Post("/Home/UserPayment", "paymentType", "Cash on Delivery"));
+            Assert.Equal("Pending||0", Value("SELECT OrderStatus || '|' || COALESCE(Rating, '') || '|' || (SELECT COUNT(*) FROM Tbl_BulkProductMaster WHERE userFk = @p1) FROM Tbl_Order WHERE OrderNo = @p0", no, s.Uid));
+        }
+
+        [Fact]
+        public void AnotherCustomersOrdersBulkOrdersAndComplaintsAreNotFound()
+        {
+            Site a = Site.Customer(), b = Site.Customer();
+            string name = Db.Unique("Owned");
+            int p = Db.Product(name), no = a.Order(p, 1), bulk = a.BulkOrder(p, 10);
+            object line = Value("SELECT BukProd_Pk FROM Tbl_BulkProductMaster WHERE bulkFk = @p0", bulk), orderPk = Value("SELECT OrderPk FROM Tbl_Order WHERE OrderNo = @p0", no);
+            Assert.DoesNotContain(name, b.Post("/Home/EditBulkProduct", "blkPrd", p, "bulkFk", bulk, "userFk", a.Uid));
+            Assert.DoesNotContain(name, b.Post("/Home/EditBulkProduct", "blkPrd", p, "OrderNo", no, "userFk", a.Uid));
+            b.Post("/Home/BulkProduct_Update", "BukProd_Pk", line, "recieveQntt", 99, "remailQntt", 0, "ReplaceQntt", 2, "fault", "Torn");
+            b.Post("/Home/SaveCommonComplain", "fault", "Torn", "desc", "Leaks", "orderPk", orderPk, "ReplaceQntt", 1, "orderNo", no);
+            b.Post("/Home/CompleteBulkProduct", "bulk", bulk);
+            // With no fault ticked, the customer's own complaints are still registered.
+            Assert.Contains("Record Update", a.Post("/Home/BulkProduct_Update", "BukProd_Pk", line, "recieveQntt", 10, "remailQntt", 0, "ReplaceQntt", 1));
+            Assert.Contains("Success", a.Post("/Home/SaveCommonComplain", "desc", "Leaks", "orderPk", orderPk, "ReplaceQntt", 1, "orderNo", no));
+            foreach (var page in new[] { "/Home/OrderComplain?OrderNo=", "/Home/Orders?OrderNo=" })
+                Assert.DoesNotContain(name, b.Get(page + no));
+            Assert.Equal("10|Pending|2", Value("SELECT recieveQntt || '|' || (SELECT Status FROM Tbl_BulkInvoiceMaster WHERE BulkPk = @p1) || '|' || (SELECT COUNT(*) FROM Tbl_Register_Complain_Master WHERE userFk = @p2) FROM Tbl_BulkProductMaster WHERE BukProd_Pk = @p0", line, bulk, a.Uid));
         }
 
         [Fact]
