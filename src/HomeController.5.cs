@@ -47,7 +47,7 @@ namespace CyveDex.Controllers
                 ViewBag.data = data;
                 ViewBag.prod = userOrders;
                 ViewBag.flt = db.Tbl_Add_Fault.Where(x => x.IsActive == true).ToList();
-                ViewBag.comp = db.VWProductComplainMasters.Where(x => x.IsAsctive == true && x.ProOrderNO == OrderNo && x.userFk == UserId).ToList();
+                ViewBag.comp = db.VWProductComplainMasters.Where(x => x.IsAsctive == true && x.ProOrderNO == OrderNo).ToList();
                 return View();
             }
             else
