@@ -286,6 +286,10 @@ namespace CyveDex.Controllers
         [HttpPost]
         public ActionResult Referral(Tbl_Referral re)
         {
+            if (Session["Email"] == null)
+            {
+                return RedirectToAction("Login", "Home");
+            }
             Tbl_Referral refe = new Tbl_Referral();
             int UserId = int.Parse(Session["UID"].ToString());
             if (re.Name != null && re.PhoneNo != null)
@@ -308,6 +312,10 @@ namespace CyveDex.Controllers
         //-------------Apply promo code ------------
         public JsonResult ApplyPromoCode(string PromoName)
         {
+            if (Session["Email"] == null)
+            {
+                return Json(new { a = "PLease Login First !!!" }, JsonRequestBehavior.AllowGet);
+            }
             int UserId = int.Parse(Session["UID"].ToString());
             List<Tbl_PromoCode> cutom = db.Tbl_PromoCode.Where(x => x.IsActive == true).ToList();
             string customerList = "";

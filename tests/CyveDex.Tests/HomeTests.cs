@@ -347,9 +347,10 @@ namespace CyveDex.Tests
             int p = Db.Product(Db.Unique("Signed out")), no = s.Order(p, 1);
             string token = Token(s, no);
             s.Get("/Home/UserLogout");
-            foreach (var action in new[] { "StarRating", "Review", "GetReview", "ProductReturn", "SaveBulkOrder", "All_BulkRecord", "DeleteBulk" })
+            foreach (var action in new[] { "StarRating", "Review", "GetReview", "ProductReturn", "SaveBulkOrder", "All_BulkRecord", "DeleteBulk", "ApplyPromoCode" })
                 Assert.Contains("Login First", s.Post("/Home/" + action, "__RequestVerificationToken", token, "Rating", 1, "ProductFk", p, "OrderNo", no, "ProductId", p, "OrderId", no, "prodFk", p, "orderQntt", 1));
-            Assert.Contains("action=\"/Home/UserLogin\"", s.Post("/Home/UserPayment", "paymentType", "Cash on Delivery"));
+            foreach (var action in new[] { "UserPayment", "Referral" })
+                Assert.Contains("action=\"/Home/UserLogin\"", s.Post("/Home/" + action, "paymentType", "Cash on Delivery", "Name", "Friend", "PhoneNo", "98"));
             Assert.Equal("Pending||0", Value("SELECT OrderStatus || '|' || COALESCE(Rating, '') || '|' || (SELECT COUNT(*) FROM Tbl_BulkProductMaster WHERE userFk = @p1) FROM Tbl_Order WHERE OrderNo = @p0", no, s.Uid));
         }
 
