@@ -248,7 +248,9 @@ namespace CyveDex.Tests
             s.Post("/Home/SaveBulkOrder", "prodFk", p, "orderQntt", 100);
             s.Post("/Home/SaveBulkOrder", "prodFk", dropped, "orderQntt", 5);
             Assert.Contains(name, s.Post("/Home/All_BulkRecord"));
-            s.Post("/Home/DeleteBulk", "delPk", Value("SELECT BukProd_Pk FROM Tbl_BulkProductMaster WHERE userFk = @p0 AND prodFk = @p1", uid, dropped));
+            object line = Value("SELECT BukProd_Pk FROM Tbl_BulkProductMaster WHERE userFk = @p0 AND prodFk = @p1", uid, dropped);
+            s.Post("/Home/DeleteBulk", "delPk", line);
+            s.Post("/Home/DeleteBulk", "delPk", line);
             s.Get("/Home/FinalBulkRecord");
             long bulk = (long)Value("SELECT BulkPk FROM Tbl_BulkInvoiceMaster WHERE UserPk = @p0 AND Status = 'Pending'", uid);
             Assert.Contains("bulk=" + bulk, s.Get("/Home/MyBulkOrders"));
