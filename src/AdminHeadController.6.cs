@@ -7,8 +7,12 @@ namespace CyveDex.Controllers
 {
     public partial class AdminHeadController : Controller
     {
-        public JsonResult GetPurchasePaymentDetailsByYear(int? year)
+        public ActionResult GetPurchasePaymentDetailsByYear(int? year)
         {
+            if (Session["UserName5"] == null)
+            {
+                return RedirectToAction("AdminLogin", "Home");
+            }
             var purchase = db.VWOrderProductMasters.Where(x => x.Recieve_date.Value.Year== year)
                 .GroupBy(x => x.Recieve_date.Value.Month)
                 .Select(y => new { Amount = y.Sum(p=>p.Amount), month = y.Key}).ToList();
@@ -16,8 +20,12 @@ namespace CyveDex.Controllers
 
             return Json(purchase);
         }
-        public JsonResult GetSalePaymentDetailsByYear(int? year)
+        public ActionResult GetSalePaymentDetailsByYear(int? year)
         {
+            if (Session["UserName5"] == null)
+            {
+                return RedirectToAction("AdminLogin", "Home");
+            }
             var sale = db.Tbl_Order.Where(x => x.CompleteOrderDate.Value.Year == year)
                 .GroupBy(x => x.CompleteOrderDate.Value.Month)
                 .Select(y => new { Amount = y.Sum(x => x.ProductPrice * x.OrderQuantity), month = y.Key });
@@ -26,7 +34,7 @@ namespace CyveDex.Controllers
                 .GroupBy(x => x.recieveDate.Value.Month)
                 .Select(y => new {Amount=y.Sum(x=>x.TotalPrice), month=y.Key});
 
-            var sales = sale.Select(y => new { Amount = (y.Amount + (sale2.Where(x => x.month == y.month).Sum(x => x.Amount) ?? 0)) * 0.18 + (y.Amount + (sale2.Where(x => x.month == y.month).Sum(x => x.Amount) ?? 0)), month = y.month });
+            var sales = sale.Concat(sale2).GroupBy(y => y.month).Select(y => new { Amount = y.Sum(x => x.Amount) * 0.18 + y.Sum(x => x.Amount), month = y.Key });
             
 
             return Json(sales);

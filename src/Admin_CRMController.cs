@@ -96,6 +96,10 @@ namespace CyveDex.Controllers
 
         public JsonResult FinDRegisterComplains_OrderNO(int? userfk, string order)
         {
+            if (Session["UserName4"] == null)
+            {
+                return Json("Please Login first !!!", JsonRequestBehavior.AllowGet);
+            }
             if (userfk != null && order == "Bulk Order")
             {
                 var result = db.Tbl_BulkInvoiceMaster.Where(x => x.IsActive == true && x.UserPk == userfk && x.DistributorFk == null).ToList();
@@ -115,6 +119,10 @@ namespace CyveDex.Controllers
 
         public JsonResult FinDRegisterComplains_Products(int? userfk, string order, int? orderNo)
         {
+            if (Session["UserName4"] == null)
+            {
+                return Json("Please Login first !!!", JsonRequestBehavior.AllowGet);
+            }
             if (userfk != null && orderNo != null && orderNo < 1000)
             {
                 var res2 = db.Tbl_BulkInvoiceMaster.Where(x => x.IsActive == true && x.UserPk == userfk && x.DistributorFk == null && x.OrderNo == orderNo).FirstOrDefault();
@@ -135,6 +143,10 @@ namespace CyveDex.Controllers
 
         public JsonResult FinDRegisterComplains_Product_Detail(int? userfk, string order, int? orderNo, int? prodFk)
         {
+            if (Session["UserName4"] == null)
+            {
+                return Json("Please Login first !!!", JsonRequestBehavior.AllowGet);
+            }
             if (userfk != null && orderNo != null && orderNo < 1000)
             {
                 var res2 = db.Tbl_BulkInvoiceMaster.Where(x => x.IsActive == true && x.UserPk == userfk && x.DistributorFk == null && x.OrderNo == orderNo).FirstOrDefault();
@@ -276,6 +288,10 @@ namespace CyveDex.Controllers
 
         public JsonResult FindOrderNoAccordingUser(int? pk)
         {
+            if (Session["UserName4"] == null)
+            {
+                return Json("Please Login first !!!", JsonRequestBehavior.AllowGet);
+            }
             List<FindOrderNo> databind = new List<FindOrderNo>();
             var chk1 = db.Tbl_Order.Where(x => x.UserFk == pk && x.OrderStatus != "Pending").ToList();
             if(chk1.Count != 0)

@@ -337,7 +337,9 @@ namespace CyveDex.Controllers
 
                     int PkCount = PrdPk.Length;
                
-            
+            // A row over its ordered quantity leaves before Commit, so no row of the form is kept.
+            using (var tx = db.Database.BeginTransaction())
+            {
                 for (int i = 0; i < recDate.Length; i++)
                 {
                     int pk =Convert.ToInt32(PrdPk[i]);
@@ -382,6 +384,7 @@ namespace CyveDex.Controllers
                     upData.Avial_qntt = upAvail.availQntt;
                     upData.RemindQuantity = upData.OrderQuantity - upData.RecieveQuantity;
                   upData.RecieveDate=Convert.ToDateTime(recDate[i],cult);
+                    db.SaveChanges();
 
                     Tbl_RecieveProdOrderMastre recieve = new Tbl_RecieveProdOrderMastre()
                     {
@@ -393,6 +396,7 @@ namespace CyveDex.Controllers
                         IsActive = true
                     };
                     db.Tbl_RecieveProdOrderMastre.Add(recieve);
+                    db.SaveChanges();
                        
 
                    
@@ -404,6 +408,8 @@ namespace CyveDex.Controllers
                 upcha.Status = Status;
         upcha.Recieve_date=Convert.ToDateTime(DateTime .Now,cult);
                 db.SaveChanges();
+                tx.Commit();
+            }
 
                 return Content("<script>alert('Product Updated...');window.location.href='/Inventory/OrderProduct'</script>");
             
@@ -756,6 +762,10 @@ namespace CyveDex.Controllers
         }
         public JsonResult ChckQuantiy(int blkPrd, int?userfk,int? bulk)
         {
+            if (Session["UserName3"] == null)
+            {
+                return Json("Please Login First ...", JsonRequestBehavior.AllowGet);
+            }
 
             var chck = db.VWBulkProdMasters.Where(x => x.isaCative == true && x.prodFk == blkPrd && x.userFk == userfk && x.bulkFk==bulk).FirstOrDefault();
              

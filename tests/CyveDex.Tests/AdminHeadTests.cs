@@ -296,6 +296,10 @@ namespace CyveDex.Tests
                 string months = head.Post("/AdminHead/GetSalePaymentDetailsByYear", "year", 2039);
                 Assert.Contains("{\"Amount\":590,\"month\":3}", months);
                 Assert.Contains("{\"Amount\":118,\"month\":5}", months);
+                Db.Execute("UPDATE Tbl_BulkInvoiceMaster SET recieveDate = @p0 WHERE BulkPk = @p1", new DateTime(2039, 4, 12), bulk);
+                Assert.Contains("{\"Amount\":354,\"month\":4}", head.Post("/AdminHead/GetSalePaymentDetailsByYear", "year", 2039));
+                foreach (var figures in new[] { "Sale", "Purchase" })
+                    Assert.Contains("name=\"UserId\"", new Site().Post("/AdminHead/Get" + figures + "PaymentDetailsByYear", "year", 2039));
             }
             finally
             {

@@ -126,6 +126,8 @@ namespace CyveDex.Tests
             Assert.Contains("Login", anonymous.Post("/Admin_CRM/AddDeliveryMan", "Order", orderNo, "delPk", Site.DeliveryMan, "delDate", "2030-01-15"));
             Assert.Contains(signIn, anonymous.Get("/Admin_CRM/ForwardDistributor?pk=" + pk));
             Assert.Contains(signIn, anonymous.Get("/Admin_CRM/DeleteComplain?pk=" + pk));
+            foreach (var lookup in new[] { "FindOrderNoAccordingUser?pk=", "FinDRegisterComplains_OrderNO?order=Non-Bulk Order&userfk=", "FinDRegisterComplains_Products?orderNo=" + orderNo + "&userfk=", "FinDRegisterComplains_Product_Detail?orderNo=" + orderNo + "&prodFk=" + prod + "&userfk=" })
+                Assert.Contains("Login", anonymous.Get("/Admin_CRM/" + lookup + user));
             Assert.Equal(0L, Db.Scalar("SELECT COUNT(*) FROM Tbl_Add_Fault WHERE faultDes = @p0", fault));
             Assert.Equal(1L, Db.Scalar("SELECT COUNT(*) FROM Tbl_Register_Complain_Master WHERE Complain_Pk = @p0 AND IsAsctive = 1 AND IsForward IS NOT 1 AND DeliverUserFk IS NULL", pk));
             Assert.Equal(DBNull.Value, Db.Scalar("SELECT DeliveryFk FROM Tbl_Order WHERE OrderNo = @p0", orderNo));

@@ -204,7 +204,7 @@ namespace CyveDex.Tests
                 new object[] { "/Inventory/Return_product", "ret", order, "ordprodPk", Item(order), "ReturnQuantity", 5, "Returndate", "2024-05-03" },
                 new object[] { "/Inventory/BulkPrductUpdateForInventory", "userfk", 1, "bulkFk", bulk, "prodPks", prod, "sendQ", 3 },
                 new object[] { "/Inventory/CompleteOrderFromInventory", "orderNo", no }, new object[] { "/Inventory/CompleteComplainFromInventory", "orderNo", complaint },
-                new object[] { "/Inventory/OrderProductFromSupplier", "sup", 1, "prod", prod, "orderQntt", 5 },
+                new object[] { "/Inventory/OrderProductFromSupplier", "sup", 1, "prod", prod, "orderQntt", 5 }, new object[] { "/Inventory/ChckQuantiy", "blkPrd", prod, "bulk", bulk },
                 new object[] { "/Dis_Inventory/Delete", "orderPk", order }, new object[] { "/Inventory/Delete", "Prod", prod },
             };
             string signIn = "name=\"UserId\"";
