@@ -316,7 +316,7 @@ namespace CyveDex.Tests
             var head = Site.As("Admin Head");
             const string label = "Returns and exchanges</a>:";
             double before = Figure(head.Get("/AdminHead/OrderManagment"), label);
-            customer.Post("/Home/ProductReturn", "__RequestVerificationToken", HomeTests.Token(customer, no), "OrderId", no, "ProductId", product, "Reasion", "Broken", "returnp", "Retrun Product");
+            customer.Post("/Home/ProductReturn", "__RequestVerificationToken", customer.Token(no), "OrderId", no, "ProductId", product, "Reasion", "Broken", "returnp", "Retrun Product");
             Assert.Equal(before + 1, Figure(head.Get("/AdminHead/OrderManagment"), label));
             Site.Delivered("Order", no);
             Site.As("Admin").Get("/Admin/CompleteReturnAndChangeProduct?OrderNo=" + no + "&ProductPk=" + product + "&UserId=" + customer.Uid + "&OrderPk=" + Db.Scalar("SELECT OrderPk FROM Tbl_Order WHERE OrderNo = @p0", no));

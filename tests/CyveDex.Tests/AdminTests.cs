@@ -260,7 +260,7 @@ namespace CyveDex.Tests
             foreach (var part in new[] { "<td>" + name + "</td><td>200</td><td>25</td>", email, "Total: </p>", "data:image/png;base64,iVBOR" }) Assert.Contains(part, bill);
             Db.Execute("UPDATE Tbl_BulkInvoiceMaster SET TotalPrice = 1000 WHERE BulkPk = @p0", bulk);
             Assert.Contains("Total: 1180<", admin.Get("/Admin/Bill?bulk=" + bulk));
-            customer.Post("/Home/ProductReturn", "__RequestVerificationToken", HomeTests.Token(customer, no), "OrderId", no, "ProductId", b, "Reasion", "Wrong size", "changep", "Change Product");
+            customer.Post("/Home/ProductReturn", "__RequestVerificationToken", customer.Token(no), "OrderId", no, "ProductId", b, "Reasion", "Wrong size", "changep", "Change Product");
             int pk = Int("SELECT OrderPk FROM Tbl_Order WHERE OrderNo = @p0 AND ProductFk = @p1", no, b);
             bill = admin.Get("/Admin/ReturntAndChangeBill?OrderNo=" + no + "&OrderPk=" + pk);
             foreach (var part in new[] { "Status: Change", email, "MG Road" }) Assert.Contains(part, bill);
@@ -275,8 +275,8 @@ namespace CyveDex.Tests
             int pk = Int("SELECT OrderPk FROM Tbl_Order WHERE OrderNo = @p0 AND ProductFk = @p1", no, product);
             Site.Deliver(no);
             int returns = Figure(admin.Get("/Admin/OrderManagment"), "Returns and exchanges");
-            customer.Post("/Home/ProductReturn", "__RequestVerificationToken", HomeTests.Token(customer, no), "OrderId", no, "ProductId", product, "Reasion", "Broken seal", "returnp", "Retrun Product");
-            customer.Post("/Home/ProductReturn", "__RequestVerificationToken", HomeTests.Token(customer, no), "OrderId", no, "ProductId", changed, "Reasion", "Wrong size", "changep", "Change Product");
+            customer.Post("/Home/ProductReturn", "__RequestVerificationToken", customer.Token(no), "OrderId", no, "ProductId", product, "Reasion", "Broken seal", "returnp", "Retrun Product");
+            customer.Post("/Home/ProductReturn", "__RequestVerificationToken", customer.Token(no), "OrderId", no, "ProductId", changed, "Reasion", "Wrong size", "changep", "Change Product");
             Func<int, string> complete = p => "/Admin/CompleteReturnAndChangeProduct?OrderNo=" + no + "&ProductPk=" + p + "&UserId=" + customer.Uid + "&OrderPk=" + Int("SELECT OrderPk FROM Tbl_Order WHERE OrderNo = @p0 AND ProductFk = @p1", no, p);
             Assert.Contains("Order Not Completes", admin.Get(complete(product)));
             Site.Delivered("Order", no);

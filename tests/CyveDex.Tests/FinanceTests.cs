@@ -85,7 +85,7 @@ namespace CyveDex.Tests
             int returned = Stevia(900), order = c.Order(Stevia(200), 2, returned, 1), bulk = c.BulkOrder(Stevia(), 3);
             Site.Deliver(order);
             Site.DeliverBulk(bulk);
-            c.Post("/Home/ProductReturn", "__RequestVerificationToken", HomeTests.Token(c, order), "OrderId", order, "ProductId", returned, "Reasion", "Broken", "returnp", "Retrun Product");
+            c.Post("/Home/ProductReturn", "__RequestVerificationToken", c.Token(order), "OrderId", order, "ProductId", returned, "Reasion", "Broken", "returnp", "Retrun Product");
             Date("CompleteOrderDate", order, new DateTime(year, 2, 1));
             try
             {
@@ -124,7 +124,7 @@ namespace CyveDex.Tests
             int returned = Db.Product(name), order = c.Order(returned, 1, Stevia(), 2);
             Site.Deliver(order);
             Assert.Single(Regex.Matches(fin.Get("/Admin_Finance/PurchaseRecieved"), "<tr><td>" + order + "</td>").Cast<Match>());
-            c.Post("/Home/ProductReturn", "__RequestVerificationToken", HomeTests.Token(c, order), "OrderId", order, "ProductId", returned, "Reasion", "Broken", "returnp", "Retrun Product");
+            c.Post("/Home/ProductReturn", "__RequestVerificationToken", c.Token(order), "OrderId", order, "ProductId", returned, "Reasion", "Broken", "returnp", "Retrun Product");
             Date("ReturnDate", order, new DateTime(2042, 4, 12));
             Assert.Contains(name, fin.Get("/Admin_Finance/PurchaseReturn?Year=2042&Month=4"));
             Assert.Contains(name, fin.Get("/Admin_Finance/SaleReturn?Year=2042&Month=4"));

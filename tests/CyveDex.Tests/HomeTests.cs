@@ -1,5 +1,4 @@
 using System;
-using System.Text.RegularExpressions;
 using Xunit;
 
 namespace CyveDex.Tests
@@ -17,12 +16,6 @@ namespace CyveDex.Tests
             int no = Convert.ToInt32(Value("SELECT COALESCE(MAX(OrderNo), 999) + 1 FROM Tbl_Order"));
             Db.Insert("INSERT INTO Tbl_Order (OrderNo, UserFk, ProductFk, ProductPrice, OrderQuantity, OrderStatus, PaymentMethod, PaymentStatus, OrderDate) VALUES (@p0, @p1, @p2, 100, 2, 'Pending', 'Cash', 'Pending', @p3)", no, uid, product, DateTime.Now);
             return no;
-        }
-
-        /// <summary>The anti-forgery field of the customer's page of the order, which its rating, review and return forms post.</summary>
-        public static string Token(Site s, int no)
-        {
-            return Regex.Match(s.Get("/Home/Orders?OrderNo=" + no), "__RequestVerificationToken\" type=\"hidden\" value=\"([^\"]+)").Groups[1].Value;
         }
 
         static string AddToCart(Site s, int product, int quantity, string button = "Add to cart")
@@ -206,7 +199,7 @@ namespace CyveDex.Tests
             string page = s.Get("/Home/Orders?OrderNo=" + no);
             Assert.Contains(name, page);
             Assert.Contains("Total 550 ", page);
-            string token = Token(s, no);
+            string token = s.Token(no);
             s.Post("/Home/StarRating", "Rating", 4, "ProductFk", p, "OrderNo", no, "__RequestVerificationToken", token);
             s.Post("/Home/Review", "OrderId", no, "ProductId", p, "Feedback", "Sweet", "__RequestVerificationToken", token);
             s.TryGet("/Home/StarRating?Rating=1&ProductFk=" + p + "&OrderNo=" + no);
@@ -347,7 +340,7 @@ namespace CyveDex.Tests
         {
             var s = Site.Customer();
             int p = Db.Product(Db.Unique("Signed out")), no = s.Order(p, 1);
-            string token = Token(s, no);
+            string token = s.Token(no);
             s.Get("/Home/UserLogout");
             foreach (var action in new[] { "StarRating", "Review", "GetReview", "ProductReturn", "SaveBulkOrder", "All_BulkRecord", "DeleteBulk", "ApplyPromoCode" })
                 Assert.Contains("Login First", s.Post("/Home/" + action, "__RequestVerificationToken", token, "Rating", 1, "ProductFk", p, "OrderNo", no, "ProductId", p, "OrderId", no, "prodFk", p, "orderQntt", 1));

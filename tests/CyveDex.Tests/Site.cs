@@ -122,6 +122,12 @@ namespace CyveDex.Tests
             return Convert.ToInt32(Db.Scalar("SELECT MAX(OrderNo) FROM Tbl_Order WHERE UserFk = @p0", Uid));
         }
 
+        /// <summary>The anti-forgery field of the signed-in customer's page of the order, which its rating, review and return forms post.</summary>
+        public string Token(int orderNo)
+        {
+            return Regex.Match(Get("/Home/Orders?OrderNo=" + orderNo), "__RequestVerificationToken\" type=\"hidden\" value=\"([^\"]+)").Groups[1].Value;
+        }
+
         /// <summary>The signed-in customer places a bulk order of the products (product, quantity, …); returns its BulkPk.</summary>
         public int BulkOrder(params int[] lines)
         {
