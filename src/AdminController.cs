@@ -78,11 +78,11 @@ namespace CyveDex.Controllers
                     var returnProductMaster = db.Tbl_RetunProduct.Where(x => x.IsAvtive == false && (x.ReturnStatus == "Change" || x.ReturnStatus == "Return")).ToList().OrderByDescending(x => x.ReturnOrderPk);
                     ViewBag.ReturnProductList = returnProductMaster.Count();
 
-                    int pbdel = bulkinvmastersList.Where(x => x.IsActive == true && x.Status == "Pending").Count();
-                    int pd = bulkinvmastersList.Where(x => x.IsActive == true && x.Status == "Delivered").Count();
+                    int pendingBulk = bulkinvmastersList.Where(x => x.IsActive == true && x.Status == "Pending").Count();
+                    int deliveredBulk = bulkinvmastersList.Where(x => x.IsActive == true && x.Status == "Delivered").Count();
 
-                    ViewBag.pbdel = pd;
-                    ViewBag.pb = pbdel;
+                    ViewBag.pbdel = deliveredBulk;
+                    ViewBag.pb = pendingBulk;
 
                     return View();
                 }
