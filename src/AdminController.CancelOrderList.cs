@@ -11,23 +11,23 @@ namespace CyveDex.Controllers
     {
         public ActionResult CancelOrderList(string orderStatus, int? Year, int? Month)
         {
-            var games = db.View_OrderList.OrderByDescending(x => x.OrderPk).ToList();
+            var orders = db.View_OrderList.OrderByDescending(x => x.OrderPk).ToList();
             if (Session["UserName"] != null)
             {
-                var CO = games.GroupBy(x => x.OrderNo).Select(x => x.OrderByDescending(y => y.OrderPk).FirstOrDefault()).ToList();
+                var CO = orders.GroupBy(x => x.OrderNo).Select(x => x.OrderByDescending(y => y.OrderPk).FirstOrDefault()).ToList();
                 // Only three cases set CancelOrderList: both values positive, both zero, or both
                 // missing. Any other mix, such as Year 2023 with Month 0, leaves it unset.
                 if (Year > 0 && Month > 0)
                 {
                     // Grouping by OrderNo and keeping the highest OrderPk leaves one row per
                     // order, its latest record, after filtering by status and month.
-                    var V = games.Where(x => x.OrderStatus == orderStatus && x.OrderDate.Value.Year == Year && x.OrderDate.Value.Month == Month).GroupBy(x => x.OrderNo).Select(x => x.OrderByDescending(y => y.OrderPk).FirstOrDefault()).ToList();
+                    var V = orders.Where(x => x.OrderStatus == orderStatus && x.OrderDate.Value.Year == Year && x.OrderDate.Value.Month == Month).GroupBy(x => x.OrderNo).Select(x => x.OrderByDescending(y => y.OrderPk).FirstOrDefault()).ToList();
                     ViewBag.CancelOrderList = V;
                 }
 
                 if (Year == 0 && Month == 0)
                 {
-                    var C = games.Where(x => x.OrderStatus == orderStatus).GroupBy(x => x.OrderNo).Select(x => x.OrderByDescending(y => y.OrderPk).FirstOrDefault()).ToList();
+                    var C = orders.Where(x => x.OrderStatus == orderStatus).GroupBy(x => x.OrderNo).Select(x => x.OrderByDescending(y => y.OrderPk).FirstOrDefault()).ToList();
                     ViewBag.CancelOrderList = C;
                 }
 
@@ -35,7 +35,7 @@ namespace CyveDex.Controllers
                 // with no date at all.
                 if (Year == null && Month == null)
                 {
-                    var N = games.Where(x => x.OrderStatus == orderStatus).GroupBy(x => x.OrderNo).Select(x => x.OrderByDescending(y => y.OrderPk).FirstOrDefault()).ToList();
+                    var N = orders.Where(x => x.OrderStatus == orderStatus).GroupBy(x => x.OrderNo).Select(x => x.OrderByDescending(y => y.OrderPk).FirstOrDefault()).ToList();
                     ViewBag.CancelOrderList = N;
                 }
 

@@ -15,28 +15,28 @@ namespace CyveDex.Controllers
 		{
 			// Both lists are loaded in full before the sign-in check, and all later filtering is
 			// done in memory.
-			var db1 = db.View_OrderList.OrderByDescending(x => x.OrderPk).ToList();
-			var bsr = db.VWBulkInvoiceMasters.Where(x => x.IsActive == true && x.Status == "Complete" && x.Status != "").OrderByDescending(x => x.cDate).ToList();
+			var orders = db.View_OrderList.OrderByDescending(x => x.OrderPk).ToList();
+			var bulkInvoices = db.VWBulkInvoiceMasters.Where(x => x.IsActive == true && x.Status == "Complete" && x.Status != "").OrderByDescending(x => x.cDate).ToList();
 			if (Session["UserName"] != null)
 			{
 				if (Year > 0 && Month > 0)
 				{
 					// Keeps one row per order number, the one with the highest OrderPk. Year and
 					// month are compared in memory, so a row with a null OrderDate throws here.
-					ViewBag.CompleteOrderList = db1.Where(x => x.OrderStatus == orderStatus && x.OrderDate.Value.Year ==Year&& x.OrderDate.Value.Month == Month).GroupBy(x => x.OrderNo).Select(x => x.OrderByDescending(y => y.OrderPk).FirstOrDefault()).ToList();
-					ViewBag.bulk = bsr.Where(x=>(x.cDate.Value.Year == Year)&&(x.cDate.Value.Month==Month)).ToList();
+					ViewBag.CompleteOrderList = orders.Where(x => x.OrderStatus == orderStatus && x.OrderDate.Value.Year ==Year&& x.OrderDate.Value.Month == Month).GroupBy(x => x.OrderNo).Select(x => x.OrderByDescending(y => y.OrderPk).FirstOrDefault()).ToList();
+					ViewBag.bulk = bulkInvoices.Where(x=>(x.cDate.Value.Year == Year)&&(x.cDate.Value.Month==Month)).ToList();
 				}
 				// A year or month passed on its own matches none of the three branches, so both
 				// lists stay unset.
 				if(Year==0 && Month == 0)
 				{
-					ViewBag.CompleteOrderList = db1.Where(x => x.OrderStatus == orderStatus).GroupBy(x => x.OrderNo).Select(x => x.OrderByDescending(y => y.OrderPk).FirstOrDefault()).ToList();
-					ViewBag.bulk = bsr;
+					ViewBag.CompleteOrderList = orders.Where(x => x.OrderStatus == orderStatus).GroupBy(x => x.OrderNo).Select(x => x.OrderByDescending(y => y.OrderPk).FirstOrDefault()).ToList();
+					ViewBag.bulk = bulkInvoices;
 				}
 				if (Year == null && Month == null)
 				{
-					ViewBag.CompleteOrderList = db1.Where(x => x.OrderStatus == orderStatus).GroupBy(x => x.OrderNo).Select(x => x.OrderByDescending(y => y.OrderPk).FirstOrDefault()).ToList();
-					ViewBag.bulk = bsr;
+					ViewBag.CompleteOrderList = orders.Where(x => x.OrderStatus == orderStatus).GroupBy(x => x.OrderNo).Select(x => x.OrderByDescending(y => y.OrderPk).FirstOrDefault()).ToList();
+					ViewBag.bulk = bulkInvoices;
 				}
 				return View();
 			}

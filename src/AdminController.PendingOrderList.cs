@@ -15,10 +15,10 @@ namespace CyveDex.Controllers
         /// </summary>
         public ActionResult PendingOrderList(string orderStatus, int? Year, int? Month)
         {
-            var view = db.Tbl_DeliveryManMaster.Where(x => x.IsActive == true).ToList();
-            ViewBag.del = view;
+            var deliveryMen = db.Tbl_DeliveryManMaster.Where(x => x.IsActive == true).ToList();
+            ViewBag.del = deliveryMen;
 
-            var get = db.View_OrderList.OrderByDescending(x => x.OrderPk).ToList();
+            var orders = db.View_OrderList.OrderByDescending(x => x.OrderPk).ToList();
 
             var bulk = db.VWBulkInvoiceMasters
             .Where(x => (x.Status == "Pending" && x.IsActive == true) || (x.Status == "Distributor" &&  x.IsOrderByDistributor != true && x.Status != "")) 
@@ -26,7 +26,7 @@ namespace CyveDex.Controllers
 
             if (Session["UserName"] != null)
             {
-                var query = get.GroupBy(x => x.OrderNo)
+                var query = orders.GroupBy(x => x.OrderNo)
                     .Select(x => x.OrderByDescending(y => y.OrderPk).FirstOrDefault()).ToList();
 
                 if (Year > 0 && Month > 0)
@@ -34,7 +34,7 @@ namespace CyveDex.Controllers
                     // Lifted comparisons on int? are false when null, so this branch runs only
                     // when both Year and Month are given and positive. OrderDate.Value throws for
                     // an order with no date.
-                    var filterOrderdatewise = get.Where(x => x.OrderStatus == orderStatus && x.OrderDate.Value.Year == Year && x.OrderDate.Value.Month == Month)
+                    var filterOrderdatewise = orders.Where(x => x.OrderStatus == orderStatus && x.OrderDate.Value.Year == Year && x.OrderDate.Value.Month == Month)
                     .GroupBy(x => x.OrderNo)
                     .Select(x => x.OrderByDescending(y => y.OrderPk).FirstOrDefault()).ToList();
 
@@ -51,7 +51,7 @@ namespace CyveDex.Controllers
                 // A zero year and month count as "no date filter", the same as omitting both.
                 if (Year == 0 && Month == 0)
                 {
-                    var filterOrderStatus = get.Where(x => x.OrderStatus == orderStatus)
+                    var filterOrderStatus = orders.Where(x => x.OrderStatus == orderStatus)
                    .GroupBy(x => x.OrderNo)
                    .Select(x => x.OrderByDescending(y => y.OrderPk).FirstOrDefault()).ToList();
 
@@ -61,7 +61,7 @@ namespace CyveDex.Controllers
                 }
                 if (!Year.HasValue  && !Month.HasValue)
                 {
-                    var filterOrderStatus = get.Where(x => x.OrderStatus == orderStatus)
+                    var filterOrderStatus = orders.Where(x => x.OrderStatus == orderStatus)
                    .GroupBy(x => x.OrderNo)
                    .Select(x => x.OrderByDescending(y => y.OrderPk).FirstOrDefault()).ToList();
 
