@@ -12,33 +12,31 @@ namespace CyveDex.Controllers
         {
          
             ViewBag.del = db.Tbl_DeliveryManMaster.Where(x => x.IsActive == true).ToList();
-            var Form = db.View_OrderList.OrderByDescending(x => x.OrderPk).ToList();
-            var ed = db.VWBulkInvoiceMasters.Where(x => x.IsActive == true && x.Status == "Delivered" && x.Status != "" && x.IsOrderByDistributor != true).OrderByDescending(x => x.cDate).ToList();
+            var orders = db.View_OrderList.OrderByDescending(x => x.OrderPk).ToList();
+            var bulkInvoices = db.VWBulkInvoiceMasters.Where(x => x.IsActive == true && x.Status == "Delivered" && x.Status != "" && x.IsOrderByDistributor != true).OrderByDescending(x => x.cDate).ToList();
             if (Session["UserName"] != null)
             {
                 if (Year > 0 && Month > 0)
                 {
-                    var h = Form.Where(x => x.OrderStatus == orderStatus
+                    var h = orders.Where(x => x.OrderStatus == orderStatus
              && x.OrderDate.Value.Year == Year && x.OrderDate.Value.Month == Month).GroupBy(x => x.OrderNo).Select(x => x.OrderByDescending(y => y.OrderPk).FirstOrDefault()).ToList();
                     ViewBag.PendingOrderList = h;
-                    var r = ed.Where(x => x.cDate.Value.Year == Year && x.cDate.Value.Month == Month).ToList();
+                    var r = bulkInvoices.Where(x => x.cDate.Value.Year == Year && x.cDate.Value.Month == Month).ToList();
                     ViewBag.bulk = r;
                 }
                 if (Year == 0 && Month == 0)
                 {
-                    var h = Form.Where(x => x.OrderStatus == orderStatus
+                    var h = orders.Where(x => x.OrderStatus == orderStatus
                           ).GroupBy(x => x.OrderNo).Select(x => x.OrderByDescending(y => y.OrderPk).FirstOrDefault()).ToList();
                     ViewBag.PendingOrderList = h;
-                    var r = ed;
-                    ViewBag.bulk = r;
+                    ViewBag.bulk = bulkInvoices;
                 }
                 if (Year == null && Month == null)
                 {
-                    var h = Form.Where(x => x.OrderStatus == orderStatus
+                    var h = orders.Where(x => x.OrderStatus == orderStatus
                           ).GroupBy(x => x.OrderNo).Select(x => x.OrderByDescending(y => y.OrderPk).FirstOrDefault()).ToList();
                     ViewBag.PendingOrderList = h;
-                    var r = ed;
-                    ViewBag.bulk = r;
+                    ViewBag.bulk = bulkInvoices;
                 }
 
                 
