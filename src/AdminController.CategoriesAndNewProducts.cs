@@ -199,15 +199,15 @@ namespace CyveDex.Controllers
             string Pimg2 = "";
             string Pimg3 = "";
             string Pimg4 = "";
-            int UserPk = Convert.ToInt32(Session["AdminId"]);
+            int adminId = Convert.ToInt32(Session["AdminId"]);
 
             if (product.ProductName != null)
             {
                 if (ProductImage != null && ProductImage.ContentLength > 0 && Upload.IsPicture(ProductImage))
                 {
-                    string extension = Upload.Name(ProductImage);
-                    string path = Path.Combine(Server.MapPath("/ProductImages/"), extension);
-                    filePath = "/ProductImages/" + extension.ToString();
+                    string fileName = Upload.Name(ProductImage);
+                    string path = Path.Combine(Server.MapPath("/ProductImages/"), fileName);
+                    filePath = "/ProductImages/" + fileName;
                     ProductImage.SaveAs(path);
                 }
                 pd.ProductName = product.ProductName;
@@ -216,7 +216,7 @@ namespace CyveDex.Controllers
                 pd.Quantity = product.Quantity;
                 pd.Discount = product.Discount;
                 pd.Description = product.Description;
-                pd.ProductImage = filePath.ToString();
+                pd.ProductImage = filePath;
                 pd.CreatedDate = Convert.ToDateTime(System.DateTime.Now, cult);
                 pd.IsActive = true;
                 db.Tbl_Product.Add(pd);
@@ -228,7 +228,7 @@ namespace CyveDex.Controllers
                 mst.availQntt = pd.Quantity;
                 mst.minQntt = 10;
                 mst.orderBy = "Admin";
-                mst.orderMasterFk = UserPk;
+                mst.orderMasterFk = adminId;
                 mst.IsActive = true;
                 mst.cdate = Convert.ToDateTime(System.DateTime.Now, cult);
                 db.Tbl_AvailableProdQntt.Add(mst);
@@ -238,41 +238,41 @@ namespace CyveDex.Controllers
                 Tbl_ProductMultipleImages pm = new Tbl_ProductMultipleImages();
                 if (ProductImage1 != null && ProductImage1.ContentLength > 0 && Upload.IsPicture(ProductImage1))
                 {
-                    string extension = Upload.Name(ProductImage1);
-                    string path = Path.Combine(Server.MapPath("/ProductImages/"), extension);
-                    Pimg1 = "/ProductImages/" + extension.ToString();
+                    string fileName = Upload.Name(ProductImage1);
+                    string path = Path.Combine(Server.MapPath("/ProductImages/"), fileName);
+                    Pimg1 = "/ProductImages/" + fileName;
                     ProductImage1.SaveAs(path);
                 }
                 if (ProductImage2 != null && ProductImage2.ContentLength > 0 && Upload.IsPicture(ProductImage2))
                 {
-                    string extension = Upload.Name(ProductImage2);
-                    string path = Path.Combine(Server.MapPath("/ProductImages/"), extension);
-                    Pimg2 = "/ProductImages/" + extension.ToString();
+                    string fileName = Upload.Name(ProductImage2);
+                    string path = Path.Combine(Server.MapPath("/ProductImages/"), fileName);
+                    Pimg2 = "/ProductImages/" + fileName;
                     ProductImage2.SaveAs(path);
                 }
                 if (ProductImage3 != null && ProductImage3.ContentLength > 0 && Upload.IsPicture(ProductImage3))
                 {
-                    string extension = Upload.Name(ProductImage3);
-                    string path = Path.Combine(Server.MapPath("/ProductImages/"), extension);
-                    Pimg3 = "/ProductImages/" + extension.ToString();
+                    string fileName = Upload.Name(ProductImage3);
+                    string path = Path.Combine(Server.MapPath("/ProductImages/"), fileName);
+                    Pimg3 = "/ProductImages/" + fileName;
                     ProductImage3.SaveAs(path);
                 }
                 if (ProductImage4 != null && ProductImage4.ContentLength > 0 && Upload.IsPicture(ProductImage4))
                 {
-                    string extension = Upload.Name(ProductImage4);
-                    string path = Path.Combine(Server.MapPath("/ProductImages/"), extension);
-                    Pimg4 = "/ProductImages/" + extension.ToString();
+                    string fileName = Upload.Name(ProductImage4);
+                    string path = Path.Combine(Server.MapPath("/ProductImages/"), fileName);
+                    Pimg4 = "/ProductImages/" + fileName;
                     ProductImage4.SaveAs(path);
                 }
                 pm.ProductFk = pd.ProductPk;
                 if (Pimg1 != "")
-                    pm.Image1 = Pimg1.ToString();
+                    pm.Image1 = Pimg1;
                 if (Pimg2 != "")
-                    pm.Image2 = Pimg2.ToString();
+                    pm.Image2 = Pimg2;
                 if (Pimg3 != "")
-                    pm.Image3 = Pimg3.ToString();
+                    pm.Image3 = Pimg3;
                 if (Pimg4 != "")
-                    pm.Image4 = Pimg4.ToString();
+                    pm.Image4 = Pimg4;
                 pm.CreatedDate = Convert.ToDateTime(System.DateTime.Now, cult);
                 pm.IsActive = true;
                 db.Tbl_ProductMultipleImages.Add(pm);
