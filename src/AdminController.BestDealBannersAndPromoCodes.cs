@@ -70,7 +70,7 @@ namespace CyveDex.Controllers
                     BannerImage.SaveAs(path);
                 }
                 ban.Title = banner.Title;
-                ban.BannerImage = strImagePath.ToString();
+                ban.BannerImage = strImagePath;
                 ban.CreatedDate = Convert.ToDateTime(DateTime.Now, cult);
                 ban.IsActive = true;
                 if (ActiveBanner != null)
@@ -173,7 +173,7 @@ namespace CyveDex.Controllers
                 }
                 banner1.Title = banner.Title;
                 if (strImagePath != "")
-                    banner1.BannerImage = strImagePath.ToString();
+                    banner1.BannerImage = strImagePath;
 
 
                 if (ActiveBanner != null)

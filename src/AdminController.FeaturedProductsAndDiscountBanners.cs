@@ -146,7 +146,6 @@ namespace CyveDex.Controllers
                 return RedirectToAction("AdminLogin", "Home");
             }
             Tbl_DiscountBanner insert = new Tbl_DiscountBanner();
-            string ImgPth = "";
             if (BannerImage != null && Upload.IsPicture(BannerImage))
             {
                 if (BannerImage != null && BannerImage.ContentLength > 0)
@@ -156,7 +155,7 @@ namespace CyveDex.Controllers
                     string path = System.IO.Path.Combine(Server.MapPath("/DiscountBanner/"), fileName);
                     string ImgPath = "/DiscountBanner/" + fileName;
                     BannerImage.SaveAs(path);
-                    insert.BannerImage = ImgPath.ToString();
+                    insert.BannerImage = ImgPath;
                 }
                 insert.Title= banner.Title;
                 insert.Discount= banner.Discount;
@@ -228,7 +227,7 @@ namespace CyveDex.Controllers
                 data.Discount = banner.Discount;
                 data.Description = banner.Description;
                 if (ImgPth != "")
-                    data.BannerImage = ImgPth.ToString();
+                    data.BannerImage = ImgPth;
                 if (BannerActive != null)
                     data.BannerActive = true;
                 else

@@ -119,7 +119,7 @@ namespace CyveDex.Controllers
 
                 if (strImagePath != "")
                 {
-                    data.ProductImage = strImagePath.ToString();
+                    data.ProductImage = strImagePath;
                 }
 
                 if (IsHotProduct != null)
@@ -179,13 +179,13 @@ namespace CyveDex.Controllers
                     }
 
                     if (image1 != "")
-                        multiImage.Image1 = image1.ToString();
+                        multiImage.Image1 = image1;
                     if (image2 != "")
-                        multiImage.Image2 = image2.ToString();
+                        multiImage.Image2 = image2;
                     if (image3 != "")
-                        multiImage.Image3 = image3.ToString();
+                        multiImage.Image3 = image3;
                     if (image4 != "")
-                        multiImage.Image4 = image4.ToString();
+                        multiImage.Image4 = image4;
 
                     db.SaveChanges();
                 }
@@ -248,7 +248,7 @@ namespace CyveDex.Controllers
                 }
                 table.Title = banner.Title;
                 table.Description = banner.Description;
-                table.BannerImage = strBannerImage.ToString();
+                table.BannerImage = strBannerImage;
                 table.CreatedDate = Convert.ToDateTime(DateTime.Now, cult);
                 table.IsActive = true;
                 if (BannerActive != null)
@@ -360,7 +360,7 @@ namespace CyveDex.Controllers
                 table.Title = banner.Title;
                 table.Description = banner.Description;
                 if (strBannerImage != "")
-                    table.BannerImage = strBannerImage.ToString();
+                    table.BannerImage = strBannerImage;
 
                 if (BannerActive != null)
                     table.BannerActive = true;
