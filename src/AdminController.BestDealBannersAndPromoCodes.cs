@@ -19,11 +19,11 @@ namespace CyveDex.Controllers
             }
             int Id = Convert.ToInt32(AdminId);
             int SignedInId = Convert.ToInt32(Session["AdminId"]);
-            Tbl_AdminLogin bl = db.Tbl_AdminLogin.Where(x => x.IsActive == true && x.AdminIdPk == Id && x.AdminIdPk == SignedInId).SingleOrDefault();
-            if (bl != null)
+            Tbl_AdminLogin admin = db.Tbl_AdminLogin.Where(x => x.IsActive == true && x.AdminIdPk == Id && x.AdminIdPk == SignedInId).SingleOrDefault();
+            if (admin != null)
             {
-                bl.Password = Password2;
-                bl.Email = Email;
+                admin.Password = Password2;
+                admin.Email = Email;
                 db.SaveChanges();
                 Session.Abandon();
                 return Content("<script>alert('Your Password Changed');window.location.href='/Home/AdminLogin'</script>");
@@ -53,10 +53,10 @@ namespace CyveDex.Controllers
                 return RedirectToAction("AdminLogin", "Home");
             }
             Tbl_BestDealBanner ban = new Tbl_BestDealBanner();
-            Tbl_BestDealBanner fl=db.Tbl_BestDealBanner.Where(x=>x.IsActive==true && x.ActiveBanner==true).SingleOrDefault();
-            if (fl != null && ActiveBanner != null && BannerImage != null && Upload.IsPicture(BannerImage))
+            Tbl_BestDealBanner currentActiveBanner=db.Tbl_BestDealBanner.Where(x=>x.IsActive==true && x.ActiveBanner==true).SingleOrDefault();
+            if (currentActiveBanner != null && ActiveBanner != null && BannerImage != null && Upload.IsPicture(BannerImage))
             {
-                fl.ActiveBanner = false;
+                currentActiveBanner.ActiveBanner = false;
                 db.SaveChanges();
             }
             string strImagePath = "";
@@ -154,10 +154,10 @@ namespace CyveDex.Controllers
                 return RedirectToAction("AdminLogin", "Home");
             }
             int BannerId = Convert.ToInt32(BDBPk);
-            Tbl_BestDealBanner ban = db.Tbl_BestDealBanner.Where(x => x.IsActive == true && x.ActiveBanner == true).SingleOrDefault();
-            if (ban != null && ActiveBanner != null && db.Tbl_BestDealBanner.Any(x => x.IsActive == true && x.BDBPk == BannerId))
+            Tbl_BestDealBanner currentActiveBanner = db.Tbl_BestDealBanner.Where(x => x.IsActive == true && x.ActiveBanner == true).SingleOrDefault();
+            if (currentActiveBanner != null && ActiveBanner != null && db.Tbl_BestDealBanner.Any(x => x.IsActive == true && x.BDBPk == BannerId))
             {
-                ban.ActiveBanner = false;
+                currentActiveBanner.ActiveBanner = false;
                 db.SaveChanges();
             }
             Tbl_BestDealBanner banner1 = db.Tbl_BestDealBanner.Where(x => x.IsActive == true && x.BDBPk == BannerId).SingleOrDefault();
