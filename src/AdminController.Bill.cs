@@ -29,15 +29,15 @@ namespace CyveDex.Controllers
                 return RedirectToAction("AdminLogin", "Home");
             }
             var data = db.View_OrderList.Where(x => x.OrderNo == ViewOrderNo).ToList();
-            var DataB = db.VWBulkInvoiceMasters.Where(x => x.IsActive == true && x.BulkPk == bulk).ToList();
+            var bulkInvoices = db.VWBulkInvoiceMasters.Where(x => x.IsActive == true && x.BulkPk == bulk).ToList();
       
             if (bulk == null)
                 {
-                View_OrderList Datam = data.Where(x => x.OrderNo == ViewOrderNo).FirstOrDefault();
-                // Datam is null when no row matches ViewOrderNo, so this line throws for an
+                View_OrderList order = data.Where(x => x.OrderNo == ViewOrderNo).FirstOrDefault();
+                // The order is null when no row matches ViewOrderNo, so this line throws for an
                 // unknown order.
-                int UserId = int.Parse(Datam.UserFk.ToString());
-                ViewBag.sdata = Datam;
+                int UserId = int.Parse(order.UserFk.ToString());
+                ViewBag.sdata = order;
                 List<View_OrderList> Datad = data.Where(x => x.OrderNo == ViewOrderNo).ToList();
                 ViewBag.OrderListByOrderNo = Datad;
                 // SingleOrDefault throws if the user has more than one active default address, and
@@ -69,8 +69,8 @@ namespace CyveDex.Controllers
                 };
                 // Because + binds tighter than ??, the ?? "" applies to the whole concatenated
                 // string, which is never null. A null tax or Amount is written as an empty value.
-                string COntent = (" Sample Traders\n GSTIN : 00AAAAA0000A0Z0\n Invoice :") + Datam.Invoice + ("\n Total tax: ") + tax + ("\n Total Amount: ") + (Amount + tax) ?? "";
-                PixelData pixelData = qrwrt.Write(COntent);
+                string qrContent = (" Sample Traders\n GSTIN : 00AAAAA0000A0Z0\n Invoice :") + order.Invoice + ("\n Total tax: ") + tax + ("\n Total Amount: ") + (Amount + tax) ?? "";
+                PixelData pixelData = qrwrt.Write(qrContent);
                 using (Bitmap bitmap = new Bitmap(pixelData.Width, pixelData.Height, PixelFormat.Format32bppRgb))
                 {
                     using (MemoryStream stream = new MemoryStream())
@@ -100,17 +100,17 @@ namespace CyveDex.Controllers
             }
             else
             {
-                VWBulkInvoiceMaster DatabBbulk2 = DataB.Where(ex => ex.IsActive == true && ex.BulkPk == bulk).FirstOrDefault();
-                // DatabBbulk2 is null for an unknown bulk id, and this line then throws.
-                List<VWBulkProdMaster> DatabBbulk = db.VWBulkProdMasters.Where(x => x.isaCative == true && x.bulkFk == DatabBbulk2.BulkPk).ToList();       
-                ViewBag.OrderListByOrderNo2 = DatabBbulk;
-                ViewBag.sdata2 = DatabBbulk2;
+                VWBulkInvoiceMaster bulkInvoice = bulkInvoices.Where(ex => ex.IsActive == true && ex.BulkPk == bulk).FirstOrDefault();
+                // The bulk invoice is null for an unknown bulk id, and this line then throws.
+                List<VWBulkProdMaster> bulkProducts = db.VWBulkProdMasters.Where(x => x.isaCative == true && x.bulkFk == bulkInvoice.BulkPk).ToList();       
+                ViewBag.OrderListByOrderNo2 = bulkProducts;
+                ViewBag.sdata2 = bulkInvoice;
                 
                 // Bulk invoices may have no user. In that case the address and account details are
                 // not set in the ViewBag.
-                if (DatabBbulk2.UserPk != null)
+                if (bulkInvoice.UserPk != null)
                 {
-                    int UserId =Convert.ToInt32(DatabBbulk2.UserPk);
+                    int UserId =Convert.ToInt32(bulkInvoice.UserPk);
                     var datas = db.Tbl_Address.Where(x => x.IsDefault == true && x.IsActive == true && x.UserFk == UserId).SingleOrDefault();
                     ViewBag.DeliveryAddress = datas;
                     var Detial = db.Tbl_Registration.Where(x => x.UID == UserId && x.IsActive == true).SingleOrDefault();
@@ -134,8 +134,8 @@ namespace CyveDex.Controllers
                 };
                 // This uses the stored TotalPrice instead of summing the product lines, again with
                 // 18% tax on top.
-                string COntent = (" Sample Traders\n GSTIN : 00AAAAA0000A0Z0\n Invoice :") +DatabBbulk2.Invoice+ ("\n Total tax: ") + DatabBbulk2.TotalPrice * 0.18 + ("\n Total Amount: ") + (DatabBbulk2.TotalPrice + DatabBbulk2.TotalPrice * 0.18) ?? "";
-                PixelData pixelData = qrwrt.Write(COntent);
+                string qrContent = (" Sample Traders\n GSTIN : 00AAAAA0000A0Z0\n Invoice :") +bulkInvoice.Invoice+ ("\n Total tax: ") + bulkInvoice.TotalPrice * 0.18 + ("\n Total Amount: ") + (bulkInvoice.TotalPrice + bulkInvoice.TotalPrice * 0.18) ?? "";
+                PixelData pixelData = qrwrt.Write(qrContent);
                 using (Bitmap bitmap = new Bitmap(pixelData.Width, pixelData.Height, PixelFormat.Format32bppRgb))
                 {
                     using (MemoryStream stream = new MemoryStream())
