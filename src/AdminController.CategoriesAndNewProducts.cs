@@ -22,8 +22,8 @@ namespace CyveDex.Controllers
                 var data = db.Tbl_Product.Where(x => x.IsActive == true).ToList();
                 ViewBag.prd = data;
                 ViewBag.user = UserId;
-                var data2 = db.Tbl_Registration.Where(x => x.IsActive == true && x.UID == UserId).FirstOrDefault();
-                ViewBag.data = data2;
+                var customer = db.Tbl_Registration.Where(x => x.IsActive == true && x.UID == UserId).FirstOrDefault();
+                ViewBag.data = customer;
                 var inst = db.PaymentMasters.Where(x => x.cust_FK == UserId).ToList();
                 ViewBag.inst = inst;
 
@@ -88,13 +88,13 @@ namespace CyveDex.Controllers
                 }
                 if (Year == 0 && Month == 0)
                 {
-                    var data2 = db.Tbl_ProductCategory.Where(x => x.IsActive == true).ToList();
-                    ViewBag.data = data2;
+                    var data = db.Tbl_ProductCategory.Where(x => x.IsActive == true).ToList();
+                    ViewBag.data = data;
                 }
                 if (Year == null && Month == null)
                 {
-                    var data3 = db.Tbl_ProductCategory.Where(x => x.IsActive == true && x.CreatedDate.Value.Year == DateTime.Now.Year && x.CreatedDate.Value.Month == DateTime.Now.Month).ToList();
-                    ViewBag.data = data3;
+                    var data = db.Tbl_ProductCategory.Where(x => x.IsActive == true && x.CreatedDate.Value.Year == DateTime.Now.Year && x.CreatedDate.Value.Month == DateTime.Now.Month).ToList();
+                    ViewBag.data = data;
                 }
 
                 return View();
