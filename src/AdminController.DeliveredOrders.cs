@@ -77,11 +77,11 @@ namespace CyveDex.Controllers
             var data = db.Tbl_Order.Where(x => x.OrderStatus == "Delivered" && x.OrderNo == CompleteOrderNo).ToList();
             if (data != null && data.Count > 0)
             {
-                foreach (var data1 in data)
+                foreach (var order in data)
                 {
-                    if (data1.PaymentMethod == "Cash")
+                    if (order.PaymentMethod == "Cash")
                     {
-                        data1.OrderStatus = "Complete";
+                        order.OrderStatus = "Complete";
                         db.SaveChanges();
                     }
                     

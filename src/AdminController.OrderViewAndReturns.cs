@@ -30,8 +30,8 @@ namespace CyveDex.Controllers
 
                 // Header details come from the first matching row, which is the highest OrderPk,
                 // or null when the order number has no rows.
-                var aa = OrderList.Where(x => x.OrderNo == ViewOrderNo).FirstOrDefault();
-                ViewBag.Details = aa;
+                var details = OrderList.Where(x => x.OrderNo == ViewOrderNo).FirstOrDefault();
+                ViewBag.Details = details;
 
                 return View();
             }
@@ -110,20 +110,20 @@ namespace CyveDex.Controllers
             }
             var OrderList = db.Tbl_Order.Where(x => x.OrderNo == OrderNo).ToList();
             // The picked-up return or exchange line of this order, product, user and row.
-            var cc = OrderList.Where(x => (x.OrderStatus == "Change" || x.OrderStatus == "Return") && x.OrderNo == OrderNo && x.ProductFk == ProductPk && x.UserFk == UserId && x.ReturnStatus == "Delivered" && x.OrderPk==OrderPk).SingleOrDefault();
-            var re = db.Tbl_RetunProduct.Where(x => x.IsAvtive == false && x.OrderFk == OrderNo && x.ProductFk == ProductPk && x.UserFk == UserId).SingleOrDefault();
-            if (cc != null && re!=null)
+            var orderLine = OrderList.Where(x => (x.OrderStatus == "Change" || x.OrderStatus == "Return") && x.OrderNo == OrderNo && x.ProductFk == ProductPk && x.UserFk == UserId && x.ReturnStatus == "Delivered" && x.OrderPk==OrderPk).SingleOrDefault();
+            var returnRecord = db.Tbl_RetunProduct.Where(x => x.IsAvtive == false && x.OrderFk == OrderNo && x.ProductFk == ProductPk && x.UserFk == UserId).SingleOrDefault();
+            if (orderLine != null && returnRecord!=null)
             {
-                cc.OrderStatus = "Complete";
-                cc.ReturnStatus = "Complete";
-                cc.CompleteOrderDate = Convert.ToDateTime(DateTime.Now, cult);
+                orderLine.OrderStatus = "Complete";
+                orderLine.ReturnStatus = "Complete";
+                orderLine.CompleteOrderDate = Convert.ToDateTime(DateTime.Now, cult);
                 // "hh" is the hour of the elapsed time of day, 0 to 23.
-                cc.TomorrowCompleteDateHours = Convert.ToInt32(System.DateTime.Now.TimeOfDay.ToString("hh"));
+                orderLine.TomorrowCompleteDateHours = Convert.ToInt32(System.DateTime.Now.TimeOfDay.ToString("hh"));
                 // The order row is saved before the return row is closed, so a failure between the
                 // two saves leaves the order complete and the return still open.
                 db.SaveChanges();
 
-                re.IsAvtive = true;
+                returnRecord.IsAvtive = true;
                 db.SaveChanges();
                 return Content("<script>alert('Order Completed');window.location.href='/Admin/ReturnProductOrderList'</script>");
             }
