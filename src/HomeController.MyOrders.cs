@@ -85,9 +85,9 @@ namespace CyveDex.Controllers
                 return Json(new { Success = "PLease Login First !!!" }, JsonRequestBehavior.AllowGet);
             }
             int UserId = int.Parse(Session["UID"].ToString());
-            int ProductId = int.Parse(ProductFk.ToString());
-            int OrderId = int.Parse(OrderNo.ToString());
-            int Ration = int.Parse(Rating.ToString());
+            int ProductId = int.Parse(ProductFk);
+            int OrderId = int.Parse(OrderNo);
+            int Ration = int.Parse(Rating);
             var rating = db.Tbl_Order.Where(x => x.UserFk == UserId && x.ProductFk == ProductId && x.OrderNo == OrderId).FirstOrDefault();
             if (rating != null)
             {
@@ -114,8 +114,8 @@ namespace CyveDex.Controllers
                 return Json(new { Success = "PLease Login First !!!" }, JsonRequestBehavior.AllowGet);
             }
             int UserId = int.Parse(Session["UID"].ToString());
-            int OrderNo = int.Parse(OrderId.ToString());
-            int ProId = int.Parse(ProductId.ToString());
+            int OrderNo = int.Parse(OrderId);
+            int ProId = int.Parse(ProductId);
             var update = db.Tbl_Order.Where(x => x.UserFk == UserId && x.ProductFk == ProId && x.OrderNo == OrderNo).FirstOrDefault();
             if (update != null)
             {
@@ -140,8 +140,8 @@ namespace CyveDex.Controllers
                 return Json(new { Success = "PLease Login First !!!" }, JsonRequestBehavior.AllowGet);
             }
             int UserId = int.Parse(Session["UID"].ToString());
-            int OrderNo = int.Parse(OrderId.ToString());
-            int ProId = int.Parse(ProductId.ToString());
+            int OrderNo = int.Parse(OrderId);
+            int ProId = int.Parse(ProductId);
             var update = db.Tbl_Order.Where(x => x.UserFk == UserId && x.ProductFk == ProId && x.OrderNo == OrderNo).FirstOrDefault();
             if (update != null)
             {

@@ -37,7 +37,7 @@ namespace CyveDex.Controllers
             if (promo != null && UsePromoCodeList.Any(x => x.IsUsePromo == false && x.PromoFk == promo.PromoPk && x.UserFk == UserId))
             {
                 promoPrice = int.Parse(promo.PromoPrice.ToString());
-                PromoPk = int.Parse(promo.PromoPk.ToString());
+                PromoPk = promo.PromoPk;
             }
 
             int OrderInvoice = db.Tbl_Order.Max(x => x.OrderNo) != null ? Convert.ToInt32(db.Tbl_Order.Max(x => x.OrderNo)) + 1 : 1000;

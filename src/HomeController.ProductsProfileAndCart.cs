@@ -102,7 +102,7 @@ namespace CyveDex.Controllers
                     ut.PinCode = user.PinCode;
                     ut.HouseNo = user.HouseNo;
                     ut.Locality = user.Locality;
-                    if (url!="") ut.Profile = url.ToString();
+                    if (url!="") ut.Profile = url;
                     db.SaveChanges();
                     Tbl_Address ad = new Tbl_Address();
                     ad.UserFk = Id;

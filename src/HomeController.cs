@@ -90,7 +90,7 @@ namespace CyveDex.Controllers
                     string middle = string.IsNullOrEmpty(mName) ? "" : mName.Substring(0, 1);
                     string last = string.IsNullOrEmpty(lName) ? "" : lName.Substring(0, 1);
                     tb.Name = string.Join(" ", new[] { user.Name, mName, lName }.Where(x => !string.IsNullOrEmpty(x)));
-                    tb.uniqId = Convert.ToString(first + middle + last + rnd).ToUpper();
+                    tb.uniqId = (first + middle + last + rnd).ToUpper();
                     tb.PhoneNo =user.PhoneNo;
                     tb.Email = user.Email;
                     tb.Password = user.Password;
