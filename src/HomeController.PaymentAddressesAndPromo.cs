@@ -26,8 +26,8 @@ namespace CyveDex.Controllers
             string CouponName = TempData["Coupon"]?.ToString();
 
             Tbl_Order btc = new Tbl_Order();
-            var supplierList1 = db.View_CartAndWishList.Where(x => x.IsCart == true && x.UserFk == UserId && x.TotalNoOfProduct > 0 && x.Quantity <= x.TotalNoOfProduct).ToList().OrderByDescending(x => x.CartWishPk);
-            List<Tbl_CartAndWishList> list1 = db.Tbl_CartAndWishList.Where(x => x.IsCart == true).ToList();
+            var CartData = db.View_CartAndWishList.Where(x => x.IsCart == true && x.UserFk == UserId && x.TotalNoOfProduct > 0 && x.Quantity <= x.TotalNoOfProduct).ToList().OrderByDescending(x => x.CartWishPk);
+            List<Tbl_CartAndWishList> CartList = db.Tbl_CartAndWishList.Where(x => x.IsCart == true).ToList();
             List<Tbl_Product> ProductLis = db.Tbl_Product.Where(x => x.IsActive == true).ToList();
             List<Tbl_UsePromoCode> UsePromoCodeList = db.Tbl_UsePromoCode.Where(x => x.IsActive == true).ToList();
             Tbl_Address UserAddress = db.Tbl_Address.Where(x => x.IsDefault == true && x.UserFk == UserId).FirstOrDefault();
@@ -47,7 +47,7 @@ namespace CyveDex.Controllers
             }
             if (paymentType == "Cash on Delivery")
             {
-                foreach (var item in supplierList1)
+                foreach (var item in CartData)
                 {
                     var tempPrice = item.Price - (item.Price * item.Discount / 100);
                     var tempPrice1 = Convert.ToDouble(tempPrice * item.Quantity);
@@ -79,7 +79,7 @@ namespace CyveDex.Controllers
                     db.Tbl_Order.Add(btc);
                     db.SaveChanges();
 
-                    var UserRemoveProduct = list1.Where(x => x.IsCart == true && x.UserFk == UserId && x.CartWishPk == item.CartWishPk).FirstOrDefault();
+                    var UserRemoveProduct = CartList.Where(x => x.IsCart == true && x.UserFk == UserId && x.CartWishPk == item.CartWishPk).FirstOrDefault();
 
                     if (UserRemoveProduct != null)
                     {
@@ -143,8 +143,8 @@ namespace CyveDex.Controllers
             if (Session["Email"] != null)
             {
                 int UserId = int.Parse(Session["UID"].ToString());
-                var supplierList = db.Tbl_Address.Where(x => x.IsActive == true && x.UserFk == UserId).ToList().OrderByDescending(x => x.AddPk);
-                ViewBag.Addresses = supplierList;
+                var addresses = db.Tbl_Address.Where(x => x.IsActive == true && x.UserFk == UserId).ToList().OrderByDescending(x => x.AddPk);
+                ViewBag.Addresses = addresses;
                 return View();
             }
             else

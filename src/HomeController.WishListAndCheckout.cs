@@ -26,11 +26,11 @@ namespace CyveDex.Controllers
 
                 // The list is sorted in memory after loading, so both the view and the count below
                 // see the same rows, ordered by descending key.
-                var Countdata = db.View_CartAndWishList.Where(x => x.IsWish == true && x.UserFk == UserId).ToList().OrderByDescending(x => x.CartWishPk);
+                var WishListData = db.View_CartAndWishList.Where(x => x.IsWish == true && x.UserFk == UserId).ToList().OrderByDescending(x => x.CartWishPk);
 
-                ViewBag.WishListData = Countdata;
+                ViewBag.WishListData = WishListData;
 
-                ViewBag.NoOfWishListProduct = Countdata.Count();
+                ViewBag.NoOfWishListProduct = WishListData.Count();
 
                 return View();
             }
@@ -186,13 +186,13 @@ namespace CyveDex.Controllers
 
                 // Only cart rows with stock, and whose quantity does not exceed that stock, are
                 // offered at checkout. Other cart rows stay in the cart but are hidden here.
-                var Countdata = db.View_CartAndWishList.Where(x => x.IsCart == true && x.UserFk == UserId && x.TotalNoOfProduct > 0 && x.Quantity <= x.TotalNoOfProduct).ToList().OrderByDescending(x => x.CartWishPk);
+                var CartData = db.View_CartAndWishList.Where(x => x.IsCart == true && x.UserFk == UserId && x.TotalNoOfProduct > 0 && x.Quantity <= x.TotalNoOfProduct).ToList().OrderByDescending(x => x.CartWishPk);
 
-                ViewBag.CartData = Countdata;
+                ViewBag.CartData = CartData;
 
-                ViewBag.NoOfCardProduct = Countdata.Count();
+                ViewBag.NoOfCardProduct = CartData.Count();
 
-                int Count = Countdata.Count();
+                int Count = CartData.Count();
 
                 // Only active addresses can be chosen, newest first.
                 var getData = db.Tbl_Address.Where(x => x.IsActive == true && x.UserFk == UserId).ToList().OrderByDescending(x => x.AddPk);
@@ -232,11 +232,11 @@ namespace CyveDex.Controllers
                 // The current default is cleared first, so at most one active address is ever
                 // default. If the chosen id then matches nothing, the user is left with no
                 // default.
-                var setDefaultAddressCount = db.Tbl_Address.Where(x => x.IsDefault == true && x.IsActive == true && x.UserFk == UserId).FirstOrDefault();
+                var defaultAddress = db.Tbl_Address.Where(x => x.IsDefault == true && x.IsActive == true && x.UserFk == UserId).FirstOrDefault();
 
-                if (setDefaultAddressCount != null)
+                if (defaultAddress != null)
                 {
-                    setDefaultAddressCount.IsDefault = false;
+                    defaultAddress.IsDefault = false;
                     db.SaveChanges();
                 }
 
