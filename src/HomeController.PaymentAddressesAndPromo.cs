@@ -317,11 +317,10 @@ namespace CyveDex.Controllers
                 return Json(new { a = "PLease Login First !!!" }, JsonRequestBehavior.AllowGet);
             }
             int UserId = int.Parse(Session["UID"].ToString());
-            List<Tbl_PromoCode> cutom = db.Tbl_PromoCode.Where(x => x.IsActive == true).ToList();
-            string customerList = "";
-            Tbl_PromoCode Promo = cutom.Where(x => x.IsActive == true && x.PromoName == PromoName.ToUpper()).FirstOrDefault();
+            List<Tbl_PromoCode> promoCodes = db.Tbl_PromoCode.Where(x => x.IsActive == true).ToList();
+            string message = "";
+            Tbl_PromoCode Promo = promoCodes.Where(x => x.IsActive == true && x.PromoName == PromoName.ToUpper()).FirstOrDefault();
 
-            var alreadyUse = Promo;
             if (Promo != null)
             {
                 var UsePromoCodeUser = db.Tbl_UsePromoCode.Where(x => x.PromoFk == Promo.PromoPk && x.UserFk == UserId).FirstOrDefault();
@@ -329,21 +328,21 @@ namespace CyveDex.Controllers
                 {
                     if (UsePromoCodeUser.IsUsePromo == true)
                     {
-                        customerList = "Sorry, you have already availed this offer!";
+                        message = "Sorry, you have already availed this offer!";
                         var obj = new
                         {
-                            a = customerList,
-                            v = alreadyUse
+                            a = message,
+                            v = Promo
                         };
                         return Json(obj, JsonRequestBehavior.AllowGet);
                     }
                     else
                     {
-                        customerList = "Code is valid!";
+                        message = "Code is valid!";
                         var obj = new
                         {
-                            a = customerList,
-                            v = alreadyUse
+                            a = message,
+                            v = Promo
                         };
                         return Json(obj, JsonRequestBehavior.AllowGet);
                     }
@@ -360,21 +359,21 @@ namespace CyveDex.Controllers
                     db.Tbl_UsePromoCode.Add(UseProCode);
                     db.SaveChanges();
 
-                    customerList = "Code is valid!";
+                    message = "Code is valid!";
                     var obj = new
                     {
-                        a = customerList,
-                        v = alreadyUse
+                        a = message,
+                        v = Promo
                     };
                     return Json(obj, JsonRequestBehavior.AllowGet);
                 }
             }
             else
             {
-                customerList = "Code is not valid!";
+                message = "Code is not valid!";
                 var obj = new
                 {
-                    a = customerList
+                    a = message
                 };
                 return Json(obj, JsonRequestBehavior.AllowGet);
             }
