@@ -28,7 +28,6 @@ namespace CyveDex.Controllers
             Tbl_Order btc = new Tbl_Order();
             var CartData = db.View_CartAndWishList.Where(x => x.IsCart == true && x.UserFk == UserId && x.TotalNoOfProduct > 0 && x.Quantity <= x.TotalNoOfProduct).ToList().OrderByDescending(x => x.CartWishPk);
             List<Tbl_CartAndWishList> CartList = db.Tbl_CartAndWishList.Where(x => x.IsCart == true).ToList();
-            List<Tbl_Product> ProductLis = db.Tbl_Product.Where(x => x.IsActive == true).ToList();
             List<Tbl_UsePromoCode> UsePromoCodeList = db.Tbl_UsePromoCode.Where(x => x.IsActive == true).ToList();
             Tbl_Address UserAddress = db.Tbl_Address.Where(x => x.IsDefault == true && x.UserFk == UserId).FirstOrDefault();
             Tbl_PromoCode promo = db.Tbl_PromoCode.Where(x => x.IsActive == true && x.PromoName == CouponName).FirstOrDefault();
