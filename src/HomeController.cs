@@ -141,11 +141,11 @@ namespace CyveDex.Controllers
         [HttpPost]
         public ActionResult Distributor_Login(string UserId, string Password)
         {
-            var bind = db.Tbl_Distributor.Where(x => x.IsActive == true && x.emailOfDist == UserId && x.passwordOfDist == Password).FirstOrDefault();
-            if (bind != null)
+            var distributor = db.Tbl_Distributor.Where(x => x.IsActive == true && x.emailOfDist == UserId && x.passwordOfDist == Password).FirstOrDefault();
+            if (distributor != null)
             {
-                Session["dist"] = bind.nameOfDist;
-                Session["dpk"] = bind.dist_pk;
+                Session["dist"] = distributor.nameOfDist;
+                Session["dpk"] = distributor.dist_pk;
                 return Content("<script>alert('Welcome to Distributor Zone');" +
                 "window.location.href='/Dis_Inventory/Dashboard'</script>");
             }
@@ -160,12 +160,12 @@ namespace CyveDex.Controllers
         [HttpPost]
         public ActionResult UserLogin(string Email, string Password)
         {
-            var edit = db.Tbl_Registration.Where(x => x.Email == Email && x.Password == Password && x.IsActive == true).FirstOrDefault();
-            if (edit != null)
+            var user = db.Tbl_Registration.Where(x => x.Email == Email && x.Password == Password && x.IsActive == true).FirstOrDefault();
+            if (user != null)
             {
-                Session["Email"] = edit.Email;
-                Session["Name"] = edit.Name;
-                Session["UID"] = edit.UID;
+                Session["Email"] = user.Email;
+                Session["Name"] = user.Name;
+                Session["UID"] = user.UID;
 
 
                 return Content("<script>alert('Welcome to user zone');" +
@@ -232,12 +232,12 @@ namespace CyveDex.Controllers
         {
             if(user == "Admin")
             {
-                var bmn = db.Tbl_AdminLogin.Where(x => x.Email == UserId && x.Password == Password && x.IsActive == true && x.AdminType == "Admin").FirstOrDefault();
-                if (bmn != null)
+                var admin = db.Tbl_AdminLogin.Where(x => x.Email == UserId && x.Password == Password && x.IsActive == true && x.AdminType == "Admin").FirstOrDefault();
+                if (admin != null)
                 {
-                    Session["UserName"] = bmn.Name;
-                    Session["AdminId"] = bmn.AdminIdPk;
-                    Session["AdEmail"] = bmn.Email;
+                    Session["UserName"] = admin.Name;
+                    Session["AdminId"] = admin.AdminIdPk;
+                    Session["AdEmail"] = admin.Email;
                     return Content("<script>alert('Welcome to Admin Zone');" +
                     "window.location.href='/Admin/DashBoard'</script>");
                 }
@@ -264,12 +264,12 @@ namespace CyveDex.Controllers
                 }
             }else if(user == "Finance Manager")
             {
-                var ba = db.Tbl_AdminLogin.Where(x => x.Email == UserId && x.Password == Password && x.IsActive == true && x.AdminType == "Finance Manager").FirstOrDefault();
-                if(ba!= null)
+                var admin = db.Tbl_AdminLogin.Where(x => x.Email == UserId && x.Password == Password && x.IsActive == true && x.AdminType == "Finance Manager").FirstOrDefault();
+                if(admin!= null)
                 {
-                    Session["UserName2"] = ba.Name;
-                    Session["AdEmail"] = ba.Email;
-                    Session["AdminId"] = ba.AdminIdPk;
+                    Session["UserName2"] = admin.Name;
+                    Session["AdEmail"] = admin.Email;
+                    Session["AdminId"] = admin.AdminIdPk;
                     return Content("<script>alert('Welcome to Finance Zone');" +
                     "window.location.href='/Admin_Finance/DashBoard'</script>");
                 }
@@ -280,12 +280,12 @@ namespace CyveDex.Controllers
                 }
             }else if(user == "Inventory Manager")
             {
-                var bi = db.Tbl_AdminLogin.Where(x => x.Email == UserId && x.Password == Password && x.IsActive == true && x.AdminType == "Inventory Manager").FirstOrDefault(); 
-                if(bi!=null)
+                var admin = db.Tbl_AdminLogin.Where(x => x.Email == UserId && x.Password == Password && x.IsActive == true && x.AdminType == "Inventory Manager").FirstOrDefault(); 
+                if(admin!=null)
                 {
-                    Session["AdEmail"] = bi.Email;
-                    Session["UserName3"] = bi.Name;
-                    Session["AdminId"] = bi.AdminIdPk;
+                    Session["AdEmail"] = admin.Email;
+                    Session["UserName3"] = admin.Name;
+                    Session["AdminId"] = admin.AdminIdPk;
                     return Content("<script>alert('Welcome to Inventory Zone');" +
                   "window.location.href='/Inventory/In_DashbOard'</script>");
                 }
@@ -296,12 +296,12 @@ namespace CyveDex.Controllers
                 }
             }else if(user == "CRM Manager")
             {
-                var bc = db.Tbl_AdminLogin.Where(x => x.Email == UserId && x.Password == Password && x.IsActive == true && x.AdminType == "CRM Manager").FirstOrDefault();
-                if(bc!=null)
+                var admin = db.Tbl_AdminLogin.Where(x => x.Email == UserId && x.Password == Password && x.IsActive == true && x.AdminType == "CRM Manager").FirstOrDefault();
+                if(admin!=null)
                 {
-                    Session["UserName4"] = bc.Name;
-                    Session["AdEmail"] = bc.Email;
-                    Session["AdminId"] = bc.AdminIdPk;
+                    Session["UserName4"] = admin.Name;
+                    Session["AdEmail"] = admin.Email;
+                    Session["AdminId"] = admin.AdminIdPk;
                     return Content("<script>alert('Welcome to CRM Zone');" +
                    "window.location.href='/Admin_CRM/DashBoard'</script>");
                 }
