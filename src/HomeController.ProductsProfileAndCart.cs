@@ -218,9 +218,9 @@ namespace CyveDex.Controllers
                     int PrdtFk = int.Parse(s.ToString());
                     Tbl_CartAndWishList CartData = db.Tbl_CartAndWishList.Where(x => x.ProductFk == PrdtFk && x.UserFk == UserId && x.IsCart == true).FirstOrDefault();
                     Tbl_CartAndWishList WhsList = db.Tbl_CartAndWishList.Where(x => x.ProductFk == PrdtFk && x.UserFk == UserId && x.IsCart == true).FirstOrDefault();
-                    var gg = db.Tbl_Product.Where(x => x.IsActive == true && x.ProductPk == PrdtFk).FirstOrDefault();
-                    int? Vm = gg.Quantity;
-                    if (Vm == 0)
+                    var product = db.Tbl_Product.Where(x => x.IsActive == true && x.ProductPk == PrdtFk).FirstOrDefault();
+                    int? stock = product.Quantity;
+                    if (stock == 0)
                     {
                         if (WhsList == null)
                         {
