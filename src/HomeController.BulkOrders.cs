@@ -18,13 +18,13 @@ namespace CyveDex.Controllers
             int UserId = int.Parse(Session["UID"].ToString());
             int bulkFK = 0;
             string rt = "";
-            var tm = db.Tbl_BulkInvoiceMaster
+            var openInvoice = db.Tbl_BulkInvoiceMaster
                 .Where(x => x.IsActive == true && x.UserPk == UserId && x.Status == "Process")
                 .FirstOrDefault();
-                if (tm == null)
+                if (openInvoice == null)
                 {
                     var maxn = db.Tbl_BulkInvoiceMaster.Where(x => x.IsActive == true).Max(x => x.OrderNo);
-                    var yy = new Tbl_BulkInvoiceMaster()
+                    var invoice = new Tbl_BulkInvoiceMaster()
                     {
                         UserPk = UserId,
                         Status = "Process",
@@ -33,37 +33,37 @@ namespace CyveDex.Controllers
                     };
                     if (maxn != null)
                     {
-                        yy.OrderNo = maxn + 1;
+                        invoice.OrderNo = maxn + 1;
                     }
                     else
                     {
-                        yy.OrderNo = 1;
+                        invoice.OrderNo = 1;
                     }
-                    db.Tbl_BulkInvoiceMaster.Add(yy);
+                    db.Tbl_BulkInvoiceMaster.Add(invoice);
                     db.SaveChanges();
-                    bulkFK = yy.BulkPk;
+                    bulkFK = invoice.BulkPk;
                     }
                     else
                 {
-                    bulkFK = tm.BulkPk;
+                    bulkFK = openInvoice.BulkPk;
                 }
-                Tbl_BulkProductMaster qq;
-                var tt = db.Tbl_BulkProductMaster.Where(x => x.userFk == UserId && x.bulkFk == bulkFK && x.isaCative == true && x.prodFk == pd.prodFk).FirstOrDefault();
-                if (tt != null)
+                Tbl_BulkProductMaster bulkProduct;
+                var existing = db.Tbl_BulkProductMaster.Where(x => x.userFk == UserId && x.bulkFk == bulkFK && x.isaCative == true && x.prodFk == pd.prodFk).FirstOrDefault();
+                if (existing != null)
                 {
                     rt = "Record Already Exist !!!";
                     return Json(rt, JsonRequestBehavior.AllowGet);
                 }
                 else
                 {
-                    qq = new Tbl_BulkProductMaster();
-                    qq.userFk = UserId;
-                    qq.prodFk = pd.prodFk;
-                    qq.bulkFk = bulkFK;
-                    qq.orderQntt = pd.orderQntt;
-                    qq.cdate = Convert.ToDateTime(DateTime.Now, cult);
-                    qq.isaCative = true;
-                    db.Tbl_BulkProductMaster.Add(qq);
+                    bulkProduct = new Tbl_BulkProductMaster();
+                    bulkProduct.userFk = UserId;
+                    bulkProduct.prodFk = pd.prodFk;
+                    bulkProduct.bulkFk = bulkFK;
+                    bulkProduct.orderQntt = pd.orderQntt;
+                    bulkProduct.cdate = Convert.ToDateTime(DateTime.Now, cult);
+                    bulkProduct.isaCative = true;
+                    db.Tbl_BulkProductMaster.Add(bulkProduct);
                     db.SaveChanges();
                     rt = "Record Added";
                     return Json(rt, JsonRequestBehavior.AllowGet);
@@ -77,11 +77,11 @@ namespace CyveDex.Controllers
             }
             int UserId = int.Parse(Session["UID"].ToString());
             var look = db.VWBulkProdMasters.Where(x => x.isaCative == true).ToList();
-            var maxn = db.Tbl_BulkInvoiceMaster
+            var openInvoice = db.Tbl_BulkInvoiceMaster
                 .Where(x => x.IsActive == true && x.UserPk == UserId && x.Invoice == null && x.Status == "Process").FirstOrDefault();
-            if (maxn != null)
+            if (openInvoice != null)
             {
-                var eq = look.Where(x => x.userFk == UserId && x.bulkFk == maxn.BulkPk)
+                var eq = look.Where(x => x.userFk == UserId && x.bulkFk == openInvoice.BulkPk)
                     .OrderByDescending(c => c.cdate)
                     .ToList();
                 return Json(eq, JsonRequestBehavior.AllowGet);
@@ -99,28 +99,28 @@ namespace CyveDex.Controllers
             }
             int UserId = int.Parse(Session["UID"].ToString());
             var det = db.Tbl_BulkProductMaster.Where(x => x.isaCative == true).ToList();
-            var qw = det.Where(x => x.userFk == UserId && x.BukProd_Pk == delPk).FirstOrDefault();
-            if (qw != null)
+            var bulkProduct = det.Where(x => x.userFk == UserId && x.BukProd_Pk == delPk).FirstOrDefault();
+            if (bulkProduct != null)
             {
-                qw.isaCative = false;
+                bulkProduct.isaCative = false;
                 db.SaveChanges();
             }
-            return Json(qw, JsonRequestBehavior.AllowGet);
+            return Json(bulkProduct, JsonRequestBehavior.AllowGet);
         }
         public ActionResult FinalBulkRecord()
         {
             if (Session["Email"] != null)
             {
                 int UserId = int.Parse(Session["UID"].ToString());
-                var maxn = db.Tbl_BulkInvoiceMaster
+                var openInvoice = db.Tbl_BulkInvoiceMaster
                 .Where(x => x.IsActive == true && x.UserPk == UserId && x.Invoice == null && x.Status == "Process").FirstOrDefault();
-                if (maxn == null)
+                if (openInvoice == null)
                 {
                     return Content("<script>alert('No bulk order to send. Add a product first ...');window.location.href='/Home/BulkOrder'</script>");
                 }
-                maxn.Status = "Pending";
-                maxn.isSeen = false;
-                maxn.cDate = Convert.ToDateTime(DateTime.Now, cult);
+                openInvoice.Status = "Pending";
+                openInvoice.isSeen = false;
+                openInvoice.cDate = Convert.ToDateTime(DateTime.Now, cult);
                 db.SaveChanges();
                 return Content("<script>alert('Thanks For Your Bulk Order. We will connect You soon... ');window.location.href='/Home/BulkOrder'</script>");
             }
