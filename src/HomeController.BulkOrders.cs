@@ -177,10 +177,10 @@ namespace CyveDex.Controllers
             if (Session["Email"] != null)
             {
                 int UserId = int.Parse(Session["UID"].ToString());
-                var sys = db.View_OrderList.Where(x=>x.OrderNo== OrderNo && x.UserFk == UserId).ToList();
-                var data = sys.Where(x => x.OrderNo == OrderNo).FirstOrDefault();
+                var orderLines = db.View_OrderList.Where(x=>x.OrderNo== OrderNo && x.UserFk == UserId).ToList();
+                var data = orderLines.Where(x => x.OrderNo == OrderNo).FirstOrDefault();
                 ViewBag.data = data;
-                var prod = sys;
+                var prod = orderLines;
                 ViewBag.prod = prod;
                 var flt = db.Tbl_Add_Fault
                     .Where(x => x.IsActive == true)
