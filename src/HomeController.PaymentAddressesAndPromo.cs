@@ -26,9 +26,8 @@ namespace CyveDex.Controllers
             string CouponName = TempData["Coupon"]?.ToString();
 
             Tbl_Order btc = new Tbl_Order();
-            var supplierList1 = db.View_CartAndWishList.Where(x => x.IsCart == true && x.UserFk == UserId && x.TotalNoOfProduct > 0 && x.Quantity <= x.TotalNoOfProduct).ToList().OrderByDescending(x => x.CartWishPk);
-            List<Tbl_CartAndWishList> list1 = db.Tbl_CartAndWishList.Where(x => x.IsCart == true).ToList();
-            List<Tbl_Product> ProductLis = db.Tbl_Product.Where(x => x.IsActive == true).ToList();
+            var CartData = db.View_CartAndWishList.Where(x => x.IsCart == true && x.UserFk == UserId && x.TotalNoOfProduct > 0 && x.Quantity <= x.TotalNoOfProduct).ToList().OrderByDescending(x => x.CartWishPk);
+            List<Tbl_CartAndWishList> CartList = db.Tbl_CartAndWishList.Where(x => x.IsCart == true).ToList();
             List<Tbl_UsePromoCode> UsePromoCodeList = db.Tbl_UsePromoCode.Where(x => x.IsActive == true).ToList();
             Tbl_Address UserAddress = db.Tbl_Address.Where(x => x.IsDefault == true && x.UserFk == UserId).FirstOrDefault();
             Tbl_PromoCode promo = db.Tbl_PromoCode.Where(x => x.IsActive == true && x.PromoName == CouponName).FirstOrDefault();
@@ -37,7 +36,7 @@ namespace CyveDex.Controllers
             if (promo != null && UsePromoCodeList.Any(x => x.IsUsePromo == false && x.PromoFk == promo.PromoPk && x.UserFk == UserId))
             {
                 promoPrice = int.Parse(promo.PromoPrice.ToString());
-                PromoPk = int.Parse(promo.PromoPk.ToString());
+                PromoPk = promo.PromoPk;
             }
 
             int OrderInvoice = db.Tbl_Order.Max(x => x.OrderNo) != null ? Convert.ToInt32(db.Tbl_Order.Max(x => x.OrderNo)) + 1 : 1000;
@@ -47,7 +46,7 @@ namespace CyveDex.Controllers
             }
             if (paymentType == "Cash on Delivery")
             {
-                foreach (var item in supplierList1)
+                foreach (var item in CartData)
                 {
                     var tempPrice = item.Price - (item.Price * item.Discount / 100);
                     var tempPrice1 = Convert.ToDouble(tempPrice * item.Quantity);
@@ -79,7 +78,7 @@ namespace CyveDex.Controllers
                     db.Tbl_Order.Add(btc);
                     db.SaveChanges();
 
-                    var UserRemoveProduct = list1.Where(x => x.IsCart == true && x.UserFk == UserId && x.CartWishPk == item.CartWishPk).FirstOrDefault();
+                    var UserRemoveProduct = CartList.Where(x => x.IsCart == true && x.UserFk == UserId && x.CartWishPk == item.CartWishPk).FirstOrDefault();
 
                     if (UserRemoveProduct != null)
                     {
@@ -143,8 +142,8 @@ namespace CyveDex.Controllers
             if (Session["Email"] != null)
             {
                 int UserId = int.Parse(Session["UID"].ToString());
-                var supplierList = db.Tbl_Address.Where(x => x.IsActive == true && x.UserFk == UserId).ToList().OrderByDescending(x => x.AddPk);
-                ViewBag.Addresses = supplierList;
+                var addresses = db.Tbl_Address.Where(x => x.IsActive == true && x.UserFk == UserId).ToList().OrderByDescending(x => x.AddPk);
+                ViewBag.Addresses = addresses;
                 return View();
             }
             else
@@ -317,11 +316,10 @@ namespace CyveDex.Controllers
                 return Json(new { a = "PLease Login First !!!" }, JsonRequestBehavior.AllowGet);
             }
             int UserId = int.Parse(Session["UID"].ToString());
-            List<Tbl_PromoCode> cutom = db.Tbl_PromoCode.Where(x => x.IsActive == true).ToList();
-            string customerList = "";
-            Tbl_PromoCode Promo = cutom.Where(x => x.IsActive == true && x.PromoName == PromoName.ToUpper()).FirstOrDefault();
+            List<Tbl_PromoCode> promoCodes = db.Tbl_PromoCode.Where(x => x.IsActive == true).ToList();
+            string message = "";
+            Tbl_PromoCode Promo = promoCodes.Where(x => x.IsActive == true && x.PromoName == PromoName.ToUpper()).FirstOrDefault();
 
-            var alreadyUse = Promo;
             if (Promo != null)
             {
                 var UsePromoCodeUser = db.Tbl_UsePromoCode.Where(x => x.PromoFk == Promo.PromoPk && x.UserFk == UserId).FirstOrDefault();
@@ -329,21 +327,21 @@ namespace CyveDex.Controllers
                 {
                     if (UsePromoCodeUser.IsUsePromo == true)
                     {
-                        customerList = "Sorry, you have already availed this offer!";
+                        message = "Sorry, you have already availed this offer!";
                         var obj = new
                         {
-                            a = customerList,
-                            v = alreadyUse
+                            a = message,
+                            v = Promo
                         };
                         return Json(obj, JsonRequestBehavior.AllowGet);
                     }
                     else
                     {
-                        customerList = "Code is valid!";
+                        message = "Code is valid!";
                         var obj = new
                         {
-                            a = customerList,
-                            v = alreadyUse
+                            a = message,
+                            v = Promo
                         };
                         return Json(obj, JsonRequestBehavior.AllowGet);
                     }
@@ -360,21 +358,21 @@ namespace CyveDex.Controllers
                     db.Tbl_UsePromoCode.Add(UseProCode);
                     db.SaveChanges();
 
-                    customerList = "Code is valid!";
+                    message = "Code is valid!";
                     var obj = new
                     {
-                        a = customerList,
-                        v = alreadyUse
+                        a = message,
+                        v = Promo
                     };
                     return Json(obj, JsonRequestBehavior.AllowGet);
                 }
             }
             else
             {
-                customerList = "Code is not valid!";
+                message = "Code is not valid!";
                 var obj = new
                 {
-                    a = customerList
+                    a = message
                 };
                 return Json(obj, JsonRequestBehavior.AllowGet);
             }
