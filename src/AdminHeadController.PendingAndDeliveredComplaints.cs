@@ -33,26 +33,26 @@ namespace CyveDex.Controllers
                 if (year > 0 && month > 0 && day > 0)
                 {
                     var filter = data.Where(x => x.ComplainDate.Value.Day == day && x.ComplainDate.Value.Month == month && x.ComplainDate.Value.Year == year).ToList();
-                    ViewBag.lst = filter.ToList();
+                    ViewBag.lst = filter;
                 }
                 // Month filter applies only when day is absent, not when it is 0.
                 if (year > 0 && month >0 && day == null)
                 {
                     var filter = data.Where(x => x.ComplainDate.Value.Month == month && x.ComplainDate.Value.Year == year).ToList();
-                    ViewBag.lst = filter.ToList();
+                    ViewBag.lst = filter;
                 }
                 // Year filter requires month and day to be passed as 0. Leaving them out gives
                 // null, which does not match here.
                 if (year > 0 && month == 0 && day == 0)
                 {
                     var filter = data.Where(x => x.ComplainDate.Value.Year == year).ToList();
-                    ViewBag.lst = filter.ToList();
+                    ViewBag.lst = filter;
                 }
                 // With no arguments the whole list is shown. Combinations that match no branch
                 // leave ViewBag.lst unset.
                 if (!year.HasValue && !month.HasValue && !day.HasValue)
                 {
-                    ViewBag.lst = data.ToList();
+                    ViewBag.lst = data;
                 }
 
                 return View();
@@ -79,21 +79,21 @@ namespace CyveDex.Controllers
                 if (year > 0 && month > 0 && day > 0)
                 {
                     var filter = data.Where(x => x.ClosingDate?.Day == day && x.ClosingDate?.Month == month && x.ClosingDate?.Year == year).ToList();
-                    ViewBag.lst = filter.ToList();
+                    ViewBag.lst = filter;
                 }
                 if (year > 0 && month > 0 && day == null)
                 {
                     var filter = data.Where(x => x.ClosingDate?.Month == month && x.ClosingDate?.Year == year).ToList();
-                    ViewBag.lst = filter.ToList();
+                    ViewBag.lst = filter;
                 }
                 if (year > 0 && month == 0 && day == 0)
                 {
                     var filter = data.Where(x => x.ClosingDate?.Year == year).ToList();
-                    ViewBag.lst = filter.ToList();
+                    ViewBag.lst = filter;
                 }
                 if (!year.HasValue && !month.HasValue && !day.HasValue)
                 {
-                    ViewBag.lst = data.ToList();
+                    ViewBag.lst = data;
                 }
                 return View();
             }
