@@ -17,30 +17,30 @@ namespace CyveDex.Controllers
         {
             // The whole order view is loaded into memory, newest first, and all later filtering
             // happens in memory.
-            List<View_OrderList> sum2 = db.View_OrderList.OrderByDescending(x => x.OrderPk).ToList();
+            List<View_OrderList> orders = db.View_OrderList.OrderByDescending(x => x.OrderPk).ToList();
 
             if (Session["UserName5"] != null)
             {
-                var query = sum2.GroupBy(x => x.OrderNo).Select(x => x.OrderByDescending(y => y.OrderPk).FirstOrDefault()).ToList();
+                var query = orders.GroupBy(x => x.OrderNo).Select(x => x.OrderByDescending(y => y.OrderPk).FirstOrDefault()).ToList();
 
                 if (Year > 0 && Month > 0)
                 {
                     // Each order number can have several rows; only the row with the highest
                     // OrderPk is kept per order. Every cancelled row must have an OrderDate here,
                     // or reading its year throws.
-                    var cancelled = sum2.Where(x => x.OrderStatus == "Cancel" && x.OrderDate.Value.Year == Year && x.OrderDate.Value.Month == Month).GroupBy(x => x.OrderNo).Select(x => x.OrderByDescending(y => y.OrderPk).FirstOrDefault()).ToList();
+                    var cancelled = orders.Where(x => x.OrderStatus == "Cancel" && x.OrderDate.Value.Year == Year && x.OrderDate.Value.Month == Month).GroupBy(x => x.OrderNo).Select(x => x.OrderByDescending(y => y.OrderPk).FirstOrDefault()).ToList();
                     ViewBag.CancelOrderList = cancelled;
                 }
                 // Year and Month both 0, or both omitted, list every cancelled order. Any other
                 // mix, such as only one given, leaves CancelOrderList unset.
                 if (Year == 0 && Month == 0)
                 {
-                    var cancelled = sum2.Where(x => x.OrderStatus == "Cancel").GroupBy(x => x.OrderNo).Select(x => x.OrderByDescending(y => y.OrderPk).FirstOrDefault()).ToList();
+                    var cancelled = orders.Where(x => x.OrderStatus == "Cancel").GroupBy(x => x.OrderNo).Select(x => x.OrderByDescending(y => y.OrderPk).FirstOrDefault()).ToList();
                     ViewBag.CancelOrderList = cancelled;
                 }
                 if (Year == null && Month == null)
                 {
-                    var cancelled = sum2.Where(x => x.OrderStatus == "Cancel").GroupBy(x => x.OrderNo).Select(x => x.OrderByDescending(y => y.OrderPk).FirstOrDefault()).ToList();
+                    var cancelled = orders.Where(x => x.OrderStatus == "Cancel").GroupBy(x => x.OrderNo).Select(x => x.OrderByDescending(y => y.OrderPk).FirstOrDefault()).ToList();
                     ViewBag.CancelOrderList = cancelled;
                 }
                 return View();

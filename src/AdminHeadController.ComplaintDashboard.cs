@@ -22,27 +22,27 @@ namespace CyveDex.Controllers
                 DateTime TodayDate = DateTime.Now;
                 // One query loads every active complaint, newest first; all counts and lists below
                 // filter this in-memory list, so they reflect the same snapshot.
-                var data2 = db.VWProductComplainMasters.Where(x => x.IsAsctive == true).OrderByDescending(x => x.ComplainDate).ToList();
-                ViewBag.lst = data2;
-                var pending = data2.Where(x => x.IsAsctive == true && x.Status == "Pending").ToList().Count();
-                var close = data2.Where(x => x.IsAsctive == true && x.Status == "Close").ToList().Count();
-                var plt = data2.Where(x => x.IsAsctive == true).ToList().Count();
+                var complaints = db.VWProductComplainMasters.Where(x => x.IsAsctive == true).OrderByDescending(x => x.ComplainDate).ToList();
+                ViewBag.lst = complaints;
+                var pending = complaints.Where(x => x.IsAsctive == true && x.Status == "Pending").ToList().Count();
+                var close = complaints.Where(x => x.IsAsctive == true && x.Status == "Close").ToList().Count();
+                var total = complaints.Where(x => x.IsAsctive == true).ToList().Count();
                 // Overdue means still pending more than two days after ComplainDate;
                 // ComplainDate.Value throws if any pending row has no date.
-                var plt2 = data2.Where(x => x.IsAsctive == true && x.Status == "Pending" && x.ComplainDate.Value.AddDays(2) < DateTime.Now).ToList();
-                ViewBag.user3 = plt2;
+                var overdue = complaints.Where(x => x.IsAsctive == true && x.Status == "Pending" && x.ComplainDate.Value.AddDays(2) < DateTime.Now).ToList();
+                ViewBag.user3 = overdue;
 
 
 
                 ViewBag.info = pending;
                 ViewBag.info2 = close;
-                ViewBag.user2 = plt;
-                ViewBag.pt = data2.Where(x => x.IsAsctive == true && x.Status == "Pending").ToList();
-                ViewBag.ct = data2.Where(x => x.IsAsctive == true && x.Status == "Close").ToList();
+                ViewBag.user2 = total;
+                ViewBag.pt = complaints.Where(x => x.IsAsctive == true && x.Status == "Pending").ToList();
+                ViewBag.ct = complaints.Where(x => x.IsAsctive == true && x.Status == "Close").ToList();
                 // Pending complaints made before today.
-                ViewBag.plt2 = data2.Where(x => x.IsAsctive == true && x.Status == "Pending" && x.ComplainDate.Value.Date != DateTime.Now.Date).ToList();
+                ViewBag.plt2 = complaints.Where(x => x.IsAsctive == true && x.Status == "Pending" && x.ComplainDate.Value.Date != DateTime.Now.Date).ToList();
 
-                var delv = data2.Where(x => x.IsAsctive == true && x.Status == "Delivered").ToList();
+                var delv = complaints.Where(x => x.IsAsctive == true && x.Status == "Delivered").ToList();
                 ViewBag.delv = delv;
                 return View();
             }

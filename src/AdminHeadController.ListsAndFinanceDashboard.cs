@@ -142,15 +142,15 @@ namespace CyveDex.Controllers
                 var pur = db.VWOrderProductMasters.Where(x => x.IsActive == true).Sum(x => x.Amount);
                 ViewBag.pur = pur;
                 // This covers every order row, with no IsActive or status filter.
-                var pending = db.Tbl_Order.Sum(x => x.ProductPrice * x.OrderQuantity) ?? 0;
+                var orderSales = db.Tbl_Order.Sum(x => x.ProductPrice * x.OrderQuantity) ?? 0;
                 // Only active bulk invoices marked "Delivered" count toward sales.
-                var pending1 = db.Tbl_BulkInvoiceMaster.Where(x => x.IsActive == true && x.Status == "Delivered").Sum(x => x.TotalPrice) ?? 0;
-                double totsales = 0;
+                var bulkSales = db.Tbl_BulkInvoiceMaster.Where(x => x.IsActive == true && x.Status == "Delivered").Sum(x => x.TotalPrice) ?? 0;
+                double tax = 0;
                 // Adds 18% tax on the combined base. For example, 1000 + 500 gives 1500, and the
                 // tax is 1500 * 18 / 100 = 270.
-                totsales = Convert.ToDouble(totsales + ((pending + pending1) * 18) / 100);
+                tax = tax + ((orderSales + bulkSales) * 18) / 100;
                 // The shown total is tax plus base, so the example above gives 1770.
-                ViewBag.totsales = totsales + pending + pending1;
+                ViewBag.totsales = tax + orderSales + bulkSales;
 
                 return View();
             }

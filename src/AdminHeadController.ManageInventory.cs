@@ -19,27 +19,27 @@ namespace CyveDex.Controllers
                 // Rows are grouped by OrderNo and only the highest OrderPk of each is kept, so
                 // each delivered order appears once. ToList loads the lists, so the date filters
                 // below run in memory.
-                var or = db.View_OrderList.Where(x => x.DeliveryDate != null && x.DeliveryFk != null).ToList().GroupBy(x => x.OrderNo).Select(x => x.OrderByDescending(y => y.OrderPk).FirstOrDefault()).OrderByDescending(x => x.DeliveryDate).ToList();
+                var orders = db.View_OrderList.Where(x => x.DeliveryDate != null && x.DeliveryFk != null).ToList().GroupBy(x => x.OrderNo).Select(x => x.OrderByDescending(y => y.OrderPk).FirstOrDefault()).OrderByDescending(x => x.DeliveryDate).ToList();
 
 
-                var am = db.VWBulkInvoiceMasters.Where(x =>x.IsActive==true && x.DeliveryFk != null && x.DeliverDate != null).OrderByDescending(x=>x.DeliverDate).ToList();
+                var bulk = db.VWBulkInvoiceMasters.Where(x =>x.IsActive==true && x.DeliveryFk != null && x.DeliverDate != null).OrderByDescending(x=>x.DeliverDate).ToList();
 
            
               
-                var asd = db.VWProductComplainMasters.Where(x =>x.IsAsctive==true && x.DeliverDate!=null && x.DeliverDate!=null).OrderByDescending(x=>x.DeliverDate).ToList();
+                var complaints = db.VWProductComplainMasters.Where(x =>x.IsAsctive==true && x.DeliverDate!=null && x.DeliverDate!=null).OrderByDescending(x=>x.DeliverDate).ToList();
 
                 // A null parameter makes "> 0" false, so this branch needs all three values.
                 if (year > 0 && month > 0 && day > 0)
                 {
-                    var o = or.Where(x => x.CompleteOrderDate?.Day == day && x.CompleteOrderDate?.Month == month && x.CompleteOrderDate?.Year == year).ToList();
+                    var o = orders.Where(x => x.CompleteOrderDate?.Day == day && x.CompleteOrderDate?.Month == month && x.CompleteOrderDate?.Year == year).ToList();
                     ViewBag.ord = o;
 
 
-                    var b = am.Where(x => x.recieveDate?.Day == day && x.recieveDate?.Month == month && x.recieveDate?.Year == year).ToList();
+                    var b = bulk.Where(x => x.recieveDate?.Day == day && x.recieveDate?.Month == month && x.recieveDate?.Year == year).ToList();
                     ViewBag.bulk = b;
 
 
-                    var c = asd.Where(x => x.ClosingDate?.Day == day && x.ClosingDate?.Month == month && x.ClosingDate?.Year == year).ToList();
+                    var c = complaints.Where(x => x.ClosingDate?.Day == day && x.ClosingDate?.Month == month && x.ClosingDate?.Year == year).ToList();
                     ViewBag.comp = c;
 
 
@@ -48,15 +48,15 @@ namespace CyveDex.Controllers
                 else if (year > 0 && month > 0 && day == null)
                 {
 
-                    var o = or.Where(x => x.CompleteOrderDate?.Month == month && x.CompleteOrderDate?.Year == year).ToList();
+                    var o = orders.Where(x => x.CompleteOrderDate?.Month == month && x.CompleteOrderDate?.Year == year).ToList();
                     ViewBag.ord = o;
 
                    
 
-                    var b = am.Where(x => x.recieveDate?.Month == month && x.recieveDate?.Year == year).ToList();
+                    var b = bulk.Where(x => x.recieveDate?.Month == month && x.recieveDate?.Year == year).ToList();
                     ViewBag.bulk = b;
 
-                    var c = asd.Where(x => x.ClosingDate?.Month == month && x.ClosingDate?.Year == year).ToList();
+                    var c = complaints.Where(x => x.ClosingDate?.Month == month && x.ClosingDate?.Year == year).ToList();
                     ViewBag.comp = c;
 
 
@@ -65,11 +65,11 @@ namespace CyveDex.Controllers
                 {
                     // All three being zero shows the unfiltered lists, the same as when none are
                     // given.
-                    ViewBag.ord = or;
+                    ViewBag.ord = orders;
 
-                    ViewBag.bulk = am;
+                    ViewBag.bulk = bulk;
 
-                    ViewBag.comp = asd;
+                    ViewBag.comp = complaints;
 
 
                 }
@@ -78,11 +78,11 @@ namespace CyveDex.Controllers
                   
 
 
-                    ViewBag.ord = or;
+                    ViewBag.ord = orders;
 
-                    ViewBag.bulk = am;
+                    ViewBag.bulk = bulk;
 
-                    ViewBag.comp = asd;
+                    ViewBag.comp = complaints;
 
 
                 }

@@ -30,11 +30,11 @@ namespace CyveDex.Controllers
                 .GroupBy(x => x.CompleteOrderDate.Value.Month)
                 .Select(y => new { Amount = y.Sum(x => x.ProductPrice * x.OrderQuantity), month = y.Key });
 
-            var sale2= db.Tbl_BulkInvoiceMaster.Where(x => x.IsActive==true && x.Status== "Delivered" && x.recieveDate.Value.Year == year)
+            var bulkSale= db.Tbl_BulkInvoiceMaster.Where(x => x.IsActive==true && x.Status== "Delivered" && x.recieveDate.Value.Year == year)
                 .GroupBy(x => x.recieveDate.Value.Month)
                 .Select(y => new {Amount=y.Sum(x=>x.TotalPrice), month=y.Key});
 
-            var sales = sale.Concat(sale2).GroupBy(y => y.month).Select(y => new { Amount = y.Sum(x => x.Amount) * 0.18 + y.Sum(x => x.Amount), month = y.Key });
+            var sales = sale.Concat(bulkSale).GroupBy(y => y.month).Select(y => new { Amount = y.Sum(x => x.Amount) * 0.18 + y.Sum(x => x.Amount), month = y.Key });
             
 
             return Json(sales);
@@ -46,18 +46,18 @@ namespace CyveDex.Controllers
                 var data = db.VWOrderProductMasters.Where(x => x.IsActive == true && x.OrderBY== "Admin" && x.Status != "Pending").ToList();
                 if (year > 0 && month > 0 && day > 0)
                 {
-                    var data1 = data.Where(x => x.Recieve_date?.Day == day && x.Recieve_date?.Month == month && x.Recieve_date?.Year == year && x.IsActive == true).ToList();
-                    ViewBag.data = data1;
+                    var byDay = data.Where(x => x.Recieve_date?.Day == day && x.Recieve_date?.Month == month && x.Recieve_date?.Year == year && x.IsActive == true).ToList();
+                    ViewBag.data = byDay;
                 }
                 if (year > 0 && month > 0 && day == null)
                 {
-                    var data2 = data.Where(x => x.Recieve_date?.Month == month && x.Recieve_date?.Year == year && x.IsActive == true).ToList();
-                    ViewBag.data = data2;
+                    var byMonth = data.Where(x => x.Recieve_date?.Month == month && x.Recieve_date?.Year == year && x.IsActive == true).ToList();
+                    ViewBag.data = byMonth;
                 }
                 if (year > 0 && month == 0 && day == 0)
                 {
-                    var data3 = data.Where(x => x.Recieve_date?.Year == year && x.IsActive == true).ToList();
-                    ViewBag.data = data3;
+                    var byYear = data.Where(x => x.Recieve_date?.Year == year && x.IsActive == true).ToList();
+                    ViewBag.data = byYear;
                 }
                 if(year == null && month == null && day == null)
                 {

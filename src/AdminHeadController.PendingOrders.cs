@@ -11,7 +11,7 @@ namespace CyveDex.Controllers
         public ActionResult PendingOrderLis(int? Year, int? Month )
         {
            ViewBag.del = db.Tbl_DeliveryManMaster.Where(x => x.IsActive == true).ToList();
-            var list11 = db.View_OrderList.OrderByDescending(x => x.OrderPk).ToList();
+            var orders = db.View_OrderList.OrderByDescending(x => x.OrderPk).ToList();
 
             // Because && binds tighter than ||, this keeps active Pending invoices plus every
             // Distributor invoice, whatever its IsActive value.
@@ -22,7 +22,7 @@ namespace CyveDex.Controllers
             if (Session["UserName5"] != null)
             {
 
-                var distinctList = list11
+                var distinctList = orders
 .GroupBy(x => x.OrderNo)
 .Select(x => x.OrderByDescending(y => y.OrderPk).FirstOrDefault()).ToList();
 
@@ -35,7 +35,7 @@ namespace CyveDex.Controllers
 
                     // The status filter runs before grouping, so each order number shows its
                     // highest-OrderPk entry among its Pending rows, not its overall latest entry.
-                    var OrderList = list11
+                    var OrderList = orders
                       .Where(x => x.OrderStatus == ("Pending") && (x.OrderDate.Value.Year == Year && x.OrderDate.Value.Month == Month))
                       .GroupBy(x => x.OrderNo)
                       .Select(x => x.OrderByDescending(y => y.OrderPk).FirstOrDefault()).ToList();
@@ -44,15 +44,15 @@ namespace CyveDex.Controllers
 
     
 
-                    List<VWBulkInvoiceMaster> PendingOrder5 = bulklist.Where(x => (x.cDate.Value.Year == Year && x.cDate.Value.Month == Month)).ToList();
+                    List<VWBulkInvoiceMaster> bulkOfMonth = bulklist.Where(x => (x.cDate.Value.Year == Year && x.cDate.Value.Month == Month)).ToList();
 
-                    ViewBag.bulk = PendingOrder5;
+                    ViewBag.bulk = bulkOfMonth;
           
                 }
 
                 if (Year == 0 && Month == 0)
                 {
-                    var OrderList = list11
+                    var OrderList = orders
               .Where(x => x.OrderStatus == ("Pending"))
               .GroupBy(x => x.OrderNo)
               .Select(x => x.OrderByDescending(y => y.OrderPk).FirstOrDefault()).ToList();
@@ -68,7 +68,7 @@ namespace CyveDex.Controllers
                 if (Year == null && Month == null)
                 {
 
-                    var OrderList = list11
+                    var OrderList = orders
               .Where(x => x.OrderStatus == ("Pending"))
               .GroupBy(x => x.OrderNo)
               .Select(x => x.OrderByDescending(y => y.OrderPk).FirstOrDefault()).ToList();

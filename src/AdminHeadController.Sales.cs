@@ -25,19 +25,19 @@ namespace CyveDex.Controllers
                 // enters the first three branches.
                 if (year > 0 && month > 0 && day > 0)
                 {
-                    List<vw_Fund2_master> lastdata = fund.Where(x => x.cdate.Value.Day == day && x.cdate.Value.Month == month && x.cdate.Value.Year == year).ToList();
-                    ViewBag.data = lastdata;
+                    List<vw_Fund2_master> byDay = fund.Where(x => x.cdate.Value.Day == day && x.cdate.Value.Month == month && x.cdate.Value.Year == year).ToList();
+                    ViewBag.data = byDay;
                 }
                 if (year > 0 && month > 0 && day == null)
                 {
-                    List<vw_Fund2_master> previousday = fund.Where(x => x.cdate.Value.Month == month && x.cdate.Value.Year == year).ToList();
-                    ViewBag.data = previousday;
+                    List<vw_Fund2_master> byMonth = fund.Where(x => x.cdate.Value.Month == month && x.cdate.Value.Year == year).ToList();
+                    ViewBag.data = byMonth;
                 }
                 // The year-only filter needs month and day passed as 0, not left null.
                 if (year > 0 && month == 0 && day == 0)
                 {
-                    List<vw_Fund2_master> previousyear = fund.Where(x => x.cdate.Value.Year == year).ToList();
-                    ViewBag.data = previousyear;
+                    List<vw_Fund2_master> byYear = fund.Where(x => x.cdate.Value.Year == year).ToList();
+                    ViewBag.data = byYear;
                 }
                 // If no branch matches, ViewBag.data is never set.
                 if (year == null && month == null && day == null)

@@ -20,12 +20,12 @@ namespace CyveDex.Controllers
             {
                 // Loads the whole view into memory, so the day and month filters below run in
                 // memory, not in SQL.
-                var re = db.vw_Fund2_master.OrderByDescending(x => x.transferdate).ToList();
+                var records = db.vw_Fund2_master.OrderByDescending(x => x.transferdate).ToList();
 
                 if (year > 0 && month > 0 && day > 0)
                 {
                     // Uses transferdate.Value, so a row with a null transferdate throws here.
-                    var fdata = re.Where(x => x.transferdate.Value.Day == day && x.transferdate.Value.Month == month && x.transferdate.Value.Year == year).ToList();
+                    var fdata = records.Where(x => x.transferdate.Value.Day == day && x.transferdate.Value.Month == month && x.transferdate.Value.Year == year).ToList();
 
                     ViewBag.data = fdata;
                 }
@@ -34,7 +34,7 @@ namespace CyveDex.Controllers
                 // branch.
                 if (year > 0 && month > 0 && day == null)
                 {
-                    var fdata = re.Where(x => x.transferdate.Value.Month == month && x.transferdate.Value.Year == year).ToList();
+                    var fdata = records.Where(x => x.transferdate.Value.Month == month && x.transferdate.Value.Year == year).ToList();
                     ViewBag.data =fdata;
                 }
 
@@ -42,13 +42,13 @@ namespace CyveDex.Controllers
                 if (year == 0 && month == 0 && day == 0)
                 {
 
-                    ViewBag.data = re;
+                    ViewBag.data = records;
                 }
 
                 if (year == null && month == null && day == null)
                 {
 
-                    ViewBag.data = re;
+                    ViewBag.data = records;
                 }
 
 

@@ -15,10 +15,10 @@ namespace CyveDex.Controllers
             // is sent to the admin login page.
             if (Session["UserName5"] != null)
             {
-                int pd = db.Tbl_Order.Where(x => x.IsSeen != true).GroupBy(x => x.OrderNo).Select(x => x.OrderByDescending(y => y.OrderPk).FirstOrDefault()).Count();
-                int am = db.Tbl_BulkInvoiceMaster.Where(x => x.isSeen != true && x.IsActive == true).Count();
+                int unseenOrders = db.Tbl_Order.Where(x => x.IsSeen != true).GroupBy(x => x.OrderNo).Select(x => x.OrderByDescending(y => y.OrderPk).FirstOrDefault()).Count();
+                int unseenBulkInvoices = db.Tbl_BulkInvoiceMaster.Where(x => x.isSeen != true && x.IsActive == true).Count();
                 // The badge counts unseen orders and active, unseen bulk invoices together.
-                ViewBag.NewOrder = am+pd;
+                ViewBag.NewOrder = unseenBulkInvoices+unseenOrders;
                 // Lists only active products whose available quantity is below the minimum.
                 var req = db.VWAvialProducts.Where(x => x.IsActive == true && x.availQntt < x.minQntt && x.orderBy == "Admin").ToList();
                 ViewBag.req = req;
