@@ -30,8 +30,8 @@ namespace CyveDex.Controllers
                 ViewBag.pt = lst.Where(x => x.IsAsctive == true && x.Status == "Pending").ToList();
                 ViewBag.ct = lst.Where(x => x.IsAsctive == true && x.Status == "Close").ToList();
                 ViewBag.plt2 = lst.Where(x => x.IsAsctive == true && x.Status == "Pending" && x.ComplainDate.Value.Date != DateTime.Now.Date).ToList();
-                var ct = lst.Where(x => x.IsAsctive == true && x.Status == "Pending" && x.ComplainDate.Value.AddDays(2) < DateTime.Now).ToList();
-                ViewBag.user3 = ct;
+                var overdue = lst.Where(x => x.IsAsctive == true && x.Status == "Pending" && x.ComplainDate.Value.AddDays(2) < DateTime.Now).ToList();
+                ViewBag.user3 = overdue;
                 var delv = lst.Where(x =>  x.IsAsctive == true && x.Status == "Delivered").ToList();
                 ViewBag.info = info;
                 ViewBag.info2 = info2;
@@ -125,8 +125,8 @@ namespace CyveDex.Controllers
             }
             if (userfk != null && orderNo != null && orderNo < 1000)
             {
-                var res2 = db.Tbl_BulkInvoiceMaster.Where(x => x.IsActive == true && x.UserPk == userfk && x.DistributorFk == null && x.OrderNo == orderNo).FirstOrDefault();
-                var result = db.VWBulkProdMasters.Where(x => x.isaCative == true && x.userFk == userfk && x.bulkFk == res2.BulkPk).ToList();
+                var invoice = db.Tbl_BulkInvoiceMaster.Where(x => x.IsActive == true && x.UserPk == userfk && x.DistributorFk == null && x.OrderNo == orderNo).FirstOrDefault();
+                var result = db.VWBulkProdMasters.Where(x => x.isaCative == true && x.userFk == userfk && x.bulkFk == invoice.BulkPk).ToList();
                 return Json(result, JsonRequestBehavior.AllowGet);
             }
             else if (userfk != null && orderNo != null && orderNo >= 1000)
@@ -149,8 +149,8 @@ namespace CyveDex.Controllers
             }
             if (userfk != null && orderNo != null && orderNo < 1000)
             {
-                var res2 = db.Tbl_BulkInvoiceMaster.Where(x => x.IsActive == true && x.UserPk == userfk && x.DistributorFk == null && x.OrderNo == orderNo).FirstOrDefault();
-                var result = db.VWBulkProdMasters.Where(x => x.isaCative == true && x.userFk == userfk && x.bulkFk == res2.BulkPk && x.prodFk == prodFk).FirstOrDefault();
+                var invoice = db.Tbl_BulkInvoiceMaster.Where(x => x.IsActive == true && x.UserPk == userfk && x.DistributorFk == null && x.OrderNo == orderNo).FirstOrDefault();
+                var result = db.VWBulkProdMasters.Where(x => x.isaCative == true && x.userFk == userfk && x.bulkFk == invoice.BulkPk && x.prodFk == prodFk).FirstOrDefault();
                 return Json(result, JsonRequestBehavior.AllowGet);
             }
             else if (userfk != null && orderNo != null && orderNo >= 1000)
@@ -233,16 +233,16 @@ namespace CyveDex.Controllers
 
                 if(orderNo < 1000)
                 {
-                    var chk2 = db.Tbl_BulkInvoiceMaster.Where(x => x.IsActive == true && x.OrderNo == orderNo).FirstOrDefault();
-                    var chk3 = db.Tbl_BulkProductMaster.Where(x => x.isaCative == true && x.userFk == userfk && x.prodFk == prodFk && x.bulkFk == chk2.BulkPk).FirstOrDefault();
+                    var invoice = db.Tbl_BulkInvoiceMaster.Where(x => x.IsActive == true && x.OrderNo == orderNo).FirstOrDefault();
+                    var bulkProduct = db.Tbl_BulkProductMaster.Where(x => x.isaCative == true && x.userFk == userfk && x.prodFk == prodFk && x.bulkFk == invoice.BulkPk).FirstOrDefault();
                     Tbl_ReturnBulkProductQuantity rt = new Tbl_ReturnBulkProductQuantity();
                     rt.userfk = comp.userFk;
                     rt.OrderBY = "Admin";
                     rt.OrderMasterFk = adfk;
                     rt.retquantities = comp.damageQntt;
                     rt.bulkProdFK = comp.prodfk;
-                    rt.bulkFk = chk3.bulkFk;
-                    rt.productfk = chk3.prodFk;
+                    rt.bulkFk = bulkProduct.bulkFk;
+                    rt.productfk = bulkProduct.prodFk;
                     rt.retrunDate = Convert.ToDateTime(DateTime.Now, cult);
                     db.Tbl_ReturnBulkProductQuantity.Add(rt);
                     db.SaveChanges();
@@ -293,18 +293,18 @@ namespace CyveDex.Controllers
                 return Json("Please Login first !!!", JsonRequestBehavior.AllowGet);
             }
             List<FindOrderNo> databind = new List<FindOrderNo>();
-            var chk1 = db.Tbl_Order.Where(x => x.UserFk == pk && x.OrderStatus != "Pending").ToList();
-            if(chk1.Count != 0)
+            var orders = db.Tbl_Order.Where(x => x.UserFk == pk && x.OrderStatus != "Pending").ToList();
+            if(orders.Count != 0)
             {
-                foreach(var i in chk1)
+                foreach(var i in orders)
                 {
                     databind.Add(new FindOrderNo { OrderNo = Convert.ToInt32(i.OrderNo) });
                 }
             }
-            var chk2 = db.Tbl_BulkInvoiceMaster.Where(x => x.DistributorFk == null && x.IsActive == true && x.UserPk == pk && x.Status != "Pending").ToList();
-            if (chk2.Count != 0)
+            var bulkInvoices = db.Tbl_BulkInvoiceMaster.Where(x => x.DistributorFk == null && x.IsActive == true && x.UserPk == pk && x.Status != "Pending").ToList();
+            if (bulkInvoices.Count != 0)
             {
-                foreach (var i in chk2)
+                foreach (var i in bulkInvoices)
                 {
                     databind.Add(new FindOrderNo { OrderNo = Convert.ToInt32(i.OrderNo) });
                 }
@@ -410,9 +410,9 @@ namespace CyveDex.Controllers
             }
             if (delPk != null && comPk != null && Order == null)
             {
-                var lst =  db.Tbl_Register_Complain_Master.Where(x => x.IsAsctive == true && x.Complain_Pk == comPk).FirstOrDefault();
-                lst.DeliverUserFk = delPk;
-                lst.DeliverDate = Convert.ToDateTime(delDate);
+                var complaint =  db.Tbl_Register_Complain_Master.Where(x => x.IsAsctive == true && x.Complain_Pk == comPk).FirstOrDefault();
+                complaint.DeliverUserFk = delPk;
+                complaint.DeliverDate = Convert.ToDateTime(delDate);
                 db.SaveChanges();
                 string msg = "Delivery Man Assigned Success ....";
                 return Json(msg, JsonRequestBehavior.AllowGet);
@@ -433,9 +433,9 @@ namespace CyveDex.Controllers
                 }
                 else if (Order < 1000)
                 {
-                    var lst = db.Tbl_BulkInvoiceMaster.Where(x => x.IsActive == true && x.OrderNo == Order).FirstOrDefault();
-                    lst.DeliverDate = Convert.ToDateTime(delDate);
-                    lst.DeliveryFk = delPk;
+                    var invoice = db.Tbl_BulkInvoiceMaster.Where(x => x.IsActive == true && x.OrderNo == Order).FirstOrDefault();
+                    invoice.DeliverDate = Convert.ToDateTime(delDate);
+                    invoice.DeliveryFk = delPk;
                     db.SaveChanges();
                     string msg = "Delivery Man Assigned Success ....";
                     return Json(msg, JsonRequestBehavior.AllowGet);
@@ -457,11 +457,11 @@ namespace CyveDex.Controllers
         {
             if (compk != null)
             {
-                var lst = db.Tbl_Register_Complain_Master.Where(x => x.IsAsctive == true && x.Complain_Pk == compk && x.OtpOfOrder == OTP).FirstOrDefault();
-                if(lst != null)
+                var complaint = db.Tbl_Register_Complain_Master.Where(x => x.IsAsctive == true && x.Complain_Pk == compk && x.OtpOfOrder == OTP).FirstOrDefault();
+                if(complaint != null)
                 {
-                    lst.Status = "Close";
-                    lst.ClosingDate = Convert.ToDateTime(DateTime.Now, cult);
+                    complaint.Status = "Close";
+                    complaint.ClosingDate = Convert.ToDateTime(DateTime.Now, cult);
                     db.SaveChanges();
                     string res = "Request Success. Complain has been Closed ....";
                     return Json(res, JsonRequestBehavior.AllowGet);
@@ -487,8 +487,8 @@ namespace CyveDex.Controllers
             }
             if (pk != null)
             {
-                var lst = db.Tbl_Register_Complain_Master.Where(x => x.IsAsctive == true && x.Complain_Pk == pk).FirstOrDefault();
-                lst.IsAsctive = false;
+                var complaint = db.Tbl_Register_Complain_Master.Where(x => x.IsAsctive == true && x.Complain_Pk == pk).FirstOrDefault();
+                complaint.IsAsctive = false;
                 db.SaveChanges();
                 return Content("<script>alert('Complain Deleted!');window.location.href='/Admin_CRM/PendinComplaim_List'</script>");
             }
@@ -506,8 +506,8 @@ namespace CyveDex.Controllers
             }
             if (pk != null)
             {
-                var lst = db.Tbl_Register_Complain_Master.Where(x => x.IsAsctive == true && x.Complain_Pk == pk).FirstOrDefault();
-                lst.IsForward = true;
+                var complaint = db.Tbl_Register_Complain_Master.Where(x => x.IsAsctive == true && x.Complain_Pk == pk).FirstOrDefault();
+                complaint.IsForward = true;
                 db.SaveChanges();
                 return Content("<script>alert('Complain Forwarded ...');window.location.href='/Admin_CRM/PendinComplaim_List'</script>");
             }
