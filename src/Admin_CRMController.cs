@@ -190,7 +190,6 @@ namespace CyveDex.Controllers
             string msg = "";
             if (Session["UserName4"] != null)
             {
-                int chk = 0;
                 int OTP;
                 using (var rng = new System.Security.Cryptography.RNGCryptoServiceProvider())
                 {
@@ -309,8 +308,7 @@ namespace CyveDex.Controllers
                     databind.Add(new FindOrderNo { OrderNo = Convert.ToInt32(i.OrderNo) });
                 }
             }
-            var result = Json(databind, JsonRequestBehavior.AllowGet);
-            return result;
+            return Json(databind, JsonRequestBehavior.AllowGet);
         }
 
         public ActionResult All_Complain_List()
