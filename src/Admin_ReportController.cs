@@ -239,7 +239,7 @@ namespace CyveDex.Controllers
                         lst.Add(new ExportToExcelOf_SaleRecord { Invoice = item.Invoice, Date = item.recieveDate, Amount = Convert.ToDouble(item.TotalPrice), Tax = Convert.ToDouble(item.percentage), Customer = item.distCustname, OrderNo = Convert.ToInt32(item.OrderNo), Is_Distributor = "Yes" });
                     }
                 }
-                var GroupedDate = lst.Select(x => new { Date = x.Date.Value, x.OrderNo, x.Invoice, x.Amount, x.Tax, x.Customer, x.Is_Distributor });
+                var GroupedData = lst.Select(x => new { Date = x.Date.Value, x.OrderNo, x.Invoice, x.Amount, x.Tax, x.Customer, x.Is_Distributor });
                 double CalculateTotalAmountOfSaleOrders = lst.Sum(x => x.Amount);
 
                 //To calculate the tax amount ofv sale orders
@@ -247,10 +247,8 @@ namespace CyveDex.Controllers
 
                 string MonthName = CultureInfo.CurrentCulture.DateTimeFormat.GetMonthName(Convert.ToInt32(Month));
 
-                var abc = GroupedDate.ToList();
-
                 GridView GridView1 = new GridView();
-                GridView1.DataSource = abc;
+                GridView1.DataSource = GroupedData.ToList();
                 GridView1.DataBind();
 
                 //To Cleat All of the content
@@ -287,7 +285,7 @@ namespace CyveDex.Controllers
             {
                 var total = data.Where(x => x.Recieve_date.Value.Month == Month && x.Recieve_date.Value.Year == Year).Sum(x => x.Amount);
                 var tax = data.Where(x => x.Recieve_date.Value.Month == Month && x.Recieve_date.Value.Year == Year).Sum(x => (x.Amount * x.TaxOfOrder) / 100);
-                string Month1 = CultureInfo.CurrentCulture.DateTimeFormat.GetMonthName(Convert.ToInt32(Month));
+                string MonthName = CultureInfo.CurrentCulture.DateTimeFormat.GetMonthName(Convert.ToInt32(Month));
                 var GroupedData = data.Where(x => x.Recieve_date.Value.Month == Month && x.Recieve_date.Value.Year == Year).ToList().Select(x => new
                 {
                     OrderNo = x.SupOrderNo ?? 0,
@@ -304,7 +302,7 @@ namespace CyveDex.Controllers
                 GridView1.DataBind();
                 //To Cleat All of the content
                 Response.ClearContent();
-                string ExportFirstRow = "<Table><tr><th colspan='11' rowspan='2' style='font-size:30px;text-align:center;font-weight:bold'>Purchase Report - " + Month1 + "/" + Year + "</th></tr><tr></tr><tr><th colspan='11' style='font-size:20px;text-align:center;font-weight:bold'>Amount -" + total + "</th></tr><tr><th colspan='11' style='font-size:20px;text-align:center;font-weight:bold'>Total Tax Paid - " + tax + "</th></tr><tr><th colspan='11' style='font-size:20px;text-align:center;font-weight:bold'>Total Amount With Tax Paid - " + (total + tax) + "</th></tr></Table>";
+                string ExportFirstRow = "<Table><tr><th colspan='11' rowspan='2' style='font-size:30px;text-align:center;font-weight:bold'>Purchase Report - " + MonthName + "/" + Year + "</th></tr><tr></tr><tr><th colspan='11' style='font-size:20px;text-align:center;font-weight:bold'>Amount -" + total + "</th></tr><tr><th colspan='11' style='font-size:20px;text-align:center;font-weight:bold'>Total Tax Paid - " + tax + "</th></tr><tr><th colspan='11' style='font-size:20px;text-align:center;font-weight:bold'>Total Amount With Tax Paid - " + (total + tax) + "</th></tr></Table>";
                 Response.AddHeader("content-disposition", "attachment; filename=" + "Purchase_Report(" + DateTime.Now + ").xls");
                 Response.ContentType = "application/vnd.ms-excel";
                 StringWriter sw = new StringWriter();
