@@ -87,7 +87,7 @@ namespace CyveDex.Controllers
                     string path = System.IO.Path.Combine(Server.MapPath("/CompleteImage/"), fileName);
                     string imgPath = "/CompleteImage/" + fileName;
                     Docs.SaveAs(path);
-                    data.InvoiceDoc = imgPath.ToString();
+                    data.InvoiceDoc = imgPath;
 
                 }
                 data.Invoice = Invoice;
