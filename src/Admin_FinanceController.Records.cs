@@ -27,16 +27,16 @@ namespace CyveDex.Controllers
                 {
                     // PayDate.Value throws on a null PayDate, so any null date in the active rows
                     // fails the day and month filters.
-                    var spvhnData = spTotal.Where(x => x.PayDate.Value.Day == day && x.PayDate.Value.Month == month && x.PayDate.Value.Year == year).ToList();
+                    var spDay = spTotal.Where(x => x.PayDate.Value.Day == day && x.PayDate.Value.Month == month && x.PayDate.Value.Year == year).ToList();
 
-                    ViewBag.data = spvhnData;
+                    ViewBag.data = spDay;
 
                 }
                 if (year > 0 && month > 0 && day == null)
                 {
-                    var spvhnData2 = spTotal.Where(x => x.PayDate.Value.Month == month && x.PayDate.Value.Year == year).ToList();
+                    var spMonth = spTotal.Where(x => x.PayDate.Value.Month == month && x.PayDate.Value.Year == year).ToList();
 
-                    ViewBag.data = spvhnData2;
+                    ViewBag.data = spMonth;
 
 
                 }
