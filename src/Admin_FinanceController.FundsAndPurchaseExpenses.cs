@@ -131,8 +131,8 @@ namespace CyveDex.Controllers
             string message = "";
             if (pr.PurchaseExpensePk == 0)
             {
-                var seams = db.Tbl_PurchaseExpenses.Where(x => x.IsActive == true && x.orderNo == pr.orderNo).ToList();
-                if (seams.Count == 0)
+                var list = db.Tbl_PurchaseExpenses.Where(x => x.IsActive == true && x.orderNo == pr.orderNo).ToList();
+                if (list.Count == 0)
                 {
                     int adpk = Convert.ToInt32(Session["AdminId"]);
                     var order = db.Tbl_Order.Where(x => x.OrderNo == pr.orderNo).FirstOrDefault();
