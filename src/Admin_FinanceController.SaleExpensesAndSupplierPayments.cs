@@ -54,20 +54,20 @@ namespace CyveDex.Controllers
                 if (list.Count == 0)
                 {
                     Int32 adpk = Convert.ToInt32(Session["AdminId"]);
-                    var val = db.Tbl_Order.Where(x => x.OrderNo == sp.OrderNos && x.UserFk == sp.customerFk).FirstOrDefault();
-                    var val2 = db.Tbl_BulkInvoiceMaster.Where(x => x.OrderNo == sp.OrderNos && x.IsActive == true && x.UserPk == sp.customerFk && x.Status == "Complete").SingleOrDefault();
-                    if (val != null || val2 != null)
+                    var order = db.Tbl_Order.Where(x => x.OrderNo == sp.OrderNos && x.UserFk == sp.customerFk).FirstOrDefault();
+                    var orderbulk = db.Tbl_BulkInvoiceMaster.Where(x => x.OrderNo == sp.OrderNos && x.IsActive == true && x.UserPk == sp.customerFk && x.Status == "Complete").SingleOrDefault();
+                    if (order != null || orderbulk != null)
                     {
                         Tbl_SaleExpenses sm = new Tbl_SaleExpenses();
                         sm.masterFk = adpk;
                         sm.MasterBy = "Admin";
-                        if (val != null)
+                        if (order != null)
                         {
-                            sm.OrderNos = val.OrderNo;
+                            sm.OrderNos = order.OrderNo;
                         }
-                        if (val2 != null)
+                        if (orderbulk != null)
                         {
-                            sm.OrderNos = val2.OrderNo;
+                            sm.OrderNos = orderbulk.OrderNo;
                         }
                         sm.customerFk = sp.customerFk;
                         sm.ExAmounts = sp.ExAmounts;
@@ -94,17 +94,17 @@ namespace CyveDex.Controllers
             }
             else if (sp.SaleExPk != 0)
             {
-                var val = db.Tbl_SaleExpenses.Where(x => x.IsActive == true && x.SaleExPk == sp.SaleExPk).FirstOrDefault();
-                if (val == null)
+                var item = db.Tbl_SaleExpenses.Where(x => x.IsActive == true && x.SaleExPk == sp.SaleExPk).FirstOrDefault();
+                if (item == null)
                 {
                     results = "Something Error ...";
                     return Json(results, JsonRequestBehavior.AllowGet);
                 }
 
-                val.customerFk = sp.customerFk;
-                val.ExAmounts = sp.ExAmounts;
-                val.ExpenseType = sp.ExpenseType;
-                val.Remark = sp.Remark;
+                item.customerFk = sp.customerFk;
+                item.ExAmounts = sp.ExAmounts;
+                item.ExpenseType = sp.ExpenseType;
+                item.Remark = sp.Remark;
                 db.SaveChanges();
                 results = "Expense Record Updated ...";
                 return Json(results, JsonRequestBehavior.AllowGet);
