@@ -58,17 +58,17 @@ namespace CyveDex.Controllers
                    .GroupBy(x => x.CompleteOrderDate.Value.Month)
                 .Select(y => new
                 {
-                    Amount = y.Sum(x =>(Double?)x.ProductPrice*x.OrderQuantity),
+                    Amount = y.Sum(x =>x.ProductPrice*x.OrderQuantity),
                     month = y.Key
                 });
             var sale2 = db.Tbl_BulkInvoiceMaster.Where(x=>x.IsActive==true && x.Status == "Delivered" && x.recieveDate.Value.Year == year)
                 .GroupBy(x=>x.recieveDate.Value.Month).Select(y=>new {
-                    Amount = y.Sum(x=>(Double?)x.TotalPrice),
+                    Amount = y.Sum(x=>x.TotalPrice),
                     month=y.Key
                 });
             var sale3 = sale.Concat(sale2).GroupBy(y => y.month).Select(y => new
             {
-                Amount =((Double?)y.Sum(x=>x.Amount)*0.18)+(Double?)y.Sum(x=>x.Amount),
+                Amount =(y.Sum(x=>x.Amount)*0.18)+y.Sum(x=>x.Amount),
                 month=y.Key
             });
             return Json(sale3);
