@@ -45,11 +45,11 @@ namespace CyveDex.Controllers
             var ordernoexist = db.PaymentMasters.Where(x => x.order_no == oredrno && x.order_no >= 1000).Count();
             if (ordernoexist == 0)
             {
-                var ordernoexist2 = db.Tbl_Order.Where(x => x.OrderNo == oredrno).FirstOrDefault();
+                var order = db.Tbl_Order.Where(x => x.OrderNo == oredrno).FirstOrDefault();
                 var ordernobulk = db.Tbl_BulkInvoiceMaster.Where(x => x.UserPk == rec.cust_FK && x.IsActive == true).FirstOrDefault();
                 var ordernoDistb = db.Tbl_BulkInvoiceMaster.Where(x => x.DistFk == rec.DistFk && x.IsActive == true).FirstOrDefault();
 
-                if (ordernoexist2 != null || ordernobulk != null || ordernoDistb != null)
+                if (order != null || ordernobulk != null || ordernoDistb != null)
                 {
 
 
