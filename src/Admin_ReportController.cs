@@ -334,12 +334,12 @@ namespace CyveDex.Controllers
                                             new DataColumn("Order No"),
                                             new DataColumn("Invoice No"), new DataColumn("Amount"), new DataColumn("Tax Paid"), new DataColumn("Total Amount")
                 , new DataColumn("Date"), new DataColumn("Supplier")});
-           var lst = (from customer in entities.VWOrderProductMasters.Where(x => x.Recieve_date.Value.Month == Month && x.Recieve_date.Value.Year == Year).ToList()
-                         select customer);
+           var lst = (from order in entities.VWOrderProductMasters.Where(x => x.Recieve_date.Value.Month == Month && x.Recieve_date.Value.Year == Year).ToList()
+                         select order);
             int i = 1;
-            foreach (var customer in lst)
+            foreach (var order in lst)
             {
-                dt.Rows.Add(i, customer.SupOrderNo, customer.Invoice, customer.Amount, ((customer.Amount * customer.TaxOfOrder) / 100), Convert.ToDouble(customer.Amount + (customer.Amount * customer.TaxOfOrder) / 100), Convert.ToDateTime(customer.Recieve_date).ToShortDateString(), customer.suppliername);
+                dt.Rows.Add(i, order.SupOrderNo, order.Invoice, order.Amount, ((order.Amount * order.TaxOfOrder) / 100), Convert.ToDouble(order.Amount + (order.Amount * order.TaxOfOrder) / 100), Convert.ToDateTime(order.Recieve_date).ToShortDateString(), order.suppliername);
                 i++;
             }
 
