@@ -45,11 +45,11 @@ namespace CyveDex.Controllers
             var ordernoexist = db.PaymentMasters.Where(x => x.order_no == oredrno && x.order_no >= 1000).Count();
             if (ordernoexist == 0)
             {
-                var ordernoexist2 = db.Tbl_Order.Where(x => x.OrderNo == oredrno).FirstOrDefault();
+                var order = db.Tbl_Order.Where(x => x.OrderNo == oredrno).FirstOrDefault();
                 var ordernobulk = db.Tbl_BulkInvoiceMaster.Where(x => x.UserPk == rec.cust_FK && x.IsActive == true).FirstOrDefault();
                 var ordernoDistb = db.Tbl_BulkInvoiceMaster.Where(x => x.DistFk == rec.DistFk && x.IsActive == true).FirstOrDefault();
 
-                if (ordernoexist2 != null || ordernobulk != null || ordernoDistb != null)
+                if (order != null || ordernobulk != null || ordernoDistb != null)
                 {
 
 
@@ -131,8 +131,8 @@ namespace CyveDex.Controllers
             string message = "";
             if (pr.PurchaseExpensePk == 0)
             {
-                var seams = db.Tbl_PurchaseExpenses.Where(x => x.IsActive == true && x.orderNo == pr.orderNo).ToList();
-                if (seams.Count == 0)
+                var list = db.Tbl_PurchaseExpenses.Where(x => x.IsActive == true && x.orderNo == pr.orderNo).ToList();
+                if (list.Count == 0)
                 {
                     int adpk = Convert.ToInt32(Session["AdminId"]);
                     var order = db.Tbl_Order.Where(x => x.OrderNo == pr.orderNo).FirstOrDefault();
