@@ -136,10 +136,10 @@ namespace CyveDex.Controllers
             if ((sup != null) && (prod != null) && (orderQntt != null))
             {
                 string msg = "";
-                var max = db.tbl_OrderProduct.Where(x => x.IsActive == true && x.Status=="Process").FirstOrDefault();
+                var openOrder = db.tbl_OrderProduct.Where(x => x.IsActive == true && x.Status=="Process").FirstOrDefault();
                 int supoderNoOut=0;
                 int orderFk=0;
-                if (max == null)
+                if (openOrder == null)
 	                {  int? maxSuppOrder=db.tbl_OrderProduct.Max(x => x.SupOrderNo);
                         
                         tbl_OrderProduct table=new tbl_OrderProduct()
@@ -162,8 +162,8 @@ namespace CyveDex.Controllers
     else 
     {
        
-        orderFk=max.Oerder_pk;
-        supoderNoOut=Convert.ToInt32(max.SupOrderNo);
+        orderFk=openOrder.Oerder_pk;
+        supoderNoOut=Convert.ToInt32(openOrder.SupOrderNo);
     }
                
                 var chkAlreadyExist=db.Tbl_PRoductOrderFromSupplier.Where(x=>x.IsActive==true && x.OrderFk==orderFk && x.prodfk==prod).FirstOrDefault();
@@ -326,13 +326,13 @@ namespace CyveDex.Controllers
            
 
             string prdPks = Request.Form["ordprodPk"];
-            string date=Request.Form["RecieveQuantity"];
+            string quantities=Request.Form["RecieveQuantity"];
 
             string setDate = Request.Form["RecieveDate"];
            
 
                     string[] PrdPk = prdPks.Split(',');
-                    string[] qnty = date.Split(',');
+                    string[] qnty = quantities.Split(',');
                     string[] recDate = setDate.Split(',');
 
                     int PkCount = PrdPk.Length;
@@ -443,8 +443,8 @@ namespace CyveDex.Controllers
 
             else if (orderPk != null)
             {
-                var delspli = db.tbl_OrderProduct.Where(x => x.IsActive == true && x.Oerder_pk == orderPk).FirstOrDefault();
-                delspli.IsActive = false;
+                var delorder = db.tbl_OrderProduct.Where(x => x.IsActive == true && x.Oerder_pk == orderPk).FirstOrDefault();
+                delorder.IsActive = false;
                 db.SaveChanges();
                 return Content("<script>alert('Order Deleted....');window.location.href='/Inventory/OrderProduct'</script>");
             }
@@ -539,9 +539,9 @@ namespace CyveDex.Controllers
                 if (ret != null)
 	                {
 		                
-                      var list = db.VWOrderProductMasters.Where(x => x.IsActive == true && x.Oerder_pk == ret).FirstOrDefault();
-                ViewBag.uData = list;
-                var prod = db.VwOrderProdFromSupplierMasters.Where(x => x.IsActive == true && x.OrderNOs == list.SupOrderNo && x.OrderFk == list.Oerder_pk).ToList();
+                      var order = db.VWOrderProductMasters.Where(x => x.IsActive == true && x.Oerder_pk == ret).FirstOrDefault();
+                ViewBag.uData = order;
+                var prod = db.VwOrderProdFromSupplierMasters.Where(x => x.IsActive == true && x.OrderNOs == order.SupOrderNo && x.OrderFk == order.Oerder_pk).ToList();
                 ViewBag.prod = prod;
                 return View();
 
@@ -570,13 +570,13 @@ namespace CyveDex.Controllers
                 int orderfk = 0;
 
             string prdPks = Request.Form["ordprodPk"];
-            string date = Request.Form["ReturnQuantity"];
+            string quantities = Request.Form["ReturnQuantity"];
 
             string retDate = Request.Form["Returndate"];
 
 
             string[] PrdPk = prdPks.Split(',');
-            string[] qnty = date.Split(',');
+            string[] qnty = quantities.Split(',');
             string[] retSetDate = retDate.Split(',');
             
             if (retSetDate[0] != null && retSetDate[0] != "" && qnty[0]!="")
@@ -790,10 +790,10 @@ namespace CyveDex.Controllers
             {
 
                 string prdPks = Request.Form["prodPks"];
-                string date = Request.Form["sendQ"];
+                string quantities = Request.Form["sendQ"];
 
                 string[] PrdPk = prdPks.Split(',');
-                string[] qnty = date.Split(',');
+                string[] qnty = quantities.Split(',');
 
                 int PkCount = PrdPk.Length;
 
