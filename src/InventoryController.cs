@@ -267,18 +267,17 @@ namespace CyveDex.Controllers
         public JsonResult CheckMinQntt(int ? prodFk)
         {
             int AdminID=Convert.ToInt32(Session["AdminId"]);
-            var offers = db.Tbl_AvailableProdQntt.Where(x => x.IsActive == true && x.productFk == prodFk && x.orderBy == "Admin").FirstOrDefault();
+            var avail = db.Tbl_AvailableProdQntt.Where(x => x.IsActive == true && x.productFk == prodFk && x.orderBy == "Admin").FirstOrDefault();
 
 
-            if (offers == null)
+            if (avail == null)
             {
                 string data = "";
                 return Json(data, JsonRequestBehavior.AllowGet);
             }
             else
             {
-                var data = offers;
-                return Json(data, JsonRequestBehavior.AllowGet);
+                return Json(avail, JsonRequestBehavior.AllowGet);
             }
         }
 
@@ -771,8 +770,7 @@ namespace CyveDex.Controllers
              
 
        
-                var data = chck;
-                return Json(data, JsonRequestBehavior.AllowGet);
+                return Json(chck, JsonRequestBehavior.AllowGet);
            
         }
 
