@@ -43,7 +43,6 @@ namespace CyveDex.Controllers
             if (Session["UserName3"] != null)
             {
 
-                int AdminID = Convert.ToInt32(Session["AdminId"]);
              
                     var list = db.VWAvialProducts.Where(x => x.IsActive == true && x.availQntt >= x.minQntt && x.orderBy == "Admin").OrderByDescending(x => x.cdate).ToList();
                 
@@ -71,7 +70,6 @@ namespace CyveDex.Controllers
             if (Session["UserName3"] != null)
             {
 
-                int AdminID = Convert.ToInt32(Session["AdminId"]);
               var list = db.VWAvialProducts.Where(x => x.IsActive == true && x.availQntt < x.minQntt && x.orderBy == "Admin").ToList();
                 
                
@@ -99,7 +97,6 @@ namespace CyveDex.Controllers
             {
 
                 
-                int AdminID = Convert.ToInt32(Session["AdminId"]);
                 
                    var list = db.VWOrderProductMasters.Where(x => x.IsActive == true && x.OrderBY == "Admin").OrderByDescending(x => x.Order_date).ToList();
                
@@ -266,7 +263,6 @@ namespace CyveDex.Controllers
         }
         public JsonResult CheckMinQntt(int ? prodFk)
         {
-            int AdminID=Convert.ToInt32(Session["AdminId"]);
             var avail = db.Tbl_AvailableProdQntt.Where(x => x.IsActive == true && x.productFk == prodFk && x.orderBy == "Admin").FirstOrDefault();
 
 
@@ -334,7 +330,6 @@ namespace CyveDex.Controllers
                     string[] qnty = quantities.Split(',');
                     string[] recDate = setDate.Split(',');
 
-                    int PkCount = PrdPk.Length;
                
             // A row over its ordered quantity leaves before Commit, so no row of the form is kept.
             using (var tx = db.Database.BeginTransaction())
@@ -510,7 +505,6 @@ namespace CyveDex.Controllers
             if (Session["UserName3"] != null)
             {
               
-                int AdminID = Convert.ToInt32(Session["AdminId"]);
                
 				var list=db.VWOrderProductMasters.Where(x=>x.IsActive==true && x.Amount!=null && x.OrderBY=="Admin").ToList();
                
@@ -564,7 +558,6 @@ namespace CyveDex.Controllers
                 return RedirectToAction("AdminLogin", "Home");
             }
 
-            int AdminId = Convert.ToInt32(Session["AdminId"]);
            
                 int orderfk = 0;
 
@@ -580,7 +573,6 @@ namespace CyveDex.Controllers
             
             if (retSetDate[0] != null && retSetDate[0] != "" && qnty[0]!="")
             {
-                int PkCount = PrdPk.Length;
 
 
             for (int i = 0; i < retSetDate.Length; i++)
@@ -637,7 +629,6 @@ namespace CyveDex.Controllers
         {
             if (Session["UserName3"] != null)
             {
-                int AdminId = Convert.ToInt32(Session["AdminId"]);
 
 
                 var list = db.VWOrderProductMasters.Where(x => x.Return_date != null && x.IsActive == true && x.OrderBY == "Admin").ToList();
@@ -793,7 +784,6 @@ namespace CyveDex.Controllers
                 string[] PrdPk = prdPks.Split(',');
                 string[] qnty = quantities.Split(',');
 
-                int PkCount = PrdPk.Length;
 
 
                 for (int i = 0; i < PrdPk.Length; i++)
