@@ -64,11 +64,11 @@ namespace CyveDex.Controllers
             if (Session["dist"] != null)
             {
                 Tbl_BulkProductMaster pr;
-                string am = "";
+                string msg = "";
                 int dist = Convert.ToInt32(Session["dpk"]);
                 int bulkFK = 0;
-                Tbl_BulkInvoiceMaster aw = db.Tbl_BulkInvoiceMaster.Where(x => x.IsActive == true && x.DistFk == dist && x.Status == "Process").FirstOrDefault();
-                if (aw == null)
+                Tbl_BulkInvoiceMaster openInvoice = db.Tbl_BulkInvoiceMaster.Where(x => x.IsActive == true && x.DistFk == dist && x.Status == "Process").FirstOrDefault();
+                if (openInvoice == null)
                 {
                     var maxOrderNo = db.Tbl_BulkInvoiceMaster.Where(x => x.IsActive == true).Max(x => x.OrderNo);
                     Tbl_BulkInvoiceMaster obj = new Tbl_BulkInvoiceMaster();
@@ -91,13 +91,13 @@ namespace CyveDex.Controllers
                 }
                 else
                 {
-                    bulkFK = aw.BulkPk;
+                    bulkFK = openInvoice.BulkPk;
                 }
-                Tbl_BulkProductMaster sd = db.Tbl_BulkProductMaster.Where(x => x.bulkFk == bulkFK && x.isaCative == true && x.prodFk == pd.prodFk).FirstOrDefault();
-                if (sd != null)
+                Tbl_BulkProductMaster existing = db.Tbl_BulkProductMaster.Where(x => x.bulkFk == bulkFK && x.isaCative == true && x.prodFk == pd.prodFk).FirstOrDefault();
+                if (existing != null)
                 {
-                    am = "Record Already Exist !!!";
-                    return Json(am, JsonRequestBehavior.AllowGet);
+                    msg = "Record Already Exist !!!";
+                    return Json(msg, JsonRequestBehavior.AllowGet);
                 }
                 else
                 {
@@ -111,30 +111,30 @@ namespace CyveDex.Controllers
                     db.Tbl_BulkProductMaster.Add(pr);
                     db.SaveChanges();
 
-                    List<Tbl_AvailableProdQntt> scj = db.Tbl_AvailableProdQntt.Where(x => x.IsActive == true && x.productFk == pr.prodFk && x.orderMasterFk == dist && x.orderBy == "Distributor").ToList();
-                    if (scj.Count == 0)
+                    List<Tbl_AvailableProdQntt> availList = db.Tbl_AvailableProdQntt.Where(x => x.IsActive == true && x.productFk == pr.prodFk && x.orderMasterFk == dist && x.orderBy == "Distributor").ToList();
+                    if (availList.Count == 0)
                     {
-                        Tbl_AvailableProdQntt scjs = new Tbl_AvailableProdQntt();
-                        scjs.productFk = pr.prodFk;
-                        scjs.orderBy = "Distributor";
-                        scjs.orderMasterFk = dist;
-                        scjs.minQntt = 100;
-                        scjs.IsActive = true;
-                        scjs.cdate = Convert.ToDateTime(DateTime.Now, cult);
-                        db.Tbl_AvailableProdQntt.Add(scjs);
+                        Tbl_AvailableProdQntt avail = new Tbl_AvailableProdQntt();
+                        avail.productFk = pr.prodFk;
+                        avail.orderBy = "Distributor";
+                        avail.orderMasterFk = dist;
+                        avail.minQntt = 100;
+                        avail.IsActive = true;
+                        avail.cdate = Convert.ToDateTime(DateTime.Now, cult);
+                        db.Tbl_AvailableProdQntt.Add(avail);
                         db.SaveChanges();
                     }
 
 
-                    am = "Record Added";
-                    return Json(am, JsonRequestBehavior.AllowGet);
+                    msg = "Record Added";
+                    return Json(msg, JsonRequestBehavior.AllowGet);
                 }
 
             }
             else
             {
-                var mn = "PLease Login First !!!";
-                return Json(mn, JsonRequestBehavior.AllowGet);
+                var msg = "PLease Login First !!!";
+                return Json(msg, JsonRequestBehavior.AllowGet);
             }
         }
 
@@ -143,12 +143,12 @@ namespace CyveDex.Controllers
             if (Session["dist"] != null)
             {
                 int dist = Convert.ToInt32(Session["dpk"]);
-                var dy = db.VWBulkProdMasters.Where(x => x.isaCative == true).ToList();
-                var maxn = db.Tbl_BulkInvoiceMaster.Where(x => x.IsActive == true && x.DistFk == dist && x.Invoice == null && x.Status=="Process").FirstOrDefault();
-                if (maxn != null)
+                var allProd = db.VWBulkProdMasters.Where(x => x.isaCative == true).ToList();
+                var openInvoice = db.Tbl_BulkInvoiceMaster.Where(x => x.IsActive == true && x.DistFk == dist && x.Invoice == null && x.Status=="Process").FirstOrDefault();
+                if (openInvoice != null)
                 {
-                    List<VWBulkProdMaster> der = dy.Where(x => x.distFk == dist && x.bulkFk == maxn.BulkPk).OrderByDescending(c => c.cdate).ToList();
-                    return Json(der, JsonRequestBehavior.AllowGet);
+                    List<VWBulkProdMaster> prod = allProd.Where(x => x.distFk == dist && x.bulkFk == openInvoice.BulkPk).OrderByDescending(c => c.cdate).ToList();
+                    return Json(prod, JsonRequestBehavior.AllowGet);
                 }
                 else
                 {
@@ -157,19 +157,19 @@ namespace CyveDex.Controllers
             }
             else
             {
-                var mn = "PLease Login First !!!";
-                return Json(mn, JsonRequestBehavior.AllowGet);
+                var msg = "PLease Login First !!!";
+                return Json(msg, JsonRequestBehavior.AllowGet);
             }
         }
 
         public JsonResult DeleteBulk(int? delPk, int? UserId)
         {
             int dist = Convert.ToInt32(Session["dpk"]); 
-            var dy = db.Tbl_BulkProductMaster.Where(x => x.isaCative == true).ToList();
-            var der = dy.Where(x => x.distFk == dist && x.BukProd_Pk == delPk).FirstOrDefault();
-            der.isaCative = false;
+            var allProd = db.Tbl_BulkProductMaster.Where(x => x.isaCative == true).ToList();
+            var delProd = allProd.Where(x => x.distFk == dist && x.BukProd_Pk == delPk).FirstOrDefault();
+            delProd.isaCative = false;
             db.SaveChanges();
-            return Json(der, JsonRequestBehavior.AllowGet);
+            return Json(delProd, JsonRequestBehavior.AllowGet);
         }
         public ActionResult FinalBulkRecord(string user)
         {
