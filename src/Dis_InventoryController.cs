@@ -212,18 +212,16 @@ namespace CyveDex.Controllers
         [HttpPost]
         public JsonResult CheckMinQntt(int? prodFk)
         {
-            int adpk = Convert.ToInt32(Session["dpk"]);
-            Tbl_AvailableProdQntt dx = db.Tbl_AvailableProdQntt.Where(x => x.IsActive == true && x.productFk == prodFk && x.orderMasterFk == adpk && x.orderBy == "Distributor").FirstOrDefault();
-            if (dx == null)
+            int dist = Convert.ToInt32(Session["dpk"]);
+            Tbl_AvailableProdQntt avail = db.Tbl_AvailableProdQntt.Where(x => x.IsActive == true && x.productFk == prodFk && x.orderMasterFk == dist && x.orderBy == "Distributor").FirstOrDefault();
+            if (avail == null)
             {
-                var ert = "";
-                return Json(ert, JsonRequestBehavior.AllowGet);
+                var data = "";
+                return Json(data, JsonRequestBehavior.AllowGet);
             }
             else
             {
-                Tbl_AvailableProdQntt dr = dx;
-
-                return Json(dr, JsonRequestBehavior.AllowGet);
+                return Json(avail, JsonRequestBehavior.AllowGet);
             }
         }
         public ActionResult EditOrder(int? OrderPk)
@@ -232,8 +230,8 @@ namespace CyveDex.Controllers
             {
                 return RedirectToAction("Distributor_Login", "Home");
             }
-            VWOrderProductMaster pk = db.VWOrderProductMasters.Where(x => x.IsActive == true && x.Oerder_pk == OrderPk).FirstOrDefault();
-            ViewBag.uData = pk;
+            VWOrderProductMaster order = db.VWOrderProductMasters.Where(x => x.IsActive == true && x.Oerder_pk == OrderPk).FirstOrDefault();
+            ViewBag.uData = order;
             return View();
         }
         [HttpPost]
@@ -306,9 +304,9 @@ namespace CyveDex.Controllers
             {
                 if (ret != null)
                 {
-                    var ty = db.VWOrderProductMasters.Where(x => x.IsActive == true && x.Oerder_pk == ret).FirstOrDefault();
+                    var order = db.VWOrderProductMasters.Where(x => x.IsActive == true && x.Oerder_pk == ret).FirstOrDefault();
 
-                    ViewBag.uData = ty;
+                    ViewBag.uData = order;
                     return View();
                 }
                 else
@@ -369,15 +367,15 @@ namespace CyveDex.Controllers
                 {
                     item.recieveQntt = item.orderQntt;
                     db.SaveChanges();
-                    Tbl_AvailableProdQntt gt = db.Tbl_AvailableProdQntt.Where(x => x.IsActive == true && x.productFk == item.prodFk && x.orderBy == "Distributor" && x.orderMasterFk == dist).FirstOrDefault();
-                    if (gt.availQntt != null)
+                    Tbl_AvailableProdQntt avail = db.Tbl_AvailableProdQntt.Where(x => x.IsActive == true && x.productFk == item.prodFk && x.orderBy == "Distributor" && x.orderMasterFk == dist).FirstOrDefault();
+                    if (avail.availQntt != null)
                     {
-                        gt.availQntt = gt.availQntt + item.orderQntt;
+                        avail.availQntt = avail.availQntt + item.orderQntt;
                         db.SaveChanges();
                     }
                     else
                     {
-                        gt.availQntt = item.orderQntt;
+                        avail.availQntt = item.orderQntt;
                         db.SaveChanges();
                     }
                 }
