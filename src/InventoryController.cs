@@ -43,7 +43,6 @@ namespace CyveDex.Controllers
             if (Session["UserName3"] != null)
             {
 
-                int AdminID = Convert.ToInt32(Session["AdminId"]);
              
                     var list = db.VWAvialProducts.Where(x => x.IsActive == true && x.availQntt >= x.minQntt && x.orderBy == "Admin").OrderByDescending(x => x.cdate).ToList();
                 
@@ -71,7 +70,6 @@ namespace CyveDex.Controllers
             if (Session["UserName3"] != null)
             {
 
-                int AdminID = Convert.ToInt32(Session["AdminId"]);
               var list = db.VWAvialProducts.Where(x => x.IsActive == true && x.availQntt < x.minQntt && x.orderBy == "Admin").ToList();
                 
                
@@ -99,7 +97,6 @@ namespace CyveDex.Controllers
             {
 
                 
-                int AdminID = Convert.ToInt32(Session["AdminId"]);
                 
                    var list = db.VWOrderProductMasters.Where(x => x.IsActive == true && x.OrderBY == "Admin").OrderByDescending(x => x.Order_date).ToList();
                
@@ -136,10 +133,10 @@ namespace CyveDex.Controllers
             if ((sup != null) && (prod != null) && (orderQntt != null))
             {
                 string msg = "";
-                var max = db.tbl_OrderProduct.Where(x => x.IsActive == true && x.Status=="Process").FirstOrDefault();
+                var openOrder = db.tbl_OrderProduct.Where(x => x.IsActive == true && x.Status=="Process").FirstOrDefault();
                 int supoderNoOut=0;
                 int orderFk=0;
-                if (max == null)
+                if (openOrder == null)
 	                {  int? maxSuppOrder=db.tbl_OrderProduct.Max(x => x.SupOrderNo);
                         
                         tbl_OrderProduct table=new tbl_OrderProduct()
@@ -162,8 +159,8 @@ namespace CyveDex.Controllers
     else 
     {
        
-        orderFk=max.Oerder_pk;
-        supoderNoOut=Convert.ToInt32(max.SupOrderNo);
+        orderFk=openOrder.Oerder_pk;
+        supoderNoOut=Convert.ToInt32(openOrder.SupOrderNo);
     }
                
                 var chkAlreadyExist=db.Tbl_PRoductOrderFromSupplier.Where(x=>x.IsActive==true && x.OrderFk==orderFk && x.prodfk==prod).FirstOrDefault();
@@ -266,19 +263,17 @@ namespace CyveDex.Controllers
         }
         public JsonResult CheckMinQntt(int ? prodFk)
         {
-            int AdminID=Convert.ToInt32(Session["AdminId"]);
-            var offers = db.Tbl_AvailableProdQntt.Where(x => x.IsActive == true && x.productFk == prodFk && x.orderBy == "Admin").FirstOrDefault();
+            var avail = db.Tbl_AvailableProdQntt.Where(x => x.IsActive == true && x.productFk == prodFk && x.orderBy == "Admin").FirstOrDefault();
 
 
-            if (offers == null)
+            if (avail == null)
             {
                 string data = "";
                 return Json(data, JsonRequestBehavior.AllowGet);
             }
             else
             {
-                var data = offers;
-                return Json(data, JsonRequestBehavior.AllowGet);
+                return Json(avail, JsonRequestBehavior.AllowGet);
             }
         }
 
@@ -326,16 +321,15 @@ namespace CyveDex.Controllers
            
 
             string prdPks = Request.Form["ordprodPk"];
-            string date=Request.Form["RecieveQuantity"];
+            string quantities=Request.Form["RecieveQuantity"];
 
             string setDate = Request.Form["RecieveDate"];
            
 
                     string[] PrdPk = prdPks.Split(',');
-                    string[] qnty = date.Split(',');
+                    string[] qnty = quantities.Split(',');
                     string[] recDate = setDate.Split(',');
 
-                    int PkCount = PrdPk.Length;
                
             // A row over its ordered quantity leaves before Commit, so no row of the form is kept.
             using (var tx = db.Database.BeginTransaction())
@@ -443,8 +437,8 @@ namespace CyveDex.Controllers
 
             else if (orderPk != null)
             {
-                var delspli = db.tbl_OrderProduct.Where(x => x.IsActive == true && x.Oerder_pk == orderPk).FirstOrDefault();
-                delspli.IsActive = false;
+                var delorder = db.tbl_OrderProduct.Where(x => x.IsActive == true && x.Oerder_pk == orderPk).FirstOrDefault();
+                delorder.IsActive = false;
                 db.SaveChanges();
                 return Content("<script>alert('Order Deleted....');window.location.href='/Inventory/OrderProduct'</script>");
             }
@@ -511,7 +505,6 @@ namespace CyveDex.Controllers
             if (Session["UserName3"] != null)
             {
               
-                int AdminID = Convert.ToInt32(Session["AdminId"]);
                
 				var list=db.VWOrderProductMasters.Where(x=>x.IsActive==true && x.Amount!=null && x.OrderBY=="Admin").ToList();
                
@@ -539,9 +532,9 @@ namespace CyveDex.Controllers
                 if (ret != null)
 	                {
 		                
-                      var list = db.VWOrderProductMasters.Where(x => x.IsActive == true && x.Oerder_pk == ret).FirstOrDefault();
-                ViewBag.uData = list;
-                var prod = db.VwOrderProdFromSupplierMasters.Where(x => x.IsActive == true && x.OrderNOs == list.SupOrderNo && x.OrderFk == list.Oerder_pk).ToList();
+                      var order = db.VWOrderProductMasters.Where(x => x.IsActive == true && x.Oerder_pk == ret).FirstOrDefault();
+                ViewBag.uData = order;
+                var prod = db.VwOrderProdFromSupplierMasters.Where(x => x.IsActive == true && x.OrderNOs == order.SupOrderNo && x.OrderFk == order.Oerder_pk).ToList();
                 ViewBag.prod = prod;
                 return View();
 
@@ -565,23 +558,21 @@ namespace CyveDex.Controllers
                 return RedirectToAction("AdminLogin", "Home");
             }
 
-            int AdminId = Convert.ToInt32(Session["AdminId"]);
            
                 int orderfk = 0;
 
             string prdPks = Request.Form["ordprodPk"];
-            string date = Request.Form["ReturnQuantity"];
+            string quantities = Request.Form["ReturnQuantity"];
 
             string retDate = Request.Form["Returndate"];
 
 
             string[] PrdPk = prdPks.Split(',');
-            string[] qnty = date.Split(',');
+            string[] qnty = quantities.Split(',');
             string[] retSetDate = retDate.Split(',');
             
             if (retSetDate[0] != null && retSetDate[0] != "" && qnty[0]!="")
             {
-                int PkCount = PrdPk.Length;
 
 
             for (int i = 0; i < retSetDate.Length; i++)
@@ -638,7 +629,6 @@ namespace CyveDex.Controllers
         {
             if (Session["UserName3"] != null)
             {
-                int AdminId = Convert.ToInt32(Session["AdminId"]);
 
 
                 var list = db.VWOrderProductMasters.Where(x => x.Return_date != null && x.IsActive == true && x.OrderBY == "Admin").ToList();
@@ -771,8 +761,7 @@ namespace CyveDex.Controllers
              
 
        
-                var data = chck;
-                return Json(data, JsonRequestBehavior.AllowGet);
+                return Json(chck, JsonRequestBehavior.AllowGet);
            
         }
 
@@ -790,12 +779,11 @@ namespace CyveDex.Controllers
             {
 
                 string prdPks = Request.Form["prodPks"];
-                string date = Request.Form["sendQ"];
+                string quantities = Request.Form["sendQ"];
 
                 string[] PrdPk = prdPks.Split(',');
-                string[] qnty = date.Split(',');
+                string[] qnty = quantities.Split(',');
 
-                int PkCount = PrdPk.Length;
 
 
                 for (int i = 0; i < PrdPk.Length; i++)
