@@ -206,10 +206,10 @@ namespace CyveDex.Controllers
                 "window.location.href='/Home/ChangePassword'</script>");
             }
             int Id = Convert.ToInt32(Session["UID"]);
-            var ad = db.Tbl_Registration.Where(x => x.IsActive == true && x.UID == Id).FirstOrDefault();
-            if (ad != null)
+            var user = db.Tbl_Registration.Where(x => x.IsActive == true && x.UID == Id).FirstOrDefault();
+            if (user != null)
             {
-                ad.Password = Password2;
+                user.Password = Password2;
                 db.SaveChanges();
                 Session.Abandon();
                 return Content("<script>alert('Your Password Changed');" +
@@ -313,12 +313,12 @@ namespace CyveDex.Controllers
                 }
             }else if(user == "Admin Head")
             {
-                var ad = db.Tbl_AdminLogin.Where(x => x.Email == UserId && x.Password == Password && x.IsActive == true && x.AdminType == "Admin Head").FirstOrDefault();
-                if(ad!=null)
+                var admin = db.Tbl_AdminLogin.Where(x => x.Email == UserId && x.Password == Password && x.IsActive == true && x.AdminType == "Admin Head").FirstOrDefault();
+                if(admin!=null)
                 {
-                    Session["UserName5"] = ad.Name;
-                    Session["AdEmail"] = ad.Email;
-                    Session["AdminId"] = ad.AdminIdPk;
+                    Session["UserName5"] = admin.Name;
+                    Session["AdEmail"] = admin.Email;
+                    Session["AdminId"] = admin.AdminIdPk;
                     return Content("<script>alert('Welcome to Admin Head  Zone');" +
                  "window.location.href='/AdminHead/DashBoard'</script>");
                 }
